@@ -5,17 +5,6 @@ using System.Security.Cryptography;
 
 using UnityEngine;
 
-using TinyAccountServerAPI.JsonSlot;
-using NCMS;
-using NCFM;
-using NCCloud;
-using NCToolkit;
-using NCCommon;
-using NCDynamicAsset;
-using NkData;
-using NkSndObj;
-using NkOrg;
-using NkBase;
 
 using PastelStudios.Unity.Plugin;
 

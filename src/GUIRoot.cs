@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
-using PRIMITIVE;
 
 [PrefabAttribute("Prefabs/HUD/Menu/RootMenu")]
 public class GUIRoot : Singleton<GUIRoot> {

@@ -109,7 +109,7 @@ public static class ResourceMgr
             {
 				// DIRECT assets are skipped before any request and before the progress count, so
 				// the bar can stop short of the total given to it.
-				if (ENUM_GAME_RESOURCE_TYPE.DIRECT == pAsset.GetAssetLocation())
+				if (ENUM_AssetLocation.DIRECT == pAsset.GetAssetLocation())
 				{
 					continue;
 				}

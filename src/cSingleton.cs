@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using MsgPack.Serialization;
 
 public class cSingleton : MonoBehaviour 
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Holoville.HOTween;
-using Holoville.HOTween.Plugins;
 
 //投球鈕
 public class cUI_BallBaseSlot

@@ -1,4 +1,3 @@
-using DG.Tweening.Plugins;
 using UnityEngine;
 
 public class cUI_BarrackMercenarySlot : cUI_CitizenSlot
