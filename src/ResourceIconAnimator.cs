@@ -22,7 +22,7 @@ public class ResourceIconAnimator : MonoBehaviour
 
     public event Action<bool, int> OnComplete;
 
-    private ENUM_GameMode m_GameMode;
+    private MapManager.eGameMode m_GameMode;
 
     public int IntAttrib
     {

@@ -1,0 +1,5 @@
+public enum ENUM_RoleGameState
+{
+    ENUM_RoleGameState_None,
+    ENUM_RoleGameState_Attack,
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Calls into the device's own plug-in.
+/// </summary>
+public static class PluginSystem
+{
+    public static void OpenGooglePlay(string url)
+    {
+        new AndroidJavaObject("com.dalvitix.plugin.PluginSystem", new object[0]).CallStatic("OpenGooglePlay", new object[] { url });
+    }
+}

@@ -1,0 +1,7 @@
+public static class SwdServerService
+{
+	public static void send( object packet )
+	{
+		Project2App.instance.serverSevice.SendToGameServer(packet);
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// A troop slot in a message (a citizen or a god power), over an object with the children
+/// IconSprite and StarIcon.
+/// </summary>
+public class cUI_MessageCitizenSlot
+{
+    public GameObject m_Root;
+    public tk2dSprite m_IconSprite;
+    public tk2dSprite m_StarIcon;
+
+    public void Init(GameObject slotObj)
+    {
+        m_Root = slotObj;
+        m_IconSprite = slotObj.transform.Find("IconSprite").GetComponent<tk2dSprite>();
+        m_StarIcon = slotObj.transform.Find("StarIcon").GetComponent<tk2dSprite>();
+    }
+
+    public void SetEmpty()
+    {
+        m_IconSprite.gameObject.SetActive(false);
+        m_StarIcon.gameObject.SetActive(false);
+    }
+
+    public void SetData(S_Citizen_Tmp citizen)
+    {
+        m_IconSprite.SetSprite(citizen.ResID);
+        m_IconSprite.gameObject.SetActive(true);
+        m_StarIcon.SetSprite("Icon_Star" + citizen.StarLV);
+        m_StarIcon.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// A god power by its row and column in the god power table.
+    /// </summary>
+    public void SetGodPowerData(int row, int col)
+    {
+        m_IconSprite.SetSprite(string.Format("Icon_GodPower{0}_{1}", row, col));
+        m_IconSprite.gameObject.SetActive(true);
+        m_StarIcon.gameObject.SetActive(false);
+    }
+}

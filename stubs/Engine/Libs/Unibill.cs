@@ -1,0 +1,163 @@
+// Stand-in for Unibill (in-app billing). Unibiller.Initialise(product ids) makes the store's items, priced from
+// the device store's list (StorePrices, settable; none by default: price 0 and empty price strings), or a test
+// hands it the store's items; onBillerReady is called a frame later. There is no store: every purchase ends a frame later failed
+// (or cancelled after TestCancelNextPurchase), unpaid, unless a test called TestApproveNextPurchase(receipt).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using LibTweens;
+using Unibill.Impl;
+using UnityEngine;
+
+namespace Unibill.Impl
+{
+    public enum BillingPlatform
+    {
+        GooglePlay, AppleAppStore, NexusDesignated
+    }
+
+    public enum UnibillError
+    {
+        BILLER_NOT_READY, BILLING_UNAVAILABLE
+    }
+}
+
+namespace Unibill
+{
+    public enum UnibillState
+    {
+        SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR
+    }
+
+    public class PurchasableItem
+    {
+        public string Id;
+        public string LocalId;
+        public decimal priceInLocalCurrency;
+        public string isoCurrencySymbol = "";
+        public string localizedPriceString = "";
+
+        // An item whose price the store did not give.
+        internal PurchasableItem(string id)
+        {
+            Id = id;
+            LocalId = id;
+        }
+
+        // Priced item: localizedPriceString is "<currency> <price>", e.g. "USD 4.00".
+        public PurchasableItem(string id, string localId, decimal price, string isoCurrencySymbol)
+        {
+            Id = id;
+            LocalId = localId;
+            priceInLocalCurrency = price;
+            this.isoCurrencySymbol = isoCurrencySymbol;
+            localizedPriceString = isoCurrencySymbol + " " + price.ToString("0.00", CultureInfo.InvariantCulture);
+        }
+    }
+
+    public class PurchaseEvent
+    {
+        public PurchasableItem PurchasedItem;
+        public string Receipt;
+    }
+
+    public static class Unibiller
+    {
+        static readonly List<PurchasableItem> s_Items = new List<PurchasableItem>();
+        static string s_ApprovedReceipt;
+        static bool s_CancelNext;
+
+        // The device's store (settable): its platform, currency and the prices it lists by product id.
+        public static BillingPlatform BillingPlatform = BillingPlatform.GooglePlay;
+        public static string StoreCurrency = "USD";
+        public static readonly Dictionary<string, decimal> StorePrices = new Dictionary<string, decimal>();
+
+        public static Action<UnibillState> onBillerReady;
+        public static Action<PurchaseEvent> onPurchaseCompleteEvent;
+        public static Action<PurchasableItem> onPurchaseFailed;
+        public static Action<PurchasableItem> onPurchaseCancelled;
+
+        public static bool Initialised { get; private set; }
+        public static UnibillError[] Errors { get; private set; }
+
+        public static PurchasableItem[] AllPurchasableItems
+        {
+            get { return s_Items.ToArray(); }
+        }
+
+        public static void Initialise(IEnumerable<string> productIds)
+        {
+            List<PurchasableItem> items = new List<PurchasableItem>();
+            foreach (string id in productIds)
+            {
+                decimal price;
+                items.Add(StorePrices.TryGetValue(id, out price) ? new PurchasableItem(id, id, price, StoreCurrency) : new PurchasableItem(id));
+            }
+            Initialise(items);
+        }
+
+        public static void Initialise(IEnumerable<PurchasableItem> storeItems)
+        {
+            Initialised = false;
+            Errors = new UnibillError[0];
+            s_Items.Clear();
+            s_Items.AddRange(storeItems);
+            TweenRunner.Later(() =>
+            {
+                Initialised = true;
+                Debug.Log("Unibiller ready: " + s_Items.Count + " items");
+                if (onBillerReady != null)
+                    onBillerReady(UnibillState.SUCCESS);
+            });
+        }
+
+        public static PurchasableItem GetPurchasableItemById(string id)
+        {
+            return s_Items.Find(i => i.Id == id);
+        }
+
+        public static void initiatePurchase(PurchasableItem item)
+        {
+            TweenRunner.Later(() => Answer(item));
+        }
+
+        // Test control: the next purchase succeeds with this receipt.
+        public static void TestApproveNextPurchase(string receipt)
+        {
+            s_ApprovedReceipt = receipt;
+        }
+
+        // Test control: the buyer cancels the next purchase.
+        public static void TestCancelNextPurchase()
+        {
+            s_CancelNext = true;
+        }
+
+        static void Answer(PurchasableItem item)
+        {
+            string receipt = s_ApprovedReceipt;
+            bool cancel = s_CancelNext;
+            s_ApprovedReceipt = null;
+            s_CancelNext = false;
+            if (Initialised && receipt != null)
+            {
+                Debug.Log("Unibiller purchase complete: " + item.Id);
+                if (onPurchaseCompleteEvent != null)
+                    onPurchaseCompleteEvent(new PurchaseEvent { PurchasedItem = item, Receipt = receipt });
+            }
+            else if (Initialised && cancel)
+            {
+                Debug.Log("Unibiller purchase cancelled: " + item.Id);
+                if (onPurchaseCancelled != null)
+                    onPurchaseCancelled(item);
+            }
+            else
+            {
+                Errors = new[] { Initialised ? UnibillError.BILLING_UNAVAILABLE : UnibillError.BILLER_NOT_READY };
+                Debug.Log("Unibiller purchase failed: " + item.Id + " " + Errors[0]);
+                if (onPurchaseFailed != null)
+                    onPurchaseFailed(item);
+            }
+        }
+    }
+}

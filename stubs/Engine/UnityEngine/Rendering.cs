@@ -1,0 +1,123 @@
+// Stand-in for Unity's Renderer, MeshRenderer, Collider, BoxCollider, TextMesh and LayerMask, without drawing.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // A component on the same object that gives its renderer's bounds (TextMesh, sprites).
+    internal interface IBoundsSource
+    {
+        Bounds GetBounds();
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+
+        // The bounds the object's text or sprite covers; an empty box at the position otherwise.
+        public Bounds bounds
+        {
+            get
+            {
+                foreach (Component c in gameObject.m_Components)
+                    if (c is IBoundsSource && !c.m_Destroyed)
+                        return ((IBoundsSource)c).GetBounds();
+                return new Bounds(transform.position, Vector3.zero);
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        // In world space: scaled by the object's scale around its position.
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                Vector3 world = Vector3.Scale(s, size);
+                return new Bounds(transform.position + Vector3.Scale(s, center), new Vector3(Mathf.Abs(world.x), Mathf.Abs(world.y), Mathf.Abs(world.z)));
+            }
+        }
+    }
+
+    public enum TextAnchor
+    {
+        UpperLeft,
+        UpperCenter,
+        UpperRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        LowerLeft,
+        LowerCenter,
+        LowerRight,
+    }
+
+    // Text is measured, not drawn: a line is one em high (em = characterSize * fontSize / 10, fontSize 0
+    // meaning 13), a character half an em wide (a full em for CJK and other wide characters), times the
+    // object's scale.
+    [RequireComponent(typeof(MeshRenderer))]
+    public class TextMesh : Component, IBoundsSource
+    {
+        public string text = "";
+        public Color color = Color.white;
+        public int fontSize;
+        public float characterSize = 1f;
+        public TextAnchor anchor = TextAnchor.UpperLeft;
+
+        Bounds IBoundsSource.GetBounds()
+        {
+            float em = characterSize * (fontSize > 0 ? fontSize : 13) / 10f;
+            string[] lines = (text ?? "").Replace("\r", "").Split('\n');
+            float width = 0f;
+            foreach (string line in lines)
+            {
+                float w = 0f;
+                foreach (char ch in line)
+                    w += ch >= 0x1100 ? em : em * 0.5f;
+                width = Mathf.Max(width, w);
+            }
+            float height = em * lines.Length;
+            Vector3 scale = transform.lossyScale;
+            width *= Mathf.Abs(scale.x);
+            height *= Mathf.Abs(scale.y);
+            int col = (int)anchor % 3;
+            int row = (int)anchor / 3;
+            Vector3 c = transform.position + new Vector3((1 - col) * width / 2f, (row - 1) * height / 2f, 0f);
+            return new Bounds(c, new Vector3(width, height, 0f));
+        }
+    }
+
+    public struct LayerMask
+    {
+        static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "GUI", 8 },
+        };
+
+
+        public static int NameToLayer(string layerName)
+        {
+            int layer;
+            return s_Layers.TryGetValue(layerName, out layer) ? layer : -1;
+        }
+
+    }
+}

@@ -1,0 +1,228 @@
+// Stand-in for Unity's Resources, its asset types (TextAsset, AudioClip, Texture2D, GUISkin) and AssetBundle.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        internal static string[] s_Folders;
+        static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+        // Every folder named "Resources" under Application.dataPath, found once.
+        static string[] Folders
+        {
+            get
+            {
+                if (s_Folders == null)
+                {
+                    List<string> found = new List<string>();
+                    if (Path.GetFileName(Application.dataPath.TrimEnd('/', '\\')) == "Resources")
+                        found.Add(Application.dataPath);
+                    if (Directory.Exists(Application.dataPath))
+                        found.AddRange(Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories));
+                    found.Sort(StringComparer.Ordinal);
+                    s_Folders = found.ToArray();
+                    s_Loaded.Clear();
+                }
+                return s_Folders;
+            }
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return (T)Load(path, typeof(T));
+        }
+
+        // The file at this path (no extension) under a Resources folder, as the asset its extension makes.
+        public static Object Load(string path, Type type)
+        {
+            string[] folders = Folders;
+            string key = type.Name + ":" + path;
+            Object asset;
+            if (s_Loaded.TryGetValue(key, out asset) && asset)
+                return asset;
+            string dir = Path.GetDirectoryName(path) ?? "";
+            string file = Path.GetFileName(path);
+            foreach (string folder in folders)
+            {
+                string full = Path.Combine(folder, dir);
+                if (!Directory.Exists(full))
+                    continue;
+                string[] files = Directory.GetFiles(full, file + ".*");
+                Array.Sort(files, StringComparer.Ordinal);
+                foreach (string f in files)
+                {
+                    if (Path.GetFileNameWithoutExtension(f) != file)
+                        continue;
+                    string filePath = f;
+                    asset = FromFile(file, Path.GetExtension(f), () => File.ReadAllBytes(filePath));
+                    if (asset != null && type.IsInstanceOfType(asset))
+                    {
+                        s_Loaded[key] = asset;
+                        return asset;
+                    }
+                }
+            }
+            return null;
+        }
+
+        // Makes an asset from a file's content by its extension; null for an extension no asset comes from.
+        internal static Object FromFile(string name, string extension, Func<byte[]> read)
+        {
+            Object asset;
+            switch (extension.ToLowerInvariant())
+            {
+                case ".txt":
+                case ".xml":
+                case ".json":
+                case ".bytes":
+                case ".csv":
+                    asset = new TextAsset(read());
+                    break;
+                case ".wav":
+                case ".ogg":
+                case ".mp3":
+                    asset = new AudioClip(read());
+                    break;
+                case ".png":
+                case ".jpg":
+                    asset = new Texture2D(read());
+                    break;
+                case ".prefab":
+                    asset = GameObject.CreateAsset(name);
+                    break;
+                default:
+                    return null;
+            }
+            asset.name = name;
+            return asset;
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (KeyValuePair<string, Object> p in new List<KeyValuePair<string, Object>>(s_Loaded))
+                if (ReferenceEquals(p.Value, assetToUnload))
+                    s_Loaded.Remove(p.Key);
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+
+        public TextAsset() : this(new byte[0])
+        {
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            m_Bytes = bytes;
+        }
+
+        public byte[] bytes
+        {
+            get { return m_Bytes; }
+        }
+
+        public string text
+        {
+            get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        readonly float m_Length;
+
+        internal AudioClip(byte[] data)
+        {
+            // A PCM WAV header gives the byte rate; other formats keep length 0.
+            if (data.Length > 44 && data[0] == 'R' && data[8] == 'W')
+                m_Length = (data.Length - 44) / (float)Math.Max(1, BitConverter.ToInt32(data, 28));
+        }
+
+        public float length
+        {
+            get { return m_Length; }
+        }
+    }
+
+    public class Texture : Object
+    {
+        public int width;
+        public int height;
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        // Width and height from a PNG header; other images keep 0.
+        internal Texture2D(byte[] data)
+        {
+            if (data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            }
+        }
+    }
+
+    public sealed class GUISkin : Object
+    {
+    }
+
+    // A downloaded bundle: its main asset is made from the bundle file the way Resources makes one, by the
+    // extension before ".assetbundle"/".unity3d" ("Client_TC.txt.assetbundle" gives a TextAsset); without one,
+    // by a first line "#UnityAsset:<ext>" (the rest is the content); else a blank prefab GameObject.
+    public sealed class AssetBundle : Object
+    {
+        const string Tag = "#UnityAsset:";
+        Object m_MainAsset;
+
+        internal AssetBundle(string fileName, byte[] data)
+        {
+            string inner = fileName;
+            foreach (string suffix in new[] { ".assetbundle", ".unity3d" })
+                if (inner.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
+                    inner = inner.Substring(0, inner.Length - suffix.Length);
+            string baseName = Path.GetFileNameWithoutExtension(inner);
+            string ext = Path.GetExtension(inner);
+            if (ext.Length == 0 && data.Length > Tag.Length && Encoding.ASCII.GetString(data, 0, Tag.Length) == Tag)
+            {
+                int end = Array.IndexOf(data, (byte)'\n');
+                if (end < 0)
+                    end = data.Length;
+                ext = "." + Encoding.ASCII.GetString(data, Tag.Length, end - Tag.Length).Trim();
+                byte[] rest = new byte[Math.Max(0, data.Length - end - 1)];
+                Array.Copy(data, Math.Min(end + 1, data.Length), rest, 0, rest.Length);
+                data = rest;
+            }
+            m_MainAsset = Resources.FromFile(baseName, ext, () => data) ?? GameObject.CreateAsset(baseName);
+            name = baseName;
+        }
+
+        public Object mainAsset
+        {
+            get { return m_MainAsset; }
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects && m_MainAsset != null)
+                m_MainAsset.m_Destroyed = true;
+            m_Destroyed = true;
+        }
+    }
+}

@@ -1,0 +1,147 @@
+// Stands in for the game server: player login, server time, slot bonus, combat replays, role sync, and the packets the client only reports.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace ServerStandIn
+{
+	public class GameServer : LineServer
+	{
+		public const int WorldID = 1;
+		public const string ServerName = "StandInGameServer";
+		// Rewards on the slot bonus board; each spin takes one not yet taken, a refresh puts them all back.
+		public const int SlotCount = 8;
+
+		readonly Random m_Random = new Random();
+		readonly Dictionary<string, HashSet<int>> m_SlotsTaken = new Dictionary<string, HashSet<int>>();
+		readonly Dictionary<string, Dictionary<int, string>> m_RoleStrings = new Dictionary<string, Dictionary<int, string>>();
+		readonly Dictionary<int, int> m_Combats = new Dictionary<int, int>();
+
+		public GameServer(ServerHost host, int port) : base(host, "game", port)
+		{
+			On(Packets.CtoS_GameServerLogin, Login);
+			On(Packets.CtoS_GetServerNowTime, delegate (LineClient c, JObject p) { c.Send(NowTime()); });
+			On(Packets.CtoS_GetSlotBonus, GetSlotBonus);
+			On(Packets.CtoS_RefreshSlotBonus, RefreshSlotBonus);
+			On(Packets.CtoS_GetCombatReplay, GetCombatReplay);
+			On(Packets.CtoS_RoleSetString, RoleSetString);
+			On(Packets.CtoS_GMCommand, delegate (LineClient c, JObject p) { Host.Log("game GM command from " + Who(c) + ": " + p["CMCommand"]); });
+			On(Packets.CtoS_SendMood, delegate (LineClient c, JObject p) { Host.Log(string.Format("game mood {0} from {1} to role {2} on combat {3}", p["iMoodID"], Who(c), p["iDefRoleDBID"], p["iCombatDBID"])); });
+		}
+
+		public static object NowTime()
+		{
+			return new { PKID = Packets.StoC_ServerNowTime, iNowTime = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds };
+		}
+
+		// Records a fought combat so that a replay request for it succeeds.
+		public void AddCombat(int combatDBID, int defRoleDBID)
+		{
+			lock (m_Combats)
+			{
+				m_Combats[combatDBID] = defRoleDBID;
+			}
+		}
+
+		public string RoleString(string account, int type)
+		{
+			lock (m_RoleStrings)
+			{
+				Dictionary<int, string> d;
+				string v;
+				return m_RoleStrings.TryGetValue(account, out d) && d.TryGetValue(type, out v) ? v : null;
+			}
+		}
+
+		static string Who(LineClient c)
+		{
+			return c.Account ?? "#" + c.Id;
+		}
+
+		void Login(LineClient c, JObject p)
+		{
+			Account a = Host.FindAccount((string)p["strAccountName"]);
+			string sid = (string)p["strSID"] ?? string.Empty;
+			int result = Packets.Login_Success;
+			if (a == null)
+			{
+				result = Packets.Login_AccountNotExist;
+			}
+			else if ((int?)p["iWorldID"] != WorldID)
+			{
+				result = Packets.Login_WorldIDError;
+			}
+			else if (sid.Length > 0 && sid != a.SID)
+			{
+				result = Packets.Login_SIDPasswordError;
+			}
+			else if (a.Password != (string)p["strPassword"])
+			{
+				result = Packets.Login_PasswordError;
+			}
+			else
+			{
+				c.Account = a.Name;
+			}
+			c.Send(new { PKID = Packets.StoC_PlayerLoginResult, emResult = result });
+		}
+
+		void GetSlotBonus(LineClient c, JObject p)
+		{
+			int index = -1;
+			lock (m_SlotsTaken)
+			{
+				HashSet<int> taken;
+				if (!m_SlotsTaken.TryGetValue(Who(c), out taken))
+				{
+					taken = m_SlotsTaken[Who(c)] = new HashSet<int>();
+				}
+				if (taken.Count < SlotCount)
+				{
+					int pick = m_Random.Next(SlotCount - taken.Count);
+					for (index = 0; taken.Contains(index) || pick-- > 0; index++)
+					{
+					}
+					taken.Add(index);
+				}
+			}
+			c.Send(new { PKID = Packets.StoC_GetSlotBonusResult, emResult = index < 0 ? Packets.SlotBonus_ProgressError : Packets.SlotBonus_Success, iIndex = Math.Max(index, 0) });
+		}
+
+		void RefreshSlotBonus(LineClient c, JObject p)
+		{
+			lock (m_SlotsTaken)
+			{
+				m_SlotsTaken.Remove(Who(c));
+			}
+			Host.Log("game slot bonus board of " + Who(c) + " refreshed");
+		}
+
+		void GetCombatReplay(LineClient c, JObject p)
+		{
+			int combat = (int?)p["iCombatDBID"] ?? 0;
+			int def;
+			bool found;
+			lock (m_Combats)
+			{
+				found = m_Combats.TryGetValue(combat, out def);
+			}
+			c.Send(new { PKID = Packets.StoC_CombatReplay, iCombatDBID = combat, iDefRoleDBID = def, bSuccess = found });
+		}
+
+		void RoleSetString(LineClient c, JObject p)
+		{
+			int type = (int?)p["emType"] ?? 0;
+			lock (m_RoleStrings)
+			{
+				Dictionary<int, string> d;
+				if (!m_RoleStrings.TryGetValue(Who(c), out d))
+				{
+					d = m_RoleStrings[Who(c)] = new Dictionary<int, string>();
+				}
+				d[type] = (string)p["strValue"];
+			}
+			Host.Log("game role " + Who(c) + " string " + type + " = " + p["strValue"]);
+		}
+	}
+}

@@ -1,0 +1,121 @@
+// Stands in for the game's web server (settings file, purchase-check pages, geocoding) and patch server (listing, bundles): static files over HTTP on loopback.
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Web;
+
+namespace ServerStandIn
+{
+	public class HttpServer
+	{
+		readonly HttpListener m_Listener = new HttpListener();
+		readonly string m_Root;
+		readonly bool m_Web;
+		readonly ServerHost m_Host;
+		public readonly int Port;
+		public readonly string Name;
+
+		public HttpServer(ServerHost host, string name, int port, string root, bool web)
+		{
+			m_Host = host;
+			m_Root = Path.GetFullPath(root);
+			m_Web = web;
+			Port = port;
+			Name = name;
+			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			m_Listener.Start();
+			Thread t = new Thread(Loop) { IsBackground = true, Name = name };
+			t.Start();
+		}
+
+		public void Stop()
+		{
+			m_Listener.Close();
+		}
+
+		void Loop()
+		{
+			while (true)
+			{
+				HttpListenerContext ctx;
+				try
+				{
+					ctx = m_Listener.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				ThreadPool.QueueUserWorkItem(delegate { Serve(ctx); });
+			}
+		}
+
+		void Serve(HttpListenerContext ctx)
+		{
+			HttpListenerRequest req = ctx.Request;
+			string path = Uri.UnescapeDataString(req.Url.AbsolutePath);
+			string body = string.Empty;
+			if (req.HasEntityBody)
+			{
+				using (StreamReader r = new StreamReader(req.InputStream, Encoding.UTF8))
+				{
+					body = r.ReadToEnd();
+				}
+			}
+			int status = 200;
+			byte[] answer;
+			string type = "text/plain; charset=utf-8";
+			if (m_Web && path == "/maps/api/geocode/xml")
+			{
+				answer = Encoding.UTF8.GetBytes(Geocoder.Answer(req.QueryString["latlng"]));
+				type = "application/xml; charset=utf-8";
+			}
+			else if (m_Web && path.StartsWith("/checkpurchase/", StringComparison.Ordinal))
+			{
+				answer = Encoding.UTF8.GetBytes(CheckPurchase(path, req.QueryString, HttpUtility.ParseQueryString(body)));
+			}
+			else
+			{
+				string file = Path.GetFullPath(Path.Combine(m_Root, path.TrimStart('/')));
+				if (file.StartsWith(m_Root, StringComparison.Ordinal) && File.Exists(file))
+				{
+					answer = File.ReadAllBytes(file);
+					type = file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) ? "application/xml" : "application/octet-stream";
+				}
+				else
+				{
+					status = 404;
+					answer = Encoding.UTF8.GetBytes("not found: " + path);
+				}
+			}
+			m_Host.Log(Name + " " + req.HttpMethod + " " + req.Url.PathAndQuery + (body.Length > 0 ? " body " + body.Length + " bytes" : string.Empty) + " -> " + status);
+			try
+			{
+				ctx.Response.StatusCode = status;
+				ctx.Response.ContentType = type;
+				ctx.Response.ContentLength64 = answer.Length;
+				ctx.Response.OutputStream.Write(answer, 0, answer.Length);
+				ctx.Response.Close();
+			}
+			catch (Exception e)
+			{
+				m_Host.Log("http answer failed: " + e.Message);
+			}
+		}
+
+		// No store ever confirms a payment here: every check is recorded and answered unpaid.
+		string CheckPurchase(string path, NameValueCollection query, NameValueCollection form)
+		{
+			string page = Path.GetFileNameWithoutExtension(path);
+			if (page != "checkpurchase_googleplay" && page != "checkpurchase_googleplayNew" && page != "checkpurchase_appstore")
+			{
+				return "fail: no check page " + page;
+			}
+			string receipt = form["receipt"] ?? form["purchase_info"] ?? string.Empty;
+			return string.Format("unpaid: {0} account {1} role {2} item {3} receipt of {4} chars: no payment record", page, query["accountId"], query["roleDBID"], query["tmpID"], receipt.Length);
+		}
+	}
+}
