@@ -10,6 +10,17 @@ public class GUIMessageBox : Singleton<GUIMessageBox>
 	public string m_Caption = string.Empty;
 	private Action<tk2dUIItem> m_OKCallback;
 
+	// Without its prefab the box makes its OK button itself.
+	void Awake()
+	{
+		if (transform.Find("OK") == null)
+		{
+			GameObject ok = new GameObject("OK");
+			ok.transform.SetParent(transform, false);
+			ok.AddComponent<tk2dUIItem>().OnClickUIItem += OnClickOK;
+		}
+	}
+
 	// One box shows at a time, so a box the caller marks important replaces the shown one too.
 	public void Show( string message, string caption, ENUM_MessageBoxType type, Action<tk2dUIItem> okCallback = null, bool important = false )
 	{

@@ -43,9 +43,6 @@ public class ItemmallSystem
 			Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(1454), GameDataDB.StrID(1453), ENUM_MessageBoxType.OK);
 			return;
 		}
-		// Stored before the purchase starts so the success callback can send the template ID to
-		// the server check.
-		this.m_TmpID = tmpID;
 		UnityEngine.Debug.LogWarning("DoPayment - itemTmpGUID:" + data.GetGUID());
 		this.DoIAPPurchase(data);
 	}
@@ -101,6 +98,9 @@ public class ItemmallSystem
 			Singleton<GUIMessageBox>.instance.Show(GameDataDB.StrID(1454), GameDataDB.StrID(1453), ENUM_MessageBoxType.OK);
 			return;
 		}
+		// Stored before the purchase starts so the success callback can send the template ID to
+		// the server check.
+		this.m_TmpID = itemTmp.GetGUID();
 		// The order ID and the charge-request event are made after DoPurchase returns, so a store
 		// that fires its callback synchronously would see the previous m_IAPOrderID.
 		IAPSystem.DoPurchase(productID, new PurchaseSuccessCallback(this.CB_PurchaseSuccess), new PurchaseFailedCallback(this.CB_PurchaseFailed), new PurchaseCancelledCallback(this.CB_PurchaseCancelled));

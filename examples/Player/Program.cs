@@ -53,6 +53,11 @@ static class Program
                 Thread.Sleep(wait);
             }
         }
+        if (!Engine.IsQuitRequested)
+        {
+            // The device closes the game: the scripts hear it as Unity sends it.
+            Engine.SendApplicationQuit();
+        }
 
         PrintScreen();
         return 0;

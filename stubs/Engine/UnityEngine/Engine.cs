@@ -137,8 +137,6 @@ namespace UnityEngine
             {
                 s_QuitSent = true;
                 SendApplicationQuit();
-                if (PlayerPrefs.s_Cache != null)
-                    PlayerPrefs.Save();
             }
             return IsQuitRequested;
         }
@@ -155,6 +153,9 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (IsLive(mb))
                     Callback(mb, "OnApplicationQuit", null);
+            // Unity writes PlayerPrefs to disk when the application quits.
+            if (PlayerPrefs.s_Cache != null)
+                PlayerPrefs.Save();
         }
 
         // Queues a click on the GUI.Button with this label for the next OnGUI.
