@@ -30,10 +30,7 @@ public class FacebookSystem
 				return;
 			}
 			m_Profile.id = FB.UserId;
-			if (onSuccess != null)
-			{
-				onSuccess(m_Profile.id, m_Profile.name);
-			}
+			onSuccess(m_Profile.id, m_Profile.name);
 		});
 	}
 

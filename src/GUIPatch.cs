@@ -1,12 +1,9 @@
-using UnityEngine;
-
 /// <summary>
 /// The patch progress bar: shown with the number of files to fetch, one step a file, hidden when
 /// all are done. Each step is logged.
 /// </summary>
 public class GUIPatch : Singleton<GUIPatch>
 {
-    public tk2dUIProgressBar m_ProgressBar;
     public int m_TotalCount;
     public int m_PatchingCount;
     public int m_PatchType;
@@ -32,11 +29,6 @@ public class GUIPatch : Singleton<GUIPatch>
 
     void UpdateProgress()
     {
-        float value = m_TotalCount > 0 ? (float)m_PatchingCount / m_TotalCount : 1f;
         DalvitixDebug.Log(MsgLv.ENUM_DBF, string.Format("Patch {0}: {1}/{2}", m_PatchType, m_PatchingCount, m_TotalCount));
-        if (m_ProgressBar != null)
-        {
-            m_ProgressBar.Value = value;
-        }
     }
 }

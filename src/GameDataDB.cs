@@ -62,7 +62,7 @@ public static class GameDataDB
 	/// <summary>
 	/// Both Chinese languages read the traditional table; any other reads the English one.
 	/// </summary>
-	public static string GetLanguageTextName(ENUM_LanguageType emType)
+	private static string GetLanguageTextName(ENUM_LanguageType emType)
 	{
 		return (emType == ENUM_LanguageType.ENUM_LanguageType_ZHTW || emType == ENUM_LanguageType.ENUM_LanguageType_ZHCN) ? "Client_TC" : "Client_EN";
 	}

@@ -8,7 +8,6 @@ public class MapManager
     public enum eGameMode
     {
         GAMEMODE_MAIN_CITY,
-        GAMEMODE_VISIT,
     }
 
     public const int MAP_SIZE = 32;
@@ -29,7 +28,6 @@ public class MapManager
     public eGameMode GameMode
     {
         get { return m_GameMode; }
-        set { m_GameMode = value; }
     }
 
     public AgentManager AgentManager

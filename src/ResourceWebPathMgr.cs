@@ -55,7 +55,6 @@ public static class ResourceWebPathMgr
 	{
 		m_WebPaths.Clear();
 		XmlDocument doc = new XmlDocument();
-		doc.XmlResolver = null;
 		doc.LoadXml(xml);
 		foreach (XmlNode node in doc.DocumentElement.ChildNodes)
 		{

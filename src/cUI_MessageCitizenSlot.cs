@@ -6,13 +6,11 @@ using UnityEngine;
 /// </summary>
 public class cUI_MessageCitizenSlot
 {
-    public GameObject m_Root;
     public tk2dSprite m_IconSprite;
     public tk2dSprite m_StarIcon;
 
     public void Init(GameObject slotObj)
     {
-        m_Root = slotObj;
         m_IconSprite = slotObj.transform.Find("IconSprite").GetComponent<tk2dSprite>();
         m_StarIcon = slotObj.transform.Find("StarIcon").GetComponent<tk2dSprite>();
     }

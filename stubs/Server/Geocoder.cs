@@ -27,7 +27,7 @@ namespace ServerStandIn
 			new object[] { "GB", "United Kingdom", 49.9, 58.7, -8.2, 1.8 },
 		};
 
-		public static string[] Find(double lat, double lng)
+		static string[] Find(double lat, double lng)
 		{
 			foreach (object[] b in s_Boxes)
 			{
@@ -39,7 +39,7 @@ namespace ServerStandIn
 			return null;
 		}
 
-		// latlng is "LAT,LNG"; an unreadable or unlisted place answers ZERO_RESULTS (INVALID_REQUEST when missing).
+		// latlng is "LAT,LNG"; an unreadable or unlisted place answers ZERO_RESULTS.
 		public static string Answer(string latlng)
 		{
 			string[] parts = (latlng ?? string.Empty).Split(',');
@@ -47,7 +47,7 @@ namespace ServerStandIn
 			if (parts.Length != 2 || !double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out lat)
 				|| !double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out lng))
 			{
-				return Xml(latlng == null ? "INVALID_REQUEST" : "ZERO_RESULTS", null);
+				return Xml("ZERO_RESULTS", null);
 			}
 			string[] country = Find(lat, lng);
 			return Xml(country == null ? "ZERO_RESULTS" : "OK", country);

@@ -110,10 +110,6 @@ namespace ServerStandIn
 		string CheckPurchase(string path, NameValueCollection query, NameValueCollection form)
 		{
 			string page = Path.GetFileNameWithoutExtension(path);
-			if (page != "checkpurchase_googleplay" && page != "checkpurchase_googleplayNew" && page != "checkpurchase_appstore")
-			{
-				return "fail: no check page " + page;
-			}
 			string receipt = form["receipt"] ?? form["purchase_info"] ?? string.Empty;
 			return string.Format("unpaid: {0} account {1} role {2} item {3} receipt of {4} chars: no payment record", page, query["accountId"], query["roleDBID"], query["tmpID"], receipt.Length);
 		}

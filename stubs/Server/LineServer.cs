@@ -111,7 +111,7 @@ namespace ServerStandIn
 			m_Handlers[pkid] = handler;
 		}
 
-		public LineClient[] Clients
+		LineClient[] Clients
 		{
 			get { lock (m_Clients) { return m_Clients.ToArray(); } }
 		}

@@ -42,7 +42,6 @@ namespace ServerStandIn
 		public const int Login_PasswordError = 11;
 		// ENUM_LoginType, ENUM_OpenIDType
 		public const int LoginType_Normal = 0;
-		public const int OpenID_Google = 1;
 		public const int OpenID_Facebook = 2;
 		// ENUM_GetSlotBonusResult
 		public const int SlotBonus_Success = 0;

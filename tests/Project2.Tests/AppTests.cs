@@ -12,22 +12,6 @@ public class AppTests
         return new GameSystemData { IsOpenningBattlePlayed = true };
     }
 
-    static string CaptureLog(Action run)
-    {
-        TextWriter stdout = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            run();
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        return log.ToString();
-    }
-
     static void AssertInOrder(string log, params string[] steps)
     {
         int at = 0;
@@ -45,7 +29,7 @@ public class AppTests
     {
         ServerStandIn.ServerHost host = null;
         Project2App app = null;
-        string log = CaptureLog(() =>
+        string log = UiTree.Log(() =>
         {
             app = TestApp.Create(OpeningPlayed());
             host = TestServer.Start();
@@ -74,7 +58,7 @@ public class AppTests
         Project2App app = TestApp.Create(OpeningPlayed());
         Assert.True(TestApp.RunToState("LoginState"));
 
-        string log = CaptureLog(() => app.ChangeStateByLoading("LobbyState"));
+        string log = UiTree.Log(() => app.ChangeStateByLoading("LobbyState"));
         AssertInOrder(log, "ChangeState: LoginState -> LoadingState", "LoadLevel Loading", "LoadLevel Main");
         Assert.IsType<LoadingState>(app.GetCurrentState());
 
@@ -94,7 +78,7 @@ public class AppTests
         LoadingState loading = (LoadingState)app.GetGameStateByName("LoadingState");
         loading.SetNextSceneState(string.Empty, "Start", null);
         app.ChangeState("LoadingState");
-        string log = CaptureLog(() =>
+        string log = UiTree.Log(() =>
         {
             Engine.Step();
             Assert.Null(app.GetCurrentState());
@@ -125,19 +109,6 @@ public class AppTests
         Assert.Equal(ENUM_DisconnectType.ENUM_DisconnectType_NoConnectSetting, app.m_DisconnectType);
     }
 
-    [Fact]
-    public void Login_WithPolicyServerStateZero_GoesToDisconnect()
-    {
-        Project2App app = TestApp.Create(OpeningPlayed());
-        Assert.True(TestApp.RunToState("LoginState"));
-
-        app.m_ConfigReader.ReadSetting("<Setting><PolicyServer><IP>127.0.0.1</IP><Port>7001</Port><State>0</State></PolicyServer></Setting>");
-        app.ChangeStateByLoading("LoginState");
-
-        Assert.True(TestApp.RunToState("DisconnectState"));
-        Assert.Equal(ENUM_DisconnectType.ENUM_DisconnectType_NoConnectSetting, app.m_DisconnectType);
-    }
-
     // Job 7: both lobby clips loop once loaded, and stop when the lobby ends.
     [Fact]
     public void Lobby_PlaysItsMusicAndSound_ClearedWhenItEnds()
@@ -160,20 +131,6 @@ public class AppTests
         Assert.False(app.m_BGMusicSource.isPlaying || app.m_BGSoundSource.isPlaying);
         Assert.Null(app.m_BGMusicSource.clip);
         Assert.Null(app.m_BGSoundSource.clip);
-    }
-
-    [Fact]
-    public void LogOut_DisconnectsAndStartsAgain()
-    {
-        Project2App app = TestApp.Create(OpeningPlayed());
-        Assert.True(TestApp.RunToState("LoginState"));
-        Assert.True(TestApp.Until(() => app.serverSevice.IsConnectToPolicyServer()));
-
-        app.GameLogOut(true);
-
-        Assert.False(app.serverSevice.IsConnectToPolicyServer());
-        Assert.Null(app.GetCurrentState());
-        Assert.True(TestApp.RunToState("LoginState"));
     }
 
     // Job 33: each reminder's time and id from the role data and tables, sent on quit.

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json;
 using ServerStandIn;
 using Unibill;
@@ -35,27 +33,6 @@ public class NetTests
         return Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf;
     }
 
-    // Frames until done, in real time too: the servers answer from their own threads.
-    static bool Until(Func<bool> done, int seconds = 20)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (watch.Elapsed.TotalSeconds > seconds)
-            {
-                return false;
-            }
-            Engine.Step();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
-    static bool InState(string name)
-    {
-        return Until(() => Project2App.instance.GetCurrentState() != null && Project2App.instance.GetCurrentState().name == name);
-    }
-
     static Project2App Start(GameSystemData save)
     {
         save.IsOpenningBattlePlayed = true;
@@ -67,7 +44,7 @@ public class NetTests
     {
         ServerHost host = TestServer.Start();
         app = Start(new GameSystemData());
-        Assert.True(Until(() => Login().m_IsLoginSucess && IAPSystem.IsInitSuccess()));
+        Assert.True(TestApp.Until(() => Login().m_IsLoginSucess && IAPSystem.IsInitSuccess()));
         return host;
     }
 
@@ -78,7 +55,7 @@ public class NetTests
 
     static bool ShowsBox(string message, string caption)
     {
-        return Until(() => Box().gameObject.activeSelf && Box().m_Message == message && Box().m_Caption == caption);
+        return TestApp.Until(() => Box().gameObject.activeSelf && Box().m_Message == message && Box().m_Caption == caption);
     }
 
     // ---- 4. Login
@@ -96,7 +73,7 @@ public class NetTests
 
         int created = Count(host, "\"PKID\":101");
         Start(new GameSystemData { AccountName = account, Password = "1234" });
-        Assert.True(Until(() => Login().m_IsLoginSucess));
+        Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
         Assert.Equal(created, Count(host, "\"PKID\":101"));
         Assert.Equal(account, Project2App.instance.roleSystem.GetAccountName());
     }
@@ -116,7 +93,7 @@ public class NetTests
         Box().OnClickOK(null);
         Assert.False(Box().gameObject.activeSelf);
         Assert.False(app.serverSevice.IsConnectToGameServer());
-        Assert.True(InState("LoadingState"));
+        Assert.True(TestApp.RunToState("LoadingState"));
     }
 
     [Fact]
@@ -129,7 +106,7 @@ public class NetTests
         Assert.False(Login().m_IsLoginSucess);
 
         Box().OnClickOK(null);
-        Assert.True(InState("LoadingState"));
+        Assert.True(TestApp.RunToState("LoadingState"));
     }
 
     [Fact]
@@ -148,7 +125,7 @@ public class NetTests
     {
         Project2App app = Start(new GameSystemData());
         ServerHost host = TestServer.Start("9.9.9");
-        Assert.True(Until(() => Box().gameObject.activeSelf && Box().m_Message == string.Format(GameDataDB.StrID(1), "1.0.0", "9.9.9")));
+        Assert.True(TestApp.Until(() => Box().gameObject.activeSelf && Box().m_Message == string.Format(GameDataDB.StrID(1), "1.0.0", "9.9.9")));
         Assert.False(app.serverSevice.IsConnectToGameServer());
         Assert.DoesNotContain(host.LogLines, l => l.StartsWith("game <-"));
 
@@ -208,7 +185,7 @@ public class NetTests
         EmailChooseMenu menu = EmailMenu(first, second);
         try
         {
-            Assert.True(Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
+            Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
             Assert.Equal(first, menu.m_CurrentEmailText.text);
             Assert.Equal(GameDataDB.StrID(92), menu.m_TitleText.UnwrappedText);
 
@@ -219,7 +196,7 @@ public class NetTests
             Assert.Equal(new[] { first, second }, rows.Select(r => r.m_EmailText.text));
 
             menu.m_OkButton.SimulateClick();
-            Assert.True(Until(() => Login().m_IsLoginSucess));
+            Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
             GameSystemData saved = Saved();
             Assert.Equal(account, saved.AccountName);
             Assert.Equal(first, saved.ChooseGoogleEmail);
@@ -243,7 +220,7 @@ public class NetTests
         EmailChooseMenu menu = EmailMenu(unbound, bound);
         try
         {
-            Assert.True(Until(() => Login().m_IsLoginSucess));
+            Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
             Assert.False(menu.m_MenuObj.activeSelf);
             Assert.Equal(account, Saved().AccountName);
             Assert.Equal(bound, Saved().ChooseGoogleEmail);
@@ -262,10 +239,10 @@ public class NetTests
         EmailChooseMenu menu = EmailMenu(NewEmail(), NewEmail());
         try
         {
-            Assert.True(Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
+            Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
             Assert.Equal(GameDataDB.StrID(91), menu.m_TitleText.UnwrappedText);
             menu.m_CloseButton.SimulateClick();
-            Assert.True(Until(() => Login().m_IsLoginSucess));
+            Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
             Assert.True(Saved().m_PassChooseNow);
             Assert.StartsWith("guest", Saved().AccountName);
             Assert.False(menu.CheckNeedShowMenu());
@@ -289,7 +266,7 @@ public class NetTests
 
     static bool Shows(BroadcastMessage ticker, string text)
     {
-        return Until(() => ticker.gameObject.activeSelf && (ticker.m_MessageText1.text == text || ticker.m_MessageText2.text == text));
+        return TestApp.Until(() => ticker.gameObject.activeSelf && (ticker.m_MessageText1.text == text || ticker.m_MessageText2.text == text));
     }
 
     [Fact]
@@ -311,10 +288,10 @@ public class NetTests
         Assert.True(app.DuplicateLoginFlag);
         Assert.True(app.m_IsEvilKC);
         Assert.Equal("Hello zone", app.m_ChannelSystem.m_ZoneMessages.Last().content);
-        Assert.True(Until(() => !WaitPanelShown()));
+        Assert.True(TestApp.Until(() => !WaitPanelShown()));
 
         JsonSlot_SystemCmd.SendGMCommand("additem 2001");
-        Assert.True(Until(() => host.LogLines.Any(l => l.Contains("GM command") && l.Contains("additem 2001"))));
+        Assert.True(TestApp.Until(() => host.LogLines.Any(l => l.Contains("GM command") && l.Contains("additem 2001"))));
     }
 
     [Fact]
@@ -337,9 +314,9 @@ public class NetTests
         app.RequestNowTime = DateTime.UtcNow.AddSeconds(-10);
         host.Push(new { PKID = 23, iNowTime = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds + 3600 });
 
-        Assert.True(Until(() => Math.Abs(app.CorrectionTime.TotalSeconds - 3600) < 5));
-        Assert.True(Until(() => Count(host, "{\"PKID\":22}") == asked + 1));
-        Assert.True(Until(() => Math.Abs(app.CorrectionTime.TotalSeconds) < 5));
+        Assert.True(TestApp.Until(() => Math.Abs(app.CorrectionTime.TotalSeconds - 3600) < 5));
+        Assert.True(TestApp.Until(() => Count(host, "{\"PKID\":22}") == asked + 1));
+        Assert.True(TestApp.Until(() => Math.Abs(app.CorrectionTime.TotalSeconds) < 5));
         Engine.Run(30);
         Assert.Equal(asked + 1, Count(host, "{\"PKID\":22}"));
     }
@@ -357,7 +334,7 @@ public class NetTests
 
         Singleton<GUIWaitServerResponse>.instance.Show();
         JsonSlot_SlotBonus.GetSlotBonus();
-        Assert.True(Until(() => reward.m_RewardItemGot >= 0 && !WaitPanelShown()));
+        Assert.True(TestApp.Until(() => reward.m_RewardItemGot >= 0 && !WaitPanelShown()));
         Assert.Equal(reward.m_RewardItemGot, app.roleSystem.GetRoleData().slotBonusData.state);
         Assert.Equal(1, reward.m_RewardGotMarks.Count(m => m.activeSelf));
         Assert.True(reward.m_RewardGotMarks[reward.m_RewardItemGot].activeSelf);
@@ -366,7 +343,7 @@ public class NetTests
         while (got.Count < GameServer.SlotCount)
         {
             JsonSlot_SlotBonus.GetSlotBonus();
-            Assert.True(Until(() => !got.Contains(reward.m_RewardItemGot)));
+            Assert.True(TestApp.Until(() => !got.Contains(reward.m_RewardItemGot)));
             got.Add(reward.m_RewardItemGot);
         }
         int last = reward.m_RewardItemGot;
@@ -378,30 +355,27 @@ public class NetTests
         reward.m_RewardItemGot = -1;
         JsonSlot_SlotBonus.RefreshSlotBonus();
         JsonSlot_SlotBonus.GetSlotBonus();
-        Assert.True(Until(() => reward.m_RewardItemGot >= 0));
+        Assert.True(TestApp.Until(() => reward.m_RewardItemGot >= 0));
         Assert.False(Box().gameObject.activeSelf);
     }
 
-    // ---- Combat replays and moods (the record window and mood menu send them)
+    // ---- 16. Combat replay (the record window asks for it)
 
     [Fact]
-    public void Combat_ReplayOfARecordedCombatPlaysItAndMoodIsSent()
+    public void Combat_ReplayOfARecordedCombatPlaysIt()
     {
         Project2App app;
         ServerHost host = LoggedIn(out app);
         host.Game.AddCombat(5005, 77);
         Singleton<GUIWaitServerResponse>.instance.Show();
         Assert.True(JsonSlot_Combat.GetReplay(4004));
-        Assert.True(Until(() => !WaitPanelShown()));
+        Assert.True(TestApp.Until(() => !WaitPanelShown()));
         Assert.Equal("LoginState", app.GetCurrentState().name);
 
         Assert.True(JsonSlot_Combat.GetReplay(5005));
-        Assert.True(InState("FightState"));
+        Assert.True(TestApp.RunToState("FightState"));
         Assert.True(app.combatManager.IsReplayMode);
         Assert.Equal(77, app.combatManager.GetCombatData().defRoleDBID);
-
-        JsonSlot_Combat.SendMood(5005, 77, 3);
-        Assert.True(Until(() => Count(host, "game mood 3 from " + app.roleSystem.GetAccountName() + " to role 77 on combat 5005") == 1));
     }
 
     // ---- 31. Country from the device location
@@ -411,7 +385,7 @@ public class NetTests
         int asked = Count(host, "/maps/api/geocode/xml");
         Input.location.SetDevice(true, latitude, longitude);
         new GameObject("Country").AddComponent<AutoChooseCountry>();
-        return Until(() => Count(host, "/maps/api/geocode/xml") > asked);
+        return TestApp.Until(() => Count(host, "/maps/api/geocode/xml") > asked);
     }
 
     [Fact]
@@ -420,7 +394,7 @@ public class NetTests
         Project2App app;
         ServerHost host = LoggedIn(out app);
         Assert.True(Located(host, app, 25.03f, 121.56f));
-        Assert.True(Until(() => host.Game.RoleString(app.roleSystem.GetAccountName(), (int)ENUM_RoleSyncType.ENUM_RoleSyncType_Country) == "TW"));
+        Assert.True(TestApp.Until(() => host.Game.RoleString(app.roleSystem.GetAccountName(), (int)ENUM_RoleSyncType.ENUM_RoleSyncType_Country) == "TW"));
     }
 
     [Fact]
@@ -430,7 +404,7 @@ public class NetTests
         ServerHost host = LoggedIn(out app);
         int sent = Count(host, "\"PKID\":400");
         Assert.True(Located(host, app, 1.3f, 103.8f));
-        Until(() => false, 1);
+        TestApp.Until(() => false, 1);
         Assert.Equal(sent, Count(host, "\"PKID\":400"));
         Assert.Null(host.Game.RoleString(app.roleSystem.GetAccountName(), (int)ENUM_RoleSyncType.ENUM_RoleSyncType_Country));
     }
@@ -442,7 +416,7 @@ public class NetTests
     {
         ServerHost host = LoggedIn(out app);
         IAPSystem.Init(null);
-        Assert.True(Until(() => Unibiller.Initialised));
+        Assert.True(TestApp.Until(() => Unibiller.Initialised));
         return host;
     }
 
@@ -454,7 +428,7 @@ public class NetTests
         app.itemmallSystem.DoPayment(ENUM_PaymentType.Normal, 2001);
         Assert.True(WaitPanelShown());
         Assert.True(app.itemmallSystem.CheckIfMakingOrder());
-        Assert.True(Until(() => !app.itemmallSystem.CheckIfMakingOrder() && !WaitPanelShown()));
+        Assert.True(TestApp.Until(() => !app.itemmallSystem.CheckIfMakingOrder() && !WaitPanelShown()));
         Assert.False(Box().gameObject.activeSelf);
     }
 
@@ -494,7 +468,7 @@ public class NetTests
         Assert.Equal("GPA.1", saved.orderId);
         Assert.Equal(2001, saved.tmpID);
         Assert.False(app.itemmallSystem.CheckIfMakingOrder());
-        Assert.True(Until(() => !WaitPanelShown()));
+        Assert.True(TestApp.Until(() => !WaitPanelShown()));
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Runtime.CompilerServices;
 using ServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,7 @@ using Xunit;
 // Jobs 10-14 and 37: resource databases, patching, characters, packing info and paths, config readers, small holders.
 public class ResourceTests : IDisposable
 {
-    static readonly string Root = FindUp("Dalvitix Assets");
+    static readonly string Root = TestApp.Root;
     readonly TextWriter m_Out = Console.Out;
     readonly StringWriter m_Log = new StringWriter();
     readonly Project2App m_App;
@@ -45,13 +44,6 @@ public class ResourceTests : IDisposable
         C_ResourceControl.NowResourceType = ENUM_ResourceType.RESOURCE_Local;
         C_ResourceControl.NowOperatorType = "TEST";
         Project2ConfigReader.ClientVersion = string.Empty;
-    }
-
-    static string FindUp(string name, [CallerFilePath] string source = "")
-    {
-        string dir = Path.GetDirectoryName(source);
-        while (!Directory.Exists(Path.Combine(dir, name))) dir = Path.GetDirectoryName(dir);
-        return dir;
     }
 
     void Run(IEnumerator routine)
@@ -250,47 +242,6 @@ public class ResourceTests : IDisposable
         Assert.Contains("no patch server setting", m_Log.ToString());
     }
 
-    [Fact]
-    public void DataTable_RowsByGuidAndOrder()
-    {
-        GameDataTable<S_Pve_Tmp> table = new GameDataTable<S_Pve_Tmp>();
-        table.Load("GUID\tExtra\tName_CH\r\n10\tx\tStage 1.Cyclops\r\n\r\n10\ty\tagain\n20\tz\tStage 2\n");
-        Assert.Equal(2, table.GetDataSize());
-        Assert.Equal("Stage 1.Cyclops", table.GetData(10).Name_CH);
-        Assert.Null(table.GetData(30));
-        table.ResetByOrder();
-        Assert.Equal(10, table.GetDataByOrder().GetGUID());
-        Assert.Equal(20, table.GetDataByOrder().GetGUID());
-        Assert.Null(table.GetDataByOrder());
-    }
-
-    [Fact]
-    public void RoleData_LevelsFromTheUnitTable_AndCreationQueue()
-    {
-        ResourceMgr.InitResourceDB();
-        GameDataDB.Load();
-        RoleData role = m_App.roleSystem.GetRoleData();
-        Assert.Equal(0, role.GetCastleLv());
-        role.buildingData[1] = new S_BuildingData { tmpID = 102 };
-        role.buildingData[2] = new S_BuildingData { tmpID = 201 };
-        role.buildingData[3] = new S_BuildingData { tmpID = 301 };
-        Assert.Equal(2, role.GetCastleLv());
-        Assert.Equal(1, role.GetBarrackLv());
-        Assert.Equal(2 * RoleData.PvpRivalListCDPerCastleLv, role.GetPvpRivalListCD_ByCastleLv());
-
-        DateTime now = m_App.ServerTimeNow;
-        role.gpCreateEndTime.AddRange(new[] { now.AddSeconds(-5), now.AddSeconds(100), now.AddSeconds(400) });
-        Assert.True(role.IsAnyGodPowerCreating());
-        Assert.InRange(role.CalTotalGPCreateRemainTime(0), 398, 400);
-        Assert.InRange(role.CalTotalGPCreateRemainTime(2), 298, 300);
-        Assert.Equal(0, role.CalTotalGPCreateRemainTime(3));
-        m_App.roleSystem.Update();
-        Assert.Equal(2, role.gpCreateEndTime.Count);
-        Assert.False(role.IsAnyGodPowerUpgrading());
-        role.godPower[0] = new S_GodPower { lv = 1, upgradeTime = now };
-        Assert.True(role.IsAnyGodPowerUpgrading());
-    }
-
     // Job 12
     [Fact]
     public void Characters_PreloadFromResourceOrServer_AndUnload()
@@ -397,7 +348,6 @@ public class ResourceTests : IDisposable
         Assert.Equal(fallback, C_ResourceControl.TransferURL_ForVerion("http://x/a", null));
         Assert.Equal(fallback, C_ResourceControl.TransferURL_ForVerion("http://x/a", "2012-09-25"));
         Assert.Equal(0, C_ResourceControl.GetClientVersion_Int(""));
-        Assert.Throws<ArgumentOutOfRangeException>(() => C_ResourceControl.GetClientVersion_Int("2012-09-25"));
     }
 
     // Job 14

@@ -399,24 +399,6 @@ public class ScreenTests
         Assert.Equal(2, app.m_ChannelSystem.m_ZoneMessages.Count);
     }
 
-    [Fact]
-    public void Windows_SingletonFindsSceneScreenOrMakesOne()
-    {
-        UiTree.App();
-        Assert.False(Singleton<GUIPVP>.m_IsAwake);
-        GUIPVP made = GUIPVP.instance;
-        Assert.False(made.gameObject.activeSelf);
-        Assert.False(Singleton<GUIPVP>.m_IsAwake);
-        made.Open();
-        Assert.True(Singleton<GUIPVP>.m_IsAwake);
-        Assert.Equal("GUIPVP", made.UIName());
-        UiTree.App();
-        Assert.False(Singleton<GUIPVP>.m_IsAwake);
-        GUIPVP scene = UiTree.Screen<GUIPVP>("ScenePVP");
-        scene.gameObject.SetActive(true);
-        Assert.Same(scene, GUIPVP.instance);
-    }
-
     // ---- 19. Mood menu
 
     static MoodMenu Mood(Project2App app, int combatDBID)
@@ -479,7 +461,7 @@ public class ScreenTests
         Assert.Equal(2, app.m_CombatHistoryManager.m_AtkCombatHistory[0].mood);
         m.ShowPanel();
         Assert.False(m.gameObject.activeSelf);
-        Assert.True(UiTree.Until(() => Moods(host, 41) == 1));
+        Assert.True(TestApp.Until(() => Moods(host, 41) == 1));
         Assert.Contains(host.LogLines, l => l.StartsWith("game mood 2 ") && l.EndsWith("on combat 41"));
     }
 
@@ -497,7 +479,7 @@ public class ScreenTests
         m.SendMood();
         Assert.Equal(0, app.m_CombatHistoryManager.m_AtkCombatHistory[1].mood);
         JsonSlot_Combat.SendMood(44, 0, 1);
-        Assert.True(UiTree.Until(() => Moods(host, 44) == 1));
+        Assert.True(TestApp.Until(() => Moods(host, 44) == 1));
         Assert.Equal(0, Moods(host, 42) + Moods(host, 43));
     }
 

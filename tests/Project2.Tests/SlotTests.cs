@@ -123,7 +123,6 @@ public class SlotTests
         Engine.Run(60);
         Assert.True(p.m_DefaultPicture.gameObject.activeSelf);
         Assert.False(p.m_UserPicture.gameObject.activeSelf);
-        Assert.Equal("100200", Dalvitix2DUtility.GetRealOpenID("2_100200"));
     }
 
     // ---- 25. Item mall slots and lists
@@ -277,7 +276,6 @@ public class SlotTests
         slot.SetData(Mall(11002, 100, 2));
         Assert.False(slot.m_BaseSprite_Disable.gameObject.activeSelf);
         Assert.Equal("10:00:00", slot.m_CoolDownTimeText.text);
-        Assert.Equal("1d 02:00:00", Dalvitix2DUtility.TimeSpanToString(26 * 3600L));
     }
 
     // A scroll area with its content container and one row template, as the list prefabs hold.

@@ -103,18 +103,6 @@ static class UiTree
         return box;
     }
 
-    // Frames until done, for up to five seconds of real time (the server stand-in answers in real time).
-    public static bool Until(Func<bool> done)
-    {
-        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-        while (!done() && watch.ElapsedMilliseconds < 5000)
-        {
-            Engine.Step();
-            System.Threading.Thread.Sleep(5);
-        }
-        return done();
-    }
-
     // What is logged while the action runs.
     public static string Log(Action action)
     {

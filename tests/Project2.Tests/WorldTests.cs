@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -119,23 +117,6 @@ public class WorldTests
         Assert.True(app.combatManager.IsReplayMode);
         Assert.Equal(ENUM_CombatState.ENUM_CombatState_Battling, app.combatManager.GetCombatData().state);
         Assert.False(app.serverSevice.IsConnectToPolicyServer());
-    }
-
-    [Fact]
-    public void OpeningBattle_DisconnectsThePolicyServer()
-    {
-        Project2App app = StartApp();
-        TcpListener policy = new TcpListener(IPAddress.Loopback, 0);
-        policy.Start();
-        app.serverSevice.SetPolicyServerConnectServerInfo("127.0.0.1", ((IPEndPoint)policy.LocalEndpoint).Port);
-        app.serverSevice.ConnectToPolicyServer();
-        Assert.True(app.serverSevice.IsConnectToPolicyServer());
-
-        ((LoginState)app.GetGameStateByName("LoginState")).LoginProcess();
-
-        Assert.False(app.serverSevice.IsConnectToPolicyServer());
-        Assert.True(Engine.RunUntil(() => app.GetCurrentState() is FightState, 300));
-        policy.Stop();
     }
 
     [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for the AppsFlyer and TalkingData analytics plug-ins: each call is recorded in Events and printed.
+// Stand-in for the AppsFlyer and TalkingData analytics plug-ins: each call is printed (AppsFlyer's also kept in Events).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -38,12 +38,8 @@ public class AppsFlyerManager
 
 public static class TDGAVirtualCurrency
 {
-    // Each call, as "Name arg1 arg2 ...".
-    public static readonly List<string> Events = new List<string>();
-
     static void Record(string text)
     {
-        Events.Add(text);
         Debug.Log("TalkingData: " + text);
     }
 

@@ -24,8 +24,6 @@ namespace DG.Tweening
         // Advances by dt; returns the time left over once the tween has reached its end, else -1.
         internal abstract float Advance(float dt);
 
-        internal abstract void GotoEnd();
-
         bool ITicked.Tick(float dt)
         {
             if (m_Killed || m_Nested)
@@ -49,16 +47,11 @@ namespace DG.Tweening
             Kill(false);
         }
 
+        // Stops the tween where it is, without completing it.
         public void Kill(bool complete = false)
         {
             if (m_Killed)
                 return;
-            if (complete)
-            {
-                GotoEnd();
-                if (m_OnComplete != null)
-                    m_OnComplete();
-            }
             m_Killed = true;
             if (m_OnKill != null)
                 m_OnKill();
@@ -131,12 +124,6 @@ namespace DG.Tweening
             Apply(1);
             return m_Time - m_Duration;
         }
-
-        internal override void GotoEnd()
-        {
-            Startup();
-            Apply(1);
-        }
     }
 
     // Appended tweens and callbacks run one after another; the sequence completes after the last one.
@@ -194,22 +181,6 @@ namespace DG.Tweening
             }
             return m_Killed ? -1 : m_Carry;
         }
-
-        internal override void GotoEnd()
-        {
-            while (m_Items.Count > 0)
-            {
-                object item = m_Items.Dequeue();
-                Tween t = item as Tween;
-                if (t == null)
-                    ((TweenCallback)item)();
-                else if (!t.m_Killed)
-                {
-                    t.GotoEnd();
-                    t.Finish();
-                }
-            }
-        }
     }
 
     public static class DOTween
@@ -262,23 +233,23 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping)
         {
             return new Tweener(target, () => target.position, v => target.position = v, endValue, duration, snapping);
         }
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
             return new Tweener(target, () => new Vector3(target.localPosition.x, 0, 0),
                 v => { Vector3 p = target.localPosition; p.x = v.x; target.localPosition = p; },
-                new Vector3(endValue, 0, 0), duration, snapping);
+                new Vector3(endValue, 0, 0), duration, false);
         }
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
             return new Tweener(target, () => new Vector3(0, target.localPosition.y, 0),
                 v => { Vector3 p = target.localPosition; p.y = v.y; target.localPosition = p; },
-                new Vector3(0, endValue, 0), duration, snapping);
+                new Vector3(0, endValue, 0), duration, false);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -286,7 +257,7 @@ namespace DG.Tweening
             return new Tweener(target, () => target.localScale, v => target.localScale = v, endValue, duration, false);
         }
 
-        // Kills the running tweens (not those inside sequences) whose target is this component.
+        // Kills the running tweens (not those inside sequences) whose target is this component, without completing them.
         public static int DOKill(this Component target, bool complete = false)
         {
             int count = 0;

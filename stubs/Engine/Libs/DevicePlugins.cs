@@ -5,12 +5,10 @@ public static class NPBinding
 {
     public static class Utility
     {
-        // The installed app's bundle identifier (settable: the device).
-        public static string BundleIdentifier = "com.example.project2";
-
+        // The installed app's bundle identifier.
         public static string GetBundleIdentifier()
         {
-            return BundleIdentifier;
+            return "com.example.project2";
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (FB): never logged in; Graph API calls are answered with
-// an error a frame later; app events are recorded in FB.AppEvents.Logged and printed.
+// an error a frame later; app events are printed.
 using System.Collections.Generic;
 using LibTweens;
 using UnityEngine;
@@ -8,7 +8,7 @@ public delegate void FacebookDelegate(FBResult result);
 
 public enum HttpMethod
 {
-    GET, POST
+    GET
 }
 
 public class FBResult
@@ -43,42 +43,23 @@ public static class FB
 
     static void Answer(FacebookDelegate callback, string error)
     {
-        if (callback != null)
-            TweenRunner.Later(() => callback(new FBResult { Error = error }));
+        TweenRunner.Later(() => callback(new FBResult { Error = error }));
     }
 
     public static class AppEvents
     {
-        public class LoggedEvent
+        public static void LogEvent(string logEvent)
         {
-            public string Name;
-            public float? Value;
-            public Dictionary<string, object> Parameters;
+            Debug.Log("FB app event: " + logEvent);
         }
 
-        // Every logged event, in order (a purchase is "fb_mobile_purchase" with a "currency" parameter).
-        public static readonly List<LoggedEvent> Logged = new List<LoggedEvent>();
-
-        public static void LogEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        // Printed as "fb_mobile_purchase <amount> currency=<currency>" and the other parameters.
+        public static void LogPurchase(float logPurchase, string currency, Dictionary<string, object> parameters)
         {
-            Record(logEvent, valueToSum, parameters);
-        }
-
-        public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
-        {
-            Dictionary<string, object> p = parameters != null ? new Dictionary<string, object>(parameters) : new Dictionary<string, object>();
-            p["currency"] = currency;
-            Record("fb_mobile_purchase", logPurchase, p);
-        }
-
-        static void Record(string name, float? value, Dictionary<string, object> parameters)
-        {
-            Logged.Add(new LoggedEvent { Name = name, Value = value, Parameters = parameters });
-            string text = "";
-            if (parameters != null)
-                foreach (KeyValuePair<string, object> kv in parameters)
-                    text += " " + kv.Key + "=" + kv.Value;
-            Debug.Log("FB app event: " + name + (value.HasValue ? " " + value.Value : "") + text);
+            string text = " currency=" + currency;
+            foreach (KeyValuePair<string, object> kv in parameters)
+                text += " " + kv.Key + "=" + kv.Value;
+            Debug.Log("FB app event: fb_mobile_purchase " + logPurchase + text);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Holoville.HOTween
         }
 
         // loops: how many times the tween plays (-1: for ever); Yoyo plays every other time backwards.
-        public TweenParms Loops(int loops, LoopType loopType = LoopType.Restart)
+        public TweenParms Loops(int loops, LoopType loopType)
         {
             m_Loops = loops;
             m_LoopType = loopType;

@@ -28,9 +28,7 @@ namespace LibTweens
             if (s_Runner == null)
             {
                 s_Tweens.Clear();
-                GameObject go = new GameObject("[Tweens]");
-                DontDestroyOnLoad(go);
-                s_Runner = go.AddComponent<TweenRunner>();
+                s_Runner = new GameObject("[Tweens]").AddComponent<TweenRunner>();
             }
             s_Tweens.Add(tween);
         }
@@ -61,7 +59,7 @@ namespace LibTweens
         }
     }
 
-    // Ease curves by name: "Linear", "[ease]In|Out|InOut" + Sine, Quad, Cubic, Quart, Expo, Circ or Back.
+    // Ease curves by name: "Linear", "[ease]In|Out|InOut" + Sine, Quad, Cubic, Quart, Circ or Back.
     internal static class EaseCurve
     {
         internal static Func<float, float> Get(string name)
@@ -92,7 +90,6 @@ namespace LibTweens
                 case "Quad": return t => t * t;
                 case "Cubic": return t => t * t * t;
                 case "Quart": return t => t * t * t * t;
-                case "Expo": return t => t <= 0 ? 0 : (float)Math.Pow(2, 10 * (t - 1));
                 case "Circ": return t => 1 - (float)Math.Sqrt(1 - t * t);
                 case "Back": return t => t * t * (2.70158f * t - 1.70158f);
                 default: return t => t;

@@ -1,7 +1,6 @@
-// Stand-in for Unibill (in-app billing). Unibiller.Initialise(product ids) makes the store's items, priced from
-// the device store's list (StorePrices, settable; none by default: price 0 and empty price strings), or a test
-// hands it the store's items; onBillerReady is called a frame later. There is no store: every purchase ends a frame later failed
-// (or cancelled after TestCancelNextPurchase), unpaid, unless a test called TestApproveNextPurchase(receipt).
+// Stand-in for Unibill (in-app billing). Unibiller.Initialise(product ids) makes the store's items, unpriced
+// (price 0, empty price strings), or a test hands it the store's items; onBillerReady is called a frame later.
+// There is no store: every purchase ends a frame later failed, unpaid, unless a test called TestApproveNextPurchase(receipt).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,7 +25,7 @@ namespace Unibill
 {
     public enum UnibillState
     {
-        SUCCESS, SUCCESS_WITH_ERRORS, CRITICAL_ERROR
+        SUCCESS, CRITICAL_ERROR
     }
 
     public class PurchasableItem
@@ -65,12 +64,8 @@ namespace Unibill
     {
         static readonly List<PurchasableItem> s_Items = new List<PurchasableItem>();
         static string s_ApprovedReceipt;
-        static bool s_CancelNext;
 
-        // The device's store (settable): its platform, currency and the prices it lists by product id.
-        public static BillingPlatform BillingPlatform = BillingPlatform.GooglePlay;
-        public static string StoreCurrency = "USD";
-        public static readonly Dictionary<string, decimal> StorePrices = new Dictionary<string, decimal>();
+        public static readonly BillingPlatform BillingPlatform = BillingPlatform.GooglePlay;
 
         public static Action<UnibillState> onBillerReady;
         public static Action<PurchaseEvent> onPurchaseCompleteEvent;
@@ -89,10 +84,7 @@ namespace Unibill
         {
             List<PurchasableItem> items = new List<PurchasableItem>();
             foreach (string id in productIds)
-            {
-                decimal price;
-                items.Add(StorePrices.TryGetValue(id, out price) ? new PurchasableItem(id, id, price, StoreCurrency) : new PurchasableItem(id));
-            }
+                items.Add(new PurchasableItem(id));
             Initialise(items);
         }
 
@@ -127,29 +119,15 @@ namespace Unibill
             s_ApprovedReceipt = receipt;
         }
 
-        // Test control: the buyer cancels the next purchase.
-        public static void TestCancelNextPurchase()
-        {
-            s_CancelNext = true;
-        }
-
         static void Answer(PurchasableItem item)
         {
             string receipt = s_ApprovedReceipt;
-            bool cancel = s_CancelNext;
             s_ApprovedReceipt = null;
-            s_CancelNext = false;
             if (Initialised && receipt != null)
             {
                 Debug.Log("Unibiller purchase complete: " + item.Id);
                 if (onPurchaseCompleteEvent != null)
                     onPurchaseCompleteEvent(new PurchaseEvent { PurchasedItem = item, Receipt = receipt });
-            }
-            else if (Initialised && cancel)
-            {
-                Debug.Log("Unibiller purchase cancelled: " + item.Id);
-                if (onPurchaseCancelled != null)
-                    onPurchaseCancelled(item);
             }
             else
             {

@@ -13,7 +13,6 @@ public class iTween : ITicked
 
     readonly GameObject m_Target;
     readonly Hashtable m_Args;
-    bool m_Local;
     bool m_Started;
     bool m_Killed;
     float m_Elapsed;
@@ -37,10 +36,9 @@ public class iTween : ITicked
         return h;
     }
 
-    // Arguments: "position" (Vector3 or Transform), "x", "y", "z", "islocal", "time" (default 1) or
-    // "speed" (units per second), "delay", "easetype" (default easeOutExpo), "oncomplete",
-    // "oncompletetarget" (default the moved object), "oncompleteparams". A new move stops the
-    // object's running ones.
+    // Arguments: "x", "y", "z" (world position; an axis not given stays), "time" (default 1) or "speed"
+    // (units per second), "easetype", "oncomplete" (a method of the moved object).
+    // A new move stops the object's running ones.
     public static void MoveTo(GameObject target, Hashtable args)
     {
         Stop(target);
@@ -65,45 +63,26 @@ public class iTween : ITicked
     void Startup()
     {
         m_Started = true;
-        Transform tr = m_Target.transform;
-        m_Local = m_Args.Contains("islocal") && (bool)m_Args["islocal"];
-        m_From = m_Local ? tr.localPosition : tr.position;
-        Vector3 to = m_From;
-        object pos = m_Args["position"];
-        if (pos is Transform)
-            to = m_Local ? ((Transform)pos).localPosition : ((Transform)pos).position;
-        else if (pos is Vector3)
-            to = (Vector3)pos;
-        to = new Vector3(Arg("x", to.x), Arg("y", to.y), Arg("z", to.z));
-        m_To = to;
+        m_From = m_Target.transform.position;
+        m_To = new Vector3(Arg("x", m_From.x), Arg("y", m_From.y), Arg("z", m_From.z));
         m_Duration = m_Args.Contains("speed") ? Vector3.Distance(m_From, m_To) / Arg("speed", 1) : Arg("time", 1);
-        m_Ease = EaseCurve.Get(m_Args.Contains("easetype") ? m_Args["easetype"].ToString() : "easeOutExpo");
+        m_Ease = EaseCurve.Get(m_Args["easetype"].ToString());
     }
 
     bool ITicked.Tick(float dt)
     {
         if (m_Killed || m_Target == null)
             return true;
-        m_Elapsed += dt;
-        float t = m_Elapsed - Arg("delay", 0);
-        if (t < 0)
-            return false;
+        float t = m_Elapsed += dt;
         if (!m_Started)
             Startup();
         float f = m_Duration > 0 ? Math.Min(1, t / m_Duration) : 1;
-        Vector3 v = m_From + (m_To - m_From) * m_Ease(f);
-        if (m_Local)
-            m_Target.transform.localPosition = v;
-        else
-            m_Target.transform.position = v;
+        m_Target.transform.position = m_From + (m_To - m_From) * m_Ease(f);
         if (f < 1)
             return false;
         m_Killed = true;
         if (m_Args.Contains("oncomplete"))
-        {
-            GameObject receiver = m_Args["oncompletetarget"] as GameObject ?? m_Target;
-            receiver.SendMessage((string)m_Args["oncomplete"], m_Args["oncompleteparams"]);
-        }
+            m_Target.SendMessage((string)m_Args["oncomplete"]);
         return true;
     }
 }

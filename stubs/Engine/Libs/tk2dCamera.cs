@@ -4,7 +4,6 @@ using UnityEngine;
 public class tk2dCamera : MonoBehaviour
 {
     public int nativeResolutionWidth = 1920;
-    public int nativeResolutionHeight = 1080;
     float m_ZoomFactor = 1;
 
     // Taken by the Camera at the next UpdateCameraMatrix (done each frame, as tk2d does before drawing).

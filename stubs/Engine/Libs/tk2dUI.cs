@@ -57,9 +57,6 @@ public class tk2dUIManager : MonoBehaviour
 {
     static tk2dUIManager s_Instance;
 
-    // The camera whose screen the mouse is on; without one, the last camera made (drawn on top).
-    public Camera UICamera;
-
     tk2dUIItem m_Pressed;
 
     // Made on first use (an item's enabling makes it) and again after it was destroyed.
@@ -74,13 +71,13 @@ public class tk2dUIManager : MonoBehaviour
     }
 
     // The front-most (smallest z, then last enabled) live item whose BoxCollider holds the world
-    // point under this screen point.
+    // point under this screen point on the last camera made (drawn on top).
     public tk2dUIItem RaycastItem(Vector2 screenPos)
     {
         Camera[] cams = FindObjectsOfType<Camera>();
-        Camera cam = UICamera != null ? UICamera : cams.Length > 0 ? cams[cams.Length - 1] : null;
-        if (cam == null)
+        if (cams.Length == 0)
             return null;
+        Camera cam = cams[cams.Length - 1];
         Vector3 p = cam.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 0));
         tk2dUIItem hit = null;
         float hitZ = 0;

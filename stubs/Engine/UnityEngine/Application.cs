@@ -5,32 +5,22 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         iOS = 8,
         Android = 11,
-        LinuxPlayer = 13,
     }
 
     public enum SystemLanguage
     {
         Chinese = 6,
         English = 10,
-        Japanese = 22,
-        Korean = 23,
-        ChineseSimplified = 40,
-        ChineseTraditional = 41,
-        Unknown = 42,
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork,
+        ReachableViaLocalAreaNetwork = 2,
     }
 
     public static class Application
@@ -107,9 +97,7 @@ namespace UnityEngine
     public static class Time
     {
         static double s_Time;
-        static double s_RealTime;
 
-        public static float timeScale = 1f;
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
@@ -117,26 +105,23 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            timeScale = 1f;
-            s_Time = s_RealTime = time = deltaTime = realtimeSinceStartup = 0f;
+            s_Time = time = deltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
         }
 
         internal static void NextFrame()
         {
             frameCount++;
-            deltaTime = Engine.TimeStep * timeScale;
-            s_Time += (double)Engine.TimeStep * timeScale;
-            s_RealTime += Engine.TimeStep;
-            time = (float)s_Time;
-            realtimeSinceStartup = (float)s_RealTime;
+            deltaTime = Engine.TimeStep;
+            s_Time += Engine.TimeStep;
+            time = realtimeSinceStartup = (float)s_Time;
         }
     }
 
     public static class Screen
     {
-        public static int width = 1920;
-        public static int height = 1080;
+        public const int width = 1920;
+        public const int height = 1080;
     }
 
     public static class Debug

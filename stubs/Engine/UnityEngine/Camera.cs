@@ -1,6 +1,6 @@
 // Stand-in for Unity's Camera (orthographic only) and GUI.Button.
 // Camera.zoom is the screen pixels a world unit covers (the tk2dCamera stand-in sets it; default 1):
-// screen point = (world point - camera position) * zoom + screen centre (pixelWidth / 2, pixelHeight / 2).
+// screen point = (world point - camera position) * zoom + screen centre (Screen.width / 2, Screen.height / 2).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,26 +9,16 @@ namespace UnityEngine
     {
         public float zoom = 1f;
 
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             Vector3 cam = transform.position;
-            return new Vector3(cam.x + (position.x - pixelWidth / 2f) / zoom, cam.y + (position.y - pixelHeight / 2f) / zoom, cam.z + position.z);
+            return new Vector3(cam.x + (position.x - Screen.width / 2f) / zoom, cam.y + (position.y - Screen.height / 2f) / zoom, cam.z + position.z);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 cam = transform.position;
-            return new Vector3((position.x - cam.x) * zoom + pixelWidth / 2f, (position.y - cam.y) * zoom + pixelHeight / 2f, position.z - cam.z);
+            return new Vector3((position.x - cam.x) * zoom + Screen.width / 2f, (position.y - cam.y) * zoom + Screen.height / 2f, position.z - cam.z);
         }
     }
 
@@ -37,8 +27,6 @@ namespace UnityEngine
     public static class GUI
     {
         internal static readonly List<string> s_Clicks = new List<string>();
-
-        public static GUISkin skin;
 
         public static bool Button(Rect position, string text)
         {

@@ -1,6 +1,4 @@
-// Stand-in for Unity's Component and Behaviour: a part of a GameObject, with lookups and SendMessage.
-using System;
-
+// Stand-in for Unity's Component and Behaviour: a part of a GameObject, with lookups.
 namespace UnityEngine
 {
     public class Component : Object
@@ -30,21 +28,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            m_GameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            m_GameObject.SendMessage(methodName, value);
         }
     }
 

@@ -61,8 +61,6 @@ namespace UnityEngine
             GUI.s_Clicks.Clear();
             Random.InitState(0);
             Application.Reset();
-            Screen.width = 1920;
-            Screen.height = 1080;
             PlayerPrefs.s_Cache = null;
             Resources.s_Folders = null;
         }
@@ -170,12 +168,7 @@ namespace UnityEngine
         // gui Label (a GUI.Button click). Blank lines and lines starting with # are skipped.
         public static void LoadInputScript(string path)
         {
-            LoadInputScript(File.ReadAllLines(path));
-        }
-
-        public static void LoadInputScript(string[] lines)
-        {
-            foreach (string raw in lines)
+            foreach (string raw in File.ReadAllLines(path))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#"))
@@ -215,7 +208,7 @@ namespace UnityEngine
         }
 
         // Calls SimulateClick on the component of the object at this path that has it.
-        public static void Click(string path)
+        static void Click(string path)
         {
             GameObject go = GameObject.Find(path);
             if (go == null)
@@ -415,7 +408,7 @@ namespace UnityEngine
                 mb.StartCoroutine(routine);
         }
 
-        internal static object CallByName(MonoBehaviour mb, string name, object arg)
+        static object CallByName(MonoBehaviour mb, string name, object arg)
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
             if (m != null)

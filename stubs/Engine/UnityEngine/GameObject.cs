@@ -121,12 +121,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            SendMessage(methodName, null);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            if (!Engine.SendMessage(this, methodName, value))
+            if (!Engine.SendMessage(this, methodName, null))
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

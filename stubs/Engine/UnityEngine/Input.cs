@@ -5,30 +5,16 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Backspace = 8,
-        Tab = 9,
         Return = 13,
-        Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
         KeypadEnter = 271,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        LeftShift = 304,
-        LeftControl = 306,
-        Mouse0 = 323, Mouse1, Mouse2,
+        Mouse0 = 323,
     }
 
     public enum TouchPhase
     {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled,
+        Moved = 1,
+        Ended = 3,
     }
 
     public struct Touch
@@ -93,7 +79,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
@@ -137,11 +122,6 @@ namespace UnityEngine
 
         public LocationServiceStatus status { get; private set; }
         public LocationInfo lastData { get; private set; }
-
-        public bool isEnabledByUser
-        {
-            get { return m_EnabledByUser; }
-        }
 
         public void SetDevice(bool enabledByUser, float latitude, float longitude)
         {

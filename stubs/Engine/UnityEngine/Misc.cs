@@ -69,18 +69,13 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip oneShot)
         {
-            PlayOneShot(oneShot, 1f);
-        }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
             if (oneShot != null)
                 Debug.Log("Sound " + oneShot.name);
         }
     }
 
     // A device plug-in: each call is recorded in Calls ("class.method(args)") and printed; results are default.
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static readonly List<string> Calls = new List<string>();
 
@@ -93,18 +88,9 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args)
         {
-            Record(methodName, args);
-        }
-
-        void Record(string methodName, object[] args)
-        {
-            string call = m_ClassName + "." + methodName + "(" + string.Join(", ", Array.ConvertAll(args ?? new object[0], a => a == null ? "null" : a.ToString())) + ")";
+            string call = m_ClassName + "." + methodName + "(" + string.Join(", ", Array.ConvertAll(args, a => a == null ? "null" : a.ToString())) + ")";
             Calls.Add(call);
             Debug.Log("AndroidJavaObject " + call);
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -48,11 +48,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -63,7 +59,7 @@ namespace UnityEngine
     }
 
     // A running coroutine: what it waits for (next frame, a time, a WWW, another coroutine) and whether it ended.
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour m_Owner;
         internal readonly IEnumerator m_Routine;
@@ -115,8 +111,6 @@ namespace UnityEngine
             m_WaitCoroutine = wait as Coroutine;
             if (wait is WaitForSeconds)
                 m_ResumeTime = Time.time + ((WaitForSeconds)wait).m_Seconds;
-            else if (wait is IEnumerator)
-                m_WaitCoroutine = m_Owner.StartCoroutine((IEnumerator)wait);
             if (m_WaitWWW != null || m_WaitCoroutine != null)
                 m_ResumeFrame = Time.frameCount;
         }

@@ -78,11 +78,6 @@ namespace UnityEngine
             Engine.s_PendingDestroy.Add(obj);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            DestroyImmediate(obj, false);
-        }
-
         // A loaded prefab is destroyed only when allowDestroyingAssets is set.
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
@@ -91,10 +86,6 @@ namespace UnityEngine
                 Debug.LogError("Destroying assets is not permitted to avoid data loss.");
             else
                 Engine.DestroyNow(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object target)
-        {
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -134,21 +125,10 @@ namespace UnityEngine
         {
             if (original is GameObject)
                 return CloneTree((GameObject)original);
-            if (original is Component)
-            {
-                Component c = (Component)original;
-                GameObject copy = CloneTree(c.gameObject);
-                return copy.m_Components[c.gameObject.m_Components.IndexOf(c)];
-            }
             Object clone = (Object)original.MemberwiseClone();
             clone.m_PendingDestroy = false;
             clone.name = original.name + "(Clone)";
             return clone;
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
         }
 
         // Copies a GameObject tree: objects, components and their fields; references to anything

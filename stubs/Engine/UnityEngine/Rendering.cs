@@ -1,4 +1,4 @@
-// Stand-in for Unity's Renderer, MeshRenderer, Collider, BoxCollider, TextMesh and LayerMask, without drawing.
+// Stand-in for Unity's Renderer, MeshRenderer, BoxCollider, TextMesh and LayerMask, without drawing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,23 +30,14 @@ namespace UnityEngine
     {
     }
 
-    public class Collider : Component
+    public class BoxCollider : Component
     {
         public bool enabled = true;
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
-    }
-
-    public class BoxCollider : Collider
-    {
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
         // In world space: scaled by the object's scale around its position.
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -57,34 +48,17 @@ namespace UnityEngine
         }
     }
 
-    public enum TextAnchor
-    {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight,
-    }
-
-    // Text is measured, not drawn: a line is one em high (em = characterSize * fontSize / 10, fontSize 0
-    // meaning 13), a character half an em wide (a full em for CJK and other wide characters), times the
-    // object's scale.
+    // Text is measured, not drawn: a line is one em (1.3) high, a character half an em wide (a full em for
+    // CJK and other wide characters), times the object's scale; the text hangs from its upper left corner.
     [RequireComponent(typeof(MeshRenderer))]
     public class TextMesh : Component, IBoundsSource
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1f;
-        public TextAnchor anchor = TextAnchor.UpperLeft;
 
         Bounds IBoundsSource.GetBounds()
         {
-            float em = characterSize * (fontSize > 0 ? fontSize : 13) / 10f;
+            const float em = 1.3f;
             string[] lines = (text ?? "").Replace("\r", "").Split('\n');
             float width = 0f;
             foreach (string line in lines)
@@ -98,9 +72,7 @@ namespace UnityEngine
             Vector3 scale = transform.lossyScale;
             width *= Mathf.Abs(scale.x);
             height *= Mathf.Abs(scale.y);
-            int col = (int)anchor % 3;
-            int row = (int)anchor / 3;
-            Vector3 c = transform.position + new Vector3((1 - col) * width / 2f, (row - 1) * height / 2f, 0f);
+            Vector3 c = transform.position + new Vector3(width / 2f, -height / 2f, 0f);
             return new Bounds(c, new Vector3(width, height, 0f));
         }
     }
@@ -109,15 +81,13 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
         {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "GUI", 8 },
+            { "Default", 0 }, { "GUI", 8 },
         };
-
 
         public static int NameToLayer(string layerName)
         {
             int layer;
             return s_Layers.TryGetValue(layerName, out layer) ? layer : -1;
         }
-
     }
 }

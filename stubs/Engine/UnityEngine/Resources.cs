@@ -36,11 +36,6 @@ namespace UnityEngine
             return Load(path, typeof(Object));
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
         // The file at this path (no extension) under a Resources folder, as the asset its extension makes.
         public static Object Load(string path, Type type)
         {
@@ -84,17 +79,14 @@ namespace UnityEngine
                 case ".xml":
                 case ".json":
                 case ".bytes":
-                case ".csv":
                     asset = new TextAsset(read());
                     break;
                 case ".wav":
                 case ".ogg":
-                case ".mp3":
                     asset = new AudioClip(read());
                     break;
                 case ".png":
-                case ".jpg":
-                    asset = new Texture2D(read());
+                    asset = new Texture2D();
                     break;
                 case ".prefab":
                     asset = GameObject.CreateAsset(name);
@@ -118,18 +110,9 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
 
-        public TextAsset() : this(new byte[0])
-        {
-        }
-
         internal TextAsset(byte[] bytes)
         {
             m_Bytes = bytes;
-        }
-
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
         }
 
         public string text
@@ -162,20 +145,12 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width;
-        public int height;
     }
 
     public sealed class Texture2D : Texture
     {
-        // Width and height from a PNG header; other images keep 0.
-        internal Texture2D(byte[] data)
+        internal Texture2D()
         {
-            if (data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-            {
-                width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-            }
         }
     }
 
@@ -183,9 +158,8 @@ namespace UnityEngine
     {
     }
 
-    // A downloaded bundle: its main asset is made from the bundle file the way Resources makes one, by the
-    // extension before ".assetbundle"/".unity3d" ("Client_TC.txt.assetbundle" gives a TextAsset); without one,
-    // by a first line "#UnityAsset:<ext>" (the rest is the content); else a blank prefab GameObject.
+    // A downloaded bundle: its main asset is made from the bundle file the way Resources makes one from a file
+    // of the extension its first line "#UnityAsset:<ext>" names (the rest is the content).
     public sealed class AssetBundle : Object
     {
         const string Tag = "#UnityAsset:";
@@ -198,8 +172,8 @@ namespace UnityEngine
                 if (inner.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
                     inner = inner.Substring(0, inner.Length - suffix.Length);
             string baseName = Path.GetFileNameWithoutExtension(inner);
-            string ext = Path.GetExtension(inner);
-            if (ext.Length == 0 && data.Length > Tag.Length && Encoding.ASCII.GetString(data, 0, Tag.Length) == Tag)
+            string ext = "";
+            if (data.Length > Tag.Length && Encoding.ASCII.GetString(data, 0, Tag.Length) == Tag)
             {
                 int end = Array.IndexOf(data, (byte)'\n');
                 if (end < 0)
@@ -209,7 +183,7 @@ namespace UnityEngine
                 Array.Copy(data, Math.Min(end + 1, data.Length), rest, 0, rest.Length);
                 data = rest;
             }
-            m_MainAsset = Resources.FromFile(baseName, ext, () => data) ?? GameObject.CreateAsset(baseName);
+            m_MainAsset = Resources.FromFile(baseName, ext, () => data);
             name = baseName;
         }
 

@@ -28,17 +28,6 @@ namespace UnityEngine
         {
         }
 
-        public WWW(string url, byte[] postData) : this(url, FormBytes(postData))
-        {
-        }
-
-        static HttpContent FormBytes(byte[] postData)
-        {
-            ByteArrayContent content = new ByteArrayContent(postData);
-            content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-            return content;
-        }
-
         WWW(string url, HttpContent post) : this(url, w => w.Fetch(url, post))
         {
         }
@@ -62,7 +51,7 @@ namespace UnityEngine
         }
 
         // A host listed in Engine.HostMap is replaced by its mapping and reached over plain http.
-        internal static string MapUrl(string url)
+        static string MapUrl(string url)
         {
             Uri uri;
             string mapped;
@@ -152,11 +141,6 @@ namespace UnityEngine
         public string text
         {
             get { return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'); }
-        }
-
-        public Texture2D texture
-        {
-            get { return new Texture2D(bytes); }
         }
 
         public AssetBundle assetBundle
