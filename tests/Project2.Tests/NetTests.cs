@@ -433,7 +433,7 @@ public class NetTests
     }
 
     [Fact]
-    public void Purchase_RejectionsShowTheirMessageBox()
+    public void Purchase_RejectionsShowTheirMessageBoxAndOpenNoOrder()
     {
         Project2App app;
         Store(out app);
@@ -445,9 +445,10 @@ public class NetTests
             Assert.False(app.itemmallSystem.CheckIfMakingOrder());
             Box().OnClickOK(null);
         }
-        // An item with no store id is refused by the store step, after DoPayment recorded its order.
+        // An item with no store id is refused by the store step.
         app.itemmallSystem.DoPayment(ENUM_PaymentType.Normal, 1001);
         Assert.True(ShowsBox(message, caption));
+        Assert.False(app.itemmallSystem.CheckIfMakingOrder());
         Assert.False(WaitPanelShown());
     }
 
