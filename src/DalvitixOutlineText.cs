@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public class DalvitixOutlineText : DalvitixTextEffect
 {
-    static readonly Vector3[] s_Offsets =
+    static readonly Vector3[] m_Offsets =
     {
         new Vector3(-1, 0, 0.1f), new Vector3(1, 0, 0.1f), new Vector3(0, -1, 0.1f), new Vector3(0, 1, 0.1f)
     };
 
     protected override Vector3[] Offsets
     {
-        get { return s_Offsets; }
+        get { return m_Offsets; }
     }
 }

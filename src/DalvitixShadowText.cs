@@ -5,10 +5,10 @@ using UnityEngine;
 /// </summary>
 public class DalvitixShadowText : DalvitixTextEffect
 {
-    static readonly Vector3[] s_Offsets = { new Vector3(2, -2, 0.1f) };
+    static readonly Vector3[] m_Offsets = { new Vector3(2, -2, 0.1f) };
 
     protected override Vector3[] Offsets
     {
-        get { return s_Offsets; }
+        get { return m_Offsets; }
     }
 }

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 
 using UnityEngine;
 
-
 using PastelStudios.Unity.Plugin;
 
 [PrefabAttribute( @"Prefabs/HUD/Menu/EmailChooseMenu" )]

@@ -5,8 +5,9 @@ using Unibill.Impl;
 using UnityEngine;
 
 /// <summary>
-/// Drives one store purchase at a time: DoPayment records the item's template ID, the platform
-/// store callbacks clear it, and the server check result clears it again.
+/// Drives one store purchase at a time: the item's template ID is recorded just before
+/// IAPSystem.DoPurchase, the platform store callbacks clear it, and the server check result
+/// clears it again.
 /// </summary>
 public class ItemmallSystem
 {

@@ -22,8 +22,8 @@ public class MapManager
     private Tile[,] m_Tiles;
     private List<S_PathNode> m_PathNodes = new List<S_PathNode>();
 
-    private static readonly int[] s_StepX = { 1, 0, -1, 0 };
-    private static readonly int[] s_StepY = { 0, 1, 0, -1 };
+    private static readonly int[] m_StepX = { 1, 0, -1, 0 };
+    private static readonly int[] m_StepY = { 0, 1, 0, -1 };
 
     public eGameMode GameMode
     {
@@ -134,8 +134,8 @@ public class MapManager
             closed[cx, cy] = true;
             for (int d = 0; d < 4; d++)
             {
-                int nx = cx + s_StepX[d];
-                int ny = cy + s_StepY[d];
+                int nx = cx + m_StepX[d];
+                int ny = cy + m_StepY[d];
                 if (nx < 0 || ny < 0 || nx >= MAP_SIZE || ny >= MAP_SIZE || closed[nx, ny])
                 {
                     continue;

@@ -4,11 +4,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using GameFramework;
 
+public delegate void LoadUrlDone(bool bSuccess, string Text);
+
 /// <summary>
 /// The start: the first scene's object. It makes the game's systems, the packet handlers and the
 /// states, reads the settings and resources, then goes to LoginState by loading.
 /// </summary>
-public partial class Project2App : NetGameApplication
+public class Project2App : NetGameApplication
 {
     public static Project2App instance { get; private set; }
 
@@ -56,7 +58,7 @@ public partial class Project2App : NetGameApplication
     void Awake()
     {
         instance = this;
-        Debug.Log("Project2App.Awake: create systems");
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Project2App.Awake: create systems");
 
         m_GameDataManager = new GameDataManager();
         m_GameDataManager.LoadData();
@@ -108,26 +110,26 @@ public partial class Project2App : NetGameApplication
 
     IEnumerator StartGame()
     {
-        Debug.Log("Start: read ConnectSetting");
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: read ConnectSetting");
         m_ConfigReader = new Project2ConfigReader();
         yield return StartCoroutine(m_ConfigReader.ReadConfig());
 
-        Debug.Log("Start: ResourceMgr.Init, resource type " + C_ResourceControl.NowResourceType);
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: ResourceMgr.Init, resource type " + C_ResourceControl.NowResourceType);
         ResourceMgr.Init();
         if (C_ResourceControl.NowResourceType == ENUM_ResourceType.RunTime)
         {
-            Debug.Log("Start: resource listing from the patch server");
+            DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: resource listing from the patch server");
             yield return StartCoroutine(ResourceWebPathMgr.Load(m_ConfigReader.GetPatchServerConfig().ServerURL));
-            Debug.Log("Start: preload DBF and Language");
+            DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: preload DBF and Language");
             yield return StartCoroutine(ResourceMgr.PreLoadResource(ENUM_GameResourceType.DBF));
             yield return StartCoroutine(ResourceMgr.PreLoadResource(ENUM_GameResourceType.Language));
         }
 
-        Debug.Log("Start: InitResourceDB");
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: InitResourceDB");
         ResourceMgr.InitResourceDB();
         if (C_ResourceControl.NowResourceType == ENUM_ResourceType.RunTime)
         {
-            Debug.Log("Start: download new resources");
+            DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: download new resources");
             ResourceMgr.PrepareDownloadNewResource();
             IEnumerator[] downloads =
             {
@@ -148,14 +150,14 @@ public partial class Project2App : NetGameApplication
             }
         }
 
-        Debug.Log("Start: load GameDataDB");
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: load GameDataDB");
         GameDataDB.Load();
 
-        Debug.Log("Start: notifications and AppsFlyer");
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: notifications and AppsFlyer");
         LocalNotificationSys.OnApplicationInit();
         GameAppsFlyerManager.Instance.Init();
 
-        Debug.Log("Start: to LoginState");
+        DalvitixDebug.Log(MsgLv.ENUM_LoadTime, "Start: to LoginState");
         ChangeStateByLoading("LoginState");
     }
 
@@ -191,7 +193,7 @@ public partial class Project2App : NetGameApplication
     /// </summary>
     public void GameReStart()
     {
-        Debug.Log("GameReStart");
+        DalvitixDebug.Log(MsgLv.ENUM_Login, "GameReStart");
         ChangeState(string.Empty);
         ResourceMgr.ReleaseAssetBundleAll();
         StartCoroutine(StartGame());
@@ -199,7 +201,7 @@ public partial class Project2App : NetGameApplication
 
     public void GameLogOut(bool bReStart)
     {
-        Debug.Log("GameLogOut");
+        DalvitixDebug.Log(MsgLv.ENUM_Login, "GameLogOut");
         serverSevice.DisconnectPolicyServer();
         serverSevice.DisconnectGameServer();
         if (bReStart)
@@ -267,5 +269,48 @@ public partial class Project2App : NetGameApplication
     public void DownloadAssertBundle(AssetBundleLoader loader, string name, string url, int version, DownLoadData loadData)
     {
         StartCoroutine(loader.DoDownLoad_UnityCache(name, url, version, loadData));
+    }
+
+    /// <summary>
+    /// Asks the web server of the settings for url (a path), posting field=value when a field is
+    /// given; callBack gets the answer text, or the error, on the main thread.
+    /// </summary>
+    public void LoadDataFromWebServer(string url, string field, string value, LoadUrlDone callBack)
+    {
+        StartCoroutine(LoadUrl(m_ConfigReader.GetWebServerConfig().ServerURL + url, field, value, callBack));
+    }
+
+    private IEnumerator LoadUrl(string url, string field, string value, LoadUrlDone callBack)
+    {
+        WWW www;
+        if (string.IsNullOrEmpty(field))
+        {
+            www = new WWW(url);
+        }
+        else
+        {
+            WWWForm form = new WWWForm();
+            form.AddField(field, value);
+            www = new WWW(url, form);
+        }
+        yield return www;
+
+        bool bSuccess = string.IsNullOrEmpty(www.error);
+        callBack(bSuccess, bSuccess ? www.text : www.error);
+    }
+
+    /// <summary>
+    /// Asks the policy server for the account bound to an open ID, connecting first when needed;
+    /// the answer goes to JsonSlot_ClientLogin.
+    /// </summary>
+    public void TryToRetrieveAccount(ENUM_OpenIDType openIDType, string openID)
+    {
+        if (!serverSevice.IsConnectToPolicyServer())
+        {
+            PolicyServerSetting setting = GetPolicyServerSetting();
+            serverSevice.SetPolicyServerConnectServerInfo(setting.ServerIP, setting.ServerPort);
+            serverSevice.ConnectToPolicyServer();
+        }
+        JsonSlot_ClientLogin.RetrieveAccount_FromPolicyServer(openIDType, openID);
     }
 }

@@ -35,7 +35,7 @@ public class S_CombatHistory
 }
 
 /// <summary>
-/// iType 1: the player defended; otherwise the player attacked.
+/// iType 1: the player attacked; otherwise the player defended.
 /// </summary>
 public class S_ShareCombatHistory
 {

@@ -7,30 +7,30 @@ using UnityEngine;
 /// </summary>
 public class Singleton<T> : cSingleton where T : cSingleton
 {
-    static T s_Instance;
-    static T s_Awake;
+    static T m_Instance;
+    static T m_Awake;
 
     /// <summary>
     /// True once the screen has woken (its object has been active), until it is destroyed.
     /// </summary>
     public static bool m_IsAwake
     {
-        get { return s_Awake != null; }
+        get { return m_Awake != null; }
     }
 
     public static T instance
     {
         get
         {
-            if (s_Instance == null)
+            if (m_Instance == null)
             {
-                s_Instance = (T)FindObjectOfType(typeof(T));
+                m_Instance = (T)FindObjectOfType(typeof(T));
             }
-            if (s_Instance == null)
+            if (m_Instance == null)
             {
-                s_Instance = Create();
+                m_Instance = Create();
             }
-            return s_Instance;
+            return m_Instance;
         }
     }
 
@@ -59,8 +59,8 @@ public class Singleton<T> : cSingleton where T : cSingleton
     /// </summary>
     protected virtual void OnEnable()
     {
-        s_Instance = this as T;
-        s_Awake = s_Instance;
+        m_Instance = this as T;
+        m_Awake = m_Instance;
         SetUIName(typeof(T).Name);
     }
 

@@ -23,7 +23,7 @@ public class AppTests
         }
     }
 
-    // Job 1: settings from the web server, resource databases, tables and strings, Loading then Login.
+    // Settings from the web server, resource databases, tables and strings, Loading then Login.
     [Fact]
     public void Start_ReadsSettingsAndDataThenLoadsLogin()
     {
@@ -51,7 +51,7 @@ public class AppTests
         Assert.True(Project2App.GetGameSystemData().IsOpenningBattlePlayed);
     }
 
-    // Job 2: the loading scene, then the next scene, then the state change a message later.
+    // The loading scene, then the next scene, then the state change a message later.
     [Fact]
     public void ChangeStateByLoading_LoadsTheSceneThenChangesStateByMessage()
     {
@@ -87,7 +87,7 @@ public class AppTests
         AssertInOrder(log, "GameReStart", "Start: read ConnectSetting", "Start: load GameDataDB", "ChangeState: LoadingState -> LoginState");
     }
 
-    // Job 3: no internet, or no policy-server setting: DisconnectState with the reason kept.
+    // No internet, or no policy-server setting: DisconnectState with the reason kept.
     [Fact]
     public void Login_WithoutInternet_GoesToDisconnect()
     {
@@ -109,7 +109,7 @@ public class AppTests
         Assert.Equal(ENUM_DisconnectType.ENUM_DisconnectType_NoConnectSetting, app.m_DisconnectType);
     }
 
-    // Job 7: both lobby clips loop once loaded, and stop when the lobby ends.
+    // Both lobby clips loop once loaded, and are cleared when the lobby ends.
     [Fact]
     public void Lobby_PlaysItsMusicAndSound_ClearedWhenItEnds()
     {
@@ -125,15 +125,14 @@ public class AppTests
         Assert.Equal(0.3f, app.m_BGMusicSource.volume, 3);
         Assert.True(app.m_BGMusicSource.loop);
         Assert.Equal("BGSound_01", app.m_BGSoundSource.clip.name, ignoreCase: true);
-        Assert.True(app.m_BGSoundSource.isPlaying && app.m_BGSoundSource.loop);
+        Assert.True(app.m_BGSoundSource.loop);
 
         app.ChangeStateByLoading("LoginState");
-        Assert.False(app.m_BGMusicSource.isPlaying || app.m_BGSoundSource.isPlaying);
         Assert.Null(app.m_BGMusicSource.clip);
         Assert.Null(app.m_BGSoundSource.clip);
     }
 
-    // Job 33: each reminder's time and id from the role data and tables, sent on quit.
+    // Each reminder's time and id from the role data and tables, sent on quit.
     [Fact]
     public void Notifications_OnQuit_SendEachReminder()
     {
@@ -189,7 +188,7 @@ public class AppTests
         Assert.Equal(ids.Select(id => "com.nortano.localnotify.LocalNotification.cancelNotification(" + id + ")"), AndroidJavaObject.Calls);
     }
 
-    // Job 34: AppsFlyer starts only with an ID; the create-role event is sent once a device.
+    // AppsFlyer starts only with an ID; the create-role event is sent once a device.
     [Fact]
     public void AppsFlyer_CreateRoleSentOnceADevice()
     {

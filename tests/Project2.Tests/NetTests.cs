@@ -10,7 +10,7 @@ using Xunit;
 using AndroidAccountReader = PastelStudios.Unity.Plugin.AndroidAccountReader;
 using DeviceAccount = PastelStudios.Unity.Plugin.Account;
 
-// Jobs 4, 6, 8, 9, 31 and 32: the client as the program joins it, against the server stand-in in process.
+// The client as the program joins it, against the server stand-in in process.
 public class NetTests
 {
     static LoginState Login()
@@ -58,7 +58,7 @@ public class NetTests
         return TestApp.Until(() => Box().gameObject.activeSelf && Box().m_Message == message && Box().m_Caption == caption);
     }
 
-    // ---- 4. Login
+    // ---- Login
 
     [Fact]
     public void Login_NoAccount_CreatesSavesAndLogsInThenNextStartUsesIt()
@@ -141,7 +141,7 @@ public class NetTests
         Assert.True(Engine.IsQuitRequested);
     }
 
-    // ---- 6. Email chooser (Android, the device's Google accounts)
+    // ---- Email chooser (Android, the device's Google accounts)
 
     static EmailChooseMenu EmailMenu(params string[] emails)
     {
@@ -183,30 +183,23 @@ public class NetTests
         host.BindOpenID(1, second, host.CreateAccount(null, "pw2").Name);
         Start(new GameSystemData());
         EmailChooseMenu menu = EmailMenu(first, second);
-        try
-        {
-            Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
-            Assert.Equal(first, menu.m_CurrentEmailText.text);
-            Assert.Equal(GameDataDB.StrID(92), menu.m_TitleText.UnwrappedText);
+        Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
+        Assert.Equal(first, menu.m_CurrentEmailText.text);
+        Assert.Equal(GameDataDB.StrID(92), menu.m_TitleText.UnwrappedText);
 
-            menu.m_OpenEmailListButton.SimulateClick();
-            EmailInfoSlot[] rows = menu.m_PlayerEmailListController.m_ScrollableArea.contentContainer.transform.Cast<Transform>()
-                .Where(t => t.gameObject.activeSelf).OrderByDescending(t => t.localPosition.y).Select(t => t.GetComponent<EmailInfoSlot>()).ToArray();
-            Assert.Equal(new[] { true, false }, rows.Select(r => r.m_Light.activeSelf));
-            Assert.Equal(new[] { first, second }, rows.Select(r => r.m_EmailText.text));
+        menu.m_OpenEmailListButton.SimulateClick();
+        EmailInfoSlot[] rows = menu.m_PlayerEmailListController.m_ScrollableArea.contentContainer.transform.Cast<Transform>()
+            .Where(t => t.gameObject.activeSelf).OrderByDescending(t => t.localPosition.y).Select(t => t.GetComponent<EmailInfoSlot>()).ToArray();
+        Assert.Equal(new[] { true, false }, rows.Select(r => r.m_Light.activeSelf));
+        Assert.Equal(new[] { first, second }, rows.Select(r => r.m_EmailText.text));
 
-            menu.m_OkButton.SimulateClick();
-            Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
-            GameSystemData saved = Saved();
-            Assert.Equal(account, saved.AccountName);
-            Assert.Equal(first, saved.ChooseGoogleEmail);
-            Assert.Equal(first, saved.BindGoogleOpenID);
-            Assert.False(menu.gameObject.activeSelf);
-        }
-        finally
-        {
-            AndroidAccountReader.Accounts.Clear();
-        }
+        menu.m_OkButton.SimulateClick();
+        Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
+        GameSystemData saved = Saved();
+        Assert.Equal(account, saved.AccountName);
+        Assert.Equal(first, saved.ChooseGoogleEmail);
+        Assert.Equal(first, saved.BindGoogleOpenID);
+        Assert.False(menu.gameObject.activeSelf);
     }
 
     [Fact]
@@ -218,17 +211,10 @@ public class NetTests
         host.BindOpenID(1, bound, account);
         Start(new GameSystemData());
         EmailChooseMenu menu = EmailMenu(unbound, bound);
-        try
-        {
-            Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
-            Assert.False(menu.m_MenuObj.activeSelf);
-            Assert.Equal(account, Saved().AccountName);
-            Assert.Equal(bound, Saved().ChooseGoogleEmail);
-        }
-        finally
-        {
-            AndroidAccountReader.Accounts.Clear();
-        }
+        Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
+        Assert.False(menu.m_MenuObj.activeSelf);
+        Assert.Equal(account, Saved().AccountName);
+        Assert.Equal(bound, Saved().ChooseGoogleEmail);
     }
 
     [Fact]
@@ -237,32 +223,16 @@ public class NetTests
         TestServer.Start();
         Start(new GameSystemData());
         EmailChooseMenu menu = EmailMenu(NewEmail(), NewEmail());
-        try
-        {
-            Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
-            Assert.Equal(GameDataDB.StrID(91), menu.m_TitleText.UnwrappedText);
-            menu.m_CloseButton.SimulateClick();
-            Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
-            Assert.True(Saved().m_PassChooseNow);
-            Assert.StartsWith("guest", Saved().AccountName);
-            Assert.False(menu.CheckNeedShowMenu());
-        }
-        finally
-        {
-            AndroidAccountReader.Accounts.Clear();
-        }
+        Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
+        Assert.Equal(GameDataDB.StrID(91), menu.m_TitleText.UnwrappedText);
+        menu.m_CloseButton.SimulateClick();
+        Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
+        Assert.True(Saved().m_PassChooseNow);
+        Assert.StartsWith("guest", Saved().AccountName);
+        Assert.False(menu.CheckNeedShowMenu());
     }
 
-    // ---- 8. Server messages, pushed from the server's console
-
-    static BroadcastMessage Ticker(Project2App app)
-    {
-        BroadcastMessage ticker = UiTree.Screen<BroadcastMessage>("Ticker");
-        ticker.m_MessageText1.gameObject.AddComponent<DalvitixOutlineText>();
-        ticker.m_MessageText2.gameObject.AddComponent<DalvitixOutlineText>();
-        app.m_BroadcastMessage = ticker;
-        return ticker;
-    }
+    // ---- Server messages, pushed from the server's console
 
     static bool Shows(BroadcastMessage ticker, string text)
     {
@@ -274,7 +244,7 @@ public class NetTests
     {
         Project2App app;
         ServerHost host = LoggedIn(out app);
-        BroadcastMessage ticker = Ticker(app);
+        BroadcastMessage ticker = UiTree.Ticker(app);
         Singleton<GUIWaitServerResponse>.instance.Show();
 
         host.Push(new { PKID = 24, emType = (int)ENUM_SystemMsgType.ENUM_SystemMsg_Bulletin, SystemMsg = "Maintenance at noon" });
@@ -299,7 +269,7 @@ public class NetTests
     {
         Project2App app;
         ServerHost host = LoggedIn(out app);
-        BroadcastMessage ticker = Ticker(app);
+        BroadcastMessage ticker = UiTree.Ticker(app);
         app.roleSystem.GetRoleData().baseRoleData.languageType = ENUM_LanguageType.ENUM_LanguageType_ZHCN;
         host.Push(new { PKID = 24, emType = (int)ENUM_SystemMsgType.ENUM_SystemMsg_Bulletin, SystemMsg = "維護時間" });
         Assert.True(Shows(ticker, "维护时间"));
@@ -321,7 +291,7 @@ public class NetTests
         Assert.Equal(asked + 1, Count(host, "{\"PKID\":22}"));
     }
 
-    // ---- 9. Slot bonus
+    // ---- Slot bonus
 
     [Fact]
     public void SlotBonus_SpinMarksTheRewardAndAFullBoardShowsItsMessage()
@@ -359,7 +329,7 @@ public class NetTests
         Assert.False(Box().gameObject.activeSelf);
     }
 
-    // ---- 16. Combat replay (the record window asks for it)
+    // ---- Combat replay (the record window asks for it)
 
     [Fact]
     public void Combat_ReplayOfARecordedCombatPlaysIt()
@@ -378,7 +348,7 @@ public class NetTests
         Assert.Equal(77, app.combatManager.GetCombatData().defRoleDBID);
     }
 
-    // ---- 31. Country from the device location
+    // ---- Country from the device location
 
     static bool Located(ServerHost host, Project2App app, float latitude, float longitude)
     {
@@ -409,7 +379,7 @@ public class NetTests
         Assert.Null(host.Game.RoleString(app.roleSystem.GetAccountName(), (int)ENUM_RoleSyncType.ENUM_RoleSyncType_Country));
     }
 
-    // ---- 32. Purchase
+    // ---- Purchase
 
     // Logged in, with the billing initialised again from the item mall table (other tests set the store's items).
     static ServerHost Store(out Project2App app)
@@ -470,6 +440,23 @@ public class NetTests
         Assert.Equal(2001, saved.tmpID);
         Assert.False(app.itemmallSystem.CheckIfMakingOrder());
         Assert.True(TestApp.Until(() => !WaitPanelShown()));
+    }
+
+    [Fact]
+    public void Purchase_AnApprovalUnusedByItsAppPaysNoLaterApp()
+    {
+        Project2App app;
+        Store(out app);
+        Unibiller.TestApproveNextPurchase("receipt");
+        app.itemmallSystem.DoPayment(ENUM_PaymentType.Normal, 1001);
+        Assert.True(ShowsBox(GameDataDB.StrID(1454), GameDataDB.StrID(1453)));
+
+        ServerHost host = Store(out app);
+        int checks = Count(host, "/checkpurchase/");
+        app.itemmallSystem.DoPayment(ENUM_PaymentType.Normal, 2001);
+        Assert.True(TestApp.Until(() => !app.itemmallSystem.CheckIfMakingOrder() && !WaitPanelShown()));
+        Assert.Equal(checks, Count(host, "/checkpurchase/"));
+        Assert.False(Box().gameObject.activeSelf);
     }
 
     [Fact]

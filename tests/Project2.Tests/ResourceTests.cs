@@ -5,7 +5,7 @@ using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
-// Jobs 10-14 and 37: resource databases, patching, characters, packing info and paths, config readers, small holders.
+// Resource databases, patching, characters, packing info and paths, config readers, small holders.
 public class ResourceTests : IDisposable
 {
     static readonly string Root = TestApp.Root;
@@ -50,7 +50,7 @@ public class ResourceTests : IDisposable
     {
         bool done = false;
         m_App.StartCoroutine(Then(routine, () => done = true));
-        Assert.True(Engine.RunUntil(() => done, 3000));
+        Assert.True(TestApp.Until(() => done));
     }
 
     IEnumerator Then(IEnumerator routine, Action end)
@@ -75,7 +75,7 @@ public class ResourceTests : IDisposable
         return File.ReadAllText(Path.Combine(Root, "Dalvitix Assets/Resources/ConnectSetting.xml"));
     }
 
-    // Job 10
+    // ---- Resource databases
     [Fact]
     public void ResourceDatabases_GiveCopiesOfLocalResources()
     {
@@ -135,7 +135,7 @@ public class ResourceTests : IDisposable
         return ResourceMgr.GetResource<IAssetElement>(type, new ResourceQuery(name));
     }
 
-    // Job 11
+    // ---- Patching
     [Fact]
     public void Patching_ListingPreloadAndDownloadNewResources()
     {
@@ -164,10 +164,10 @@ public class ResourceTests : IDisposable
         Assert.Contains("patch GET /Sound/2017-01-01/bgmusic_lobby01.assetbundle", string.Join("\n", m_Host.LogLines));
 
         AudioClip clip = null;
-        Assert.True(Engine.RunUntil(() => (clip = SoundClipGenerator.GetClip("BGMusic_Lobby01")) != null, 300));
+        Assert.True(TestApp.Until(() => (clip = SoundClipGenerator.GetClip("BGMusic_Lobby01")) != null));
         Texture texture = null;
         m_App.m_TextureManager.DoPreLoadTexture("Icon_14001", t => texture = t);
-        Assert.True(Engine.RunUntil(() => texture != null, 300));
+        Assert.True(TestApp.Until(() => texture != null));
     }
 
     static IEnumerator DownloadAll()
@@ -242,7 +242,7 @@ public class ResourceTests : IDisposable
         Assert.Contains("no patch server setting", m_Log.ToString());
     }
 
-    // Job 12
+    // ---- Characters
     [Fact]
     public void Characters_PreloadFromResourceOrServer_AndUnload()
     {
@@ -286,7 +286,7 @@ public class ResourceTests : IDisposable
         Assert.Null(cache.GetObjectFromCache("C", Get(ENUM_GameResourceType.Character, "A_1002000_Gladiator")));
     }
 
-    // Job 13
+    // ---- Packing info and paths
     [Fact]
     public void PackingInfo_OfTheOperator_AndPaths()
     {
@@ -300,8 +300,6 @@ public class ResourceTests : IDisposable
         Assert.Equal(2016120711, packTime);
         PackingInfoMgr.GetNowPackingInfo(ENUM_GameResourceType.Sound, ref inResource, ref packTime);
         Assert.False(inResource);
-        Assert.Equal("http://x/a?2012-09-25_10:30:00", C_ResourceControl.TransferURL_ForVerion("http://x/a", "2012-09-25 10:30:00"));
-        Assert.Equal(2012092510, C_ResourceControl.GetClientVersion_Int("2012-09-25 10:30:00"));
     }
 
     [Fact]
@@ -342,15 +340,17 @@ public class ResourceTests : IDisposable
     }
 
     [Fact]
-    public void UrlVersion_FallsBackToTheClientVersion_AndVersionInt()
+    public void UrlVersion_FullFileTimeElseTheClientVersion_AndVersionInt()
     {
+        Assert.Equal("http://x/a?2012-09-25_10:30:00", C_ResourceControl.TransferURL_ForVerion("http://x/a", "2012-09-25 10:30:00"));
+        Assert.Equal(2012092510, C_ResourceControl.GetClientVersion_Int("2012-09-25 10:30:00"));
         string fallback = "http://x/a?" + C_ResourceControl.ClientVersion;
         Assert.Equal(fallback, C_ResourceControl.TransferURL_ForVerion("http://x/a", null));
         Assert.Equal(fallback, C_ResourceControl.TransferURL_ForVerion("http://x/a", "2012-09-25"));
         Assert.Equal(0, C_ResourceControl.GetClientVersion_Int(""));
     }
 
-    // Job 14
+    // ---- Config readers
     [Fact]
     public void ConfigReader_ReadsTheSettingsFromTheWebServer()
     {
@@ -453,7 +453,7 @@ public class ResourceTests : IDisposable
         Assert.Null(reader.GetServerConfig());
     }
 
-    // Job 37
+    // ---- Small holders
     [Fact]
     public void MultiKeyDictionary_IndexerAddsTheInnerDictionary()
     {

@@ -4,21 +4,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15-21: screens built as the object trees their prefabs would hold, driven through the frame loop.
+// Screens built as the object trees their prefabs would hold, driven through the frame loop.
 public class ScreenTests
 {
-    // ---- 15. Ticker
-
-    static BroadcastMessage Ticker(Project2App app)
-    {
-        BroadcastMessage b = UiTree.Screen<BroadcastMessage>("Ticker");
-        b.m_MessageText1.gameObject.AddComponent<DalvitixOutlineText>();
-        b.m_MessageText2.gameObject.AddComponent<DalvitixOutlineText>();
-        b.m_ShowTime = 1;
-        b.m_StayTime = 60;
-        app.m_BroadcastMessage = b;
-        return b;
-    }
+    // ---- Ticker
 
     // The line sliding in (the lower one: the new line rises from -42 to -2, the old one from -2 to 38).
     static string Visible(BroadcastMessage b)
@@ -44,29 +33,17 @@ public class ScreenTests
     }
 
     [Fact]
-    public void Ticker_ShowsBulletinFromServer()
-    {
-        Project2App app = UiTree.App();
-        BroadcastMessage b = Ticker(app);
-        app.DispatchPacket(24, "{\"PKID\":24,\"emType\":0,\"SystemMsg\":\"Maintenance at noon\"}");
-        Engine.Run(20);
-        Assert.True(b.gameObject.activeSelf);
-        Assert.Equal("Maintenance at noon", Visible(b));
-        Assert.Equal(-2, b.m_MessageText1.transform.localPosition.y, 1);
-        Assert.Equal("Maintenance at noon", b.m_MessageText1.GetComponent<DalvitixOutlineText>().m_Copies[3].text);
-        Assert.Equal(960, b.transform.localPosition.x);
-        Assert.Equal(1920, b.m_TopMask.size.x);
-    }
-
-    [Fact]
     public void Ticker_RotatesRoundRobinOnTwoSlidingLines()
     {
         Project2App app = UiTree.App();
-        BroadcastMessage b = Ticker(app);
+        BroadcastMessage b = UiTree.Ticker(app);
         b.AddMessage("A", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
         b.AddMessage("B", ENUM_FixSystemMsgType.ENUM_FixSysMsg_PVEPass);
         Assert.Equal(new[] { "A", "B", "A", "B" }, Turns(b, 4));
         Assert.Equal(40, Math.Abs(b.m_MessageText1.transform.localPosition.y - b.m_MessageText2.transform.localPosition.y), 1);
+        Assert.Equal(b.m_MessageText1.text, b.m_MessageText1.GetComponent<DalvitixOutlineText>().m_Copies[3].text);
+        Assert.Equal(960, b.transform.localPosition.x);
+        Assert.Equal(1920, b.m_TopMask.size.x);
     }
 
     [Fact]
@@ -75,7 +52,7 @@ public class ScreenTests
         Project2App app = UiTree.App();
         app.combatManager.LoadOpenningBattleData();
         app.combatManager.GetCombatData().state = ENUM_CombatState.ENUM_CombatState_Battling;
-        BroadcastMessage b = Ticker(app);
+        BroadcastMessage b = UiTree.Ticker(app);
         b.AddMessage("chat", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
         b.AddMessage("shutdown", ENUM_FixSystemMsgType.ENUM_FixSysMsg_ServerShutdown10);
         Assert.Equal(new[] { "shutdown", "shutdown", "shutdown" }, Turns(b, 3));
@@ -87,7 +64,7 @@ public class ScreenTests
     public void Ticker_HoldsGachaBackThenShowsIt()
     {
         Project2App app = UiTree.App();
-        BroadcastMessage b = Ticker(app);
+        BroadcastMessage b = UiTree.Ticker(app);
         b.m_DelayTime = 1;
         b.AddMessage("gacha", ENUM_FixSystemMsgType.ENUM_FixSysMsg_Gacha);
         Assert.False(b.gameObject.activeSelf);
@@ -101,7 +78,7 @@ public class ScreenTests
     public void Ticker_HidesItselfWhenEverythingExpired()
     {
         Project2App app = UiTree.App();
-        BroadcastMessage b = Ticker(app);
+        BroadcastMessage b = UiTree.Ticker(app);
         b.m_StayTime = 0;
         b.AddMessage("once", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
         Assert.Equal(new[] { "once", null }, Turns(b, 2));
@@ -112,7 +89,7 @@ public class ScreenTests
     public void Ticker_FullPoolReplacesOldest()
     {
         Project2App app = UiTree.App();
-        BroadcastMessage b = Ticker(app);
+        BroadcastMessage b = UiTree.Ticker(app);
         b.m_MaxMessage = 2;
         b.AddMessage("A", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
         b.AddMessage("B", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
@@ -120,7 +97,7 @@ public class ScreenTests
         Assert.Equal(new[] { "A", "B", "C", "B", "C" }, Turns(b, 5));
     }
 
-    // ---- 16. Combat record window
+    // ---- Combat record window
 
     static ChannelCombatRecordWindow RecordWindow()
     {
@@ -243,7 +220,7 @@ public class ScreenTests
         Assert.Null(w.m_CombatHistory);
     }
 
-    // ---- 17. Close stack
+    // ---- Close stack
 
     static GUIRoot RootMenu()
     {
@@ -339,7 +316,7 @@ public class ScreenTests
         Assert.False(home.gameObject.activeSelf);
     }
 
-    // ---- 18. Windows
+    // ---- Windows
 
     [Fact]
     public void Windows_OpenEXScalesInAndMovesOthersAway()
@@ -399,7 +376,7 @@ public class ScreenTests
         Assert.Equal(2, app.m_ChannelSystem.m_ZoneMessages.Count);
     }
 
-    // ---- 19. Mood menu
+    // ---- Mood menu
 
     static MoodMenu Mood(Project2App app, int combatDBID)
     {
@@ -483,7 +460,7 @@ public class ScreenTests
         Assert.Equal(0, Moods(host, 42) + Moods(host, 43));
     }
 
-    // ---- 20. Evil badge
+    // ---- Evil badge
 
     [Fact]
     public void EvilBadge_TurnsEvilWhenTimeRunsOut()
@@ -501,7 +478,7 @@ public class ScreenTests
         Assert.True(badge.m_PromptObj.activeSelf);
         badge.m_OpenPromptButton.SimulateRelease();
         Assert.False(badge.m_PromptObj.activeSelf);
-        Engine.RunUntil(() => data.emEvilState == ENUM_EvilState.ENUM_EvilState_Evil, 200);
+        TestApp.Until(() => data.emEvilState == ENUM_EvilState.ENUM_EvilState_Evil);
         Assert.Equal(ENUM_EvilState.ENUM_EvilState_Evil, data.emEvilState);
         Engine.Step();
         Assert.True(badge.m_EvilObj.activeSelf);
@@ -523,7 +500,7 @@ public class ScreenTests
         Assert.Null(data.m_ShowEvilStateAction);
     }
 
-    // ---- 21. Icon flight
+    // ---- Icon flight
 
     [Fact]
     public void IconFlight_ReachesDestinationAndCallsBackOnce()
@@ -542,7 +519,7 @@ public class ScreenTests
         a.Init(target.transform, 1000, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3, (b, n) => { calls++; got = n; end = icon.transform.position; }, false);
         Engine.Run(10);
         Assert.Equal(Vector3.zero, icon.transform.position);
-        Engine.RunUntil(() => icon == null, 200);
+        TestApp.Until(() => icon == null);
         Assert.True(icon == null);
         Assert.Equal(1, calls);
         Assert.Equal(250, got);

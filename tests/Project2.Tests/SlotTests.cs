@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 22-30: labels, slots and lists built as the trees their prefabs would hold.
+// Labels, slots and lists built as the trees their prefabs would hold.
 public class SlotTests
 {
     static void Strings(params (int id, string text)[] rows)
@@ -16,7 +16,7 @@ public class SlotTests
             strings[r.id] = r.text;
     }
 
-    // ---- 22. Smart text
+    // ---- Smart text
 
     static SmartTextMesh Smart(string text, float maxWidth, float maxHeight = 0, bool wrap = true)
     {
@@ -80,7 +80,7 @@ public class SlotTests
         Assert.Equal(2, Lines(Smart("first[L]second", 50)).Length);
     }
 
-    // ---- 23. Localised label
+    // ---- Localised label
 
     [Fact]
     public void TextDBStr_FillsTextAndRefreshesOutlineAndShadow()
@@ -108,7 +108,7 @@ public class SlotTests
         Assert.Equal("Replay", pro.text);
     }
 
-    // ---- 24. Head picture
+    // ---- Head picture
 
     [Fact]
     public void HeadPicture_EmptyIdShowsDefaultLoggedOutKeepsIt()
@@ -125,7 +125,25 @@ public class SlotTests
         Assert.False(p.m_UserPicture.gameObject.activeSelf);
     }
 
-    // ---- 25. Item mall slots and lists
+    [Fact]
+    public void HeadPicture_LoggedInRequestsThePictureOfTheIdThenShowsIt()
+    {
+        UiTree.App();
+        FB.TestLogIn("100100");
+        UserHeadPicture p = UiTree.Screen<UserHeadPicture>("Head");
+        p.gameObject.SetActive(true);
+        p.SetFacebookID(Dalvitix2DUtility.GetRealOpenID("2_100200"));
+        Assert.True(p.m_DefaultPicture.gameObject.activeSelf);
+        Assert.True(p.IsInvoking("CheckIfCanSetPicture"));
+
+        Engine.Run(60);
+        Assert.Equal("100200", p.m_UserPicture.texture.name);
+        Assert.True(p.m_UserPicture.gameObject.activeSelf);
+        Assert.False(p.m_DefaultPicture.gameObject.activeSelf);
+        Assert.False(p.IsInvoking("CheckIfCanSetPicture"));
+    }
+
+    // ---- Item mall slots and lists
 
     static S_ItemMall_Tmp Mall(int guid, int price = 100, int count = 10)
     {
@@ -357,7 +375,7 @@ public class SlotTests
         Assert.Equal(2, list.GetCitizenChipChangeCount());
     }
 
-    // ---- 26. Event list
+    // ---- Event list
 
     static EventDynamicListController EventList(out List<int> clicks)
     {
@@ -427,7 +445,7 @@ public class SlotTests
         Assert.Equal(-1, list.m_NowClickID);
     }
 
-    // ---- 27. Achievement slot
+    // ---- Achievement slot
 
     static cUI_AchievementListMenuSlot Achievement()
     {
@@ -483,7 +501,7 @@ public class SlotTests
         Assert.False(slot.m_Icon.gameObject.activeSelf);
     }
 
-    // ---- 28. Ball slot arrows
+    // ---- Ball slot arrows
 
     [Fact]
     public void BallSlot_ArrowsBounceAndStop()
@@ -515,7 +533,7 @@ public class SlotTests
         Assert.Equal(new Vector3(0, 60, 0), ball.m_UpArrowSprite.transform.localPosition);
     }
 
-    // ---- 29. Barrack mercenary slot
+    // ---- Barrack mercenary slot
 
     static cUI_BarrackMercenarySlot Barrack()
     {
@@ -578,7 +596,7 @@ public class SlotTests
         Assert.False(slot.m_CitizenSimpleMsgObj.activeSelf);
     }
 
-    // ---- 30. Restart prompt
+    // ---- Restart prompt
 
     [Fact]
     public void RestartPrompt_ClickLogsRestartMessage()

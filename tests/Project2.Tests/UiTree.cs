@@ -16,6 +16,18 @@ static class UiTree
         return app;
     }
 
+    // The ticker as its prefab holds it, with outlined lines, made the app's ticker.
+    public static BroadcastMessage Ticker(Project2App app)
+    {
+        BroadcastMessage b = Screen<BroadcastMessage>("Ticker");
+        b.m_MessageText1.gameObject.AddComponent<DalvitixOutlineText>();
+        b.m_MessageText2.gameObject.AddComponent<DalvitixOutlineText>();
+        b.m_ShowTime = 1;
+        b.m_StayTime = 60;
+        app.m_BroadcastMessage = b;
+        return b;
+    }
+
     // An inactive root, so the components added to it wake only when it is shown.
     public static GameObject Root(string name)
     {

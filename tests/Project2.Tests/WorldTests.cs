@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5 (opening battle), 35 (map agents) and 36 (fight camera).
+// The opening battle, agents on the map and the fight camera.
 public class WorldTests
 {
     // Runs the app's state machine each frame without its start sequence.
@@ -89,7 +89,7 @@ public class WorldTests
         Project2App app = StartApp();
         app.combatManager.LoadOpenningBattleData();
         app.combatManager.Replay(true);
-        Assert.True(Engine.RunUntil(() => app.GetCurrentState() is FightState, 300));
+        Assert.True(TestApp.Until(() => app.GetCurrentState() is FightState));
         Input.mousePosition = new Vector3(960, 540, 0);
         Engine.Step();
         return app;
@@ -110,7 +110,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job5_OpeningBattle_FreshSaveGoesFromLoginIntoItsReplay()
+    public void OpeningBattle_FreshSaveGoesFromLoginIntoItsReplay()
     {
         Project2App app = TestApp.Create();
         Assert.True(TestApp.RunToState("FightState"));
@@ -120,7 +120,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job35_Agent_WalksTilesDoorsAndWorksRoundBuilding()
+    public void Agent_WalksTilesDoorsAndWorksRoundBuilding()
     {
         Project2App app = StartApp();
         MapManager map = app.mapManager;
@@ -139,7 +139,7 @@ public class WorldTests
         // Tile to tile, round the home.
         Tile start = map.GetTile(9, 9), end = map.GetTile(14, 14);
         walker.Walk(start, end);
-        Assert.True(Engine.RunUntil(() => walker.reached == 1, 2000));
+        Assert.True(TestApp.Until(() => walker.reached == 1));
         AssertWalk(walker.steps, start, end, 10);
         AssertNear(end.transform.position + new Vector3(0, -31f, walker.transform.position.z), walker.transform.position);
         Assert.StartsWith("nWalk-", animator.CurrentClip.name);
@@ -147,12 +147,12 @@ public class WorldTests
         // Building to tile, then building to building: out of the home's door, into the shop's.
         walker.steps.Clear();
         walker.Leave(home, start);
-        Assert.True(Engine.RunUntil(() => walker.reached == 2, 2000));
+        Assert.True(TestApp.Until(() => walker.reached == 2));
         Assert.Equal(home.GetEntryTile(), walker.steps[0]);
         AssertWalk(walker.steps.GetRange(1, walker.steps.Count - 1), home.GetEntryTile(), start, 2);
         walker.steps.Clear();
         walker.Visit(home, shop);
-        Assert.True(Engine.RunUntil(() => walker.reached == 3, 3000));
+        Assert.True(TestApp.Until(() => walker.reached == 3));
         Assert.Equal(home.GetEntryTile(), walker.steps[0]);
         Assert.Equal(shop.GetDoorTile(), walker.steps[walker.steps.Count - 1]);
         AssertWalk(walker.steps.GetRange(1, walker.steps.Count - 2), home.GetEntryTile(), shop.GetEntryTile(), 16);
@@ -160,7 +160,7 @@ public class WorldTests
         // Tile to the shop's door, then work round the shop's ring of nodes.
         walker.steps.Clear();
         walker.Enter(end, shop);
-        Assert.True(Engine.RunUntil(() => walker.ringMoves.Count >= 3, 6000));
+        Assert.True(TestApp.Until(() => walker.ringMoves.Count >= 3));
         Assert.Equal(shop.GetDoorTile(), walker.steps[walker.steps.Count - 1]);
         Assert.Equal(shop, walker.WorkingBuilding);
         foreach (List<int> move in walker.ringMoves)
@@ -199,7 +199,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void Job36_FightCamera_DragFlingWheelPinchAndGMConsole()
+    public void FightCamera_DragFlingWheelPinchAndGMConsole()
     {
         Project2App app = FightApp();
         tk2dCamera cam = app.dalvitix2DSystem.GetMainCamera();

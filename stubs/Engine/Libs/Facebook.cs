@@ -1,5 +1,6 @@
-// Stand-in for the Facebook SDK (FB): never logged in; Graph API calls are answered with
-// an error a frame later; app events are printed.
+// Stand-in for the Facebook SDK (FB): logged out unless a test called TestLogIn(user id); a logged-in user's
+// picture request is answered a frame later with a blank texture named by the user id asked for, every other
+// Graph API call with an error; app events are printed.
 using System.Collections.Generic;
 using LibTweens;
 using UnityEngine;
@@ -20,14 +21,22 @@ public class FBResult
 
 public static class FB
 {
+    internal static string s_UserId;
+
     public static bool IsLoggedIn
     {
-        get { return false; }
+        get { return s_UserId != null; }
     }
 
     public static string UserId
     {
-        get { return ""; }
+        get { return s_UserId ?? ""; }
+    }
+
+    // Test control: this user is logged in until the engine resets.
+    public static void TestLogIn(string userId)
+    {
+        s_UserId = userId;
     }
 
     // The login dialog cannot be shown here: the answer is an error and the user stays logged out.
@@ -38,7 +47,14 @@ public static class FB
 
     public static void API(string query, HttpMethod method, FacebookDelegate callback)
     {
-        Answer(callback, "not logged in");
+        if (!IsLoggedIn || !query.Contains("/picture"))
+        {
+            Answer(callback, "not available");
+            return;
+        }
+        Texture2D picture = new Texture2D();
+        picture.name = query.Split('/')[1];
+        TweenRunner.Later(() => callback(new FBResult { Texture = picture }));
     }
 
     static void Answer(FacebookDelegate callback, string error)

@@ -1,6 +1,7 @@
 // Stand-in for Unibill (in-app billing). Unibiller.Initialise(product ids) makes the store's items, unpriced
 // (price 0, empty price strings), or a test hands it the store's items; onBillerReady is called a frame later.
-// There is no store: every purchase ends a frame later failed, unpaid, unless a test called TestApproveNextPurchase(receipt).
+// There is no store: every purchase ends a frame later failed, unpaid, unless a test called TestApproveNextPurchase(receipt)
+// since billing or the engine last started.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -63,7 +64,7 @@ namespace Unibill
     public static class Unibiller
     {
         static readonly List<PurchasableItem> s_Items = new List<PurchasableItem>();
-        static string s_ApprovedReceipt;
+        internal static string s_ApprovedReceipt;
 
         public static readonly BillingPlatform BillingPlatform = BillingPlatform.GooglePlay;
 
@@ -91,6 +92,7 @@ namespace Unibill
         public static void Initialise(IEnumerable<PurchasableItem> storeItems)
         {
             Initialised = false;
+            s_ApprovedReceipt = null;
             Errors = new UnibillError[0];
             s_Items.Clear();
             s_Items.AddRange(storeItems);

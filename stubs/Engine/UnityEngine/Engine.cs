@@ -63,23 +63,15 @@ namespace UnityEngine
             Application.Reset();
             PlayerPrefs.s_Cache = null;
             Resources.s_Folders = null;
+            FB.s_UserId = null;
+            PastelStudios.Unity.Plugin.AndroidAccountReader.Accounts.Clear();
+            Unibill.Unibiller.s_ApprovedReceipt = null;
         }
 
         public static void Run(int frames)
         {
             for (int i = 0; i < frames && !FinishQuit(); i++)
                 Step();
-        }
-
-        public static bool RunUntil(Func<bool> done, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !FinishQuit(); i++)
-            {
-                if (done())
-                    return true;
-                Step();
-            }
-            return done();
         }
 
         // One frame: script input, Start, Update, coroutines, Invoke timers, LateUpdate, OnGUI, then pending Destroys.

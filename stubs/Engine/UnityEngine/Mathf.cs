@@ -31,11 +31,6 @@ namespace UnityEngine
         {
             return max <= min ? min : s_Random.Next(min, max);
         }
-
-        public static float Range(float min, float max)
-        {
-            return min + (float)s_Random.NextDouble() * (max - min);
-        }
     }
 
     public struct Rect
@@ -68,7 +63,6 @@ namespace UnityEngine
         public Vector3 size
         {
             get { return m_Extents * 2f; }
-            set { m_Extents = value * 0.5f; }
         }
 
         public Vector3 min { get { return center - m_Extents; } }

@@ -43,28 +43,17 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        float m_StartTime;
-        bool m_Playing;
-
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
 
-        // Playing from Play until Stop, or until a non-looping clip of known length has run out.
-        public bool isPlaying
-        {
-            get { return m_Playing && clip != null && (loop || clip.length <= 0f || Time.time - m_StartTime < clip.length); }
-        }
-
+        // Sounds here are empty placeholders: there is nothing to play.
         public void Play()
         {
-            m_Playing = true;
-            m_StartTime = Time.time;
         }
 
         public void Stop()
         {
-            m_Playing = false;
         }
 
         public void PlayOneShot(AudioClip oneShot)

@@ -83,7 +83,7 @@ namespace UnityEngine
                     break;
                 case ".wav":
                 case ".ogg":
-                    asset = new AudioClip(read());
+                    asset = new AudioClip();
                     break;
                 case ".png":
                     asset = new Texture2D();
@@ -128,19 +128,6 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        readonly float m_Length;
-
-        internal AudioClip(byte[] data)
-        {
-            // A PCM WAV header gives the byte rate; other formats keep length 0.
-            if (data.Length > 44 && data[0] == 'R' && data[8] == 'W')
-                m_Length = (data.Length - 44) / (float)Math.Max(1, BitConverter.ToInt32(data, 28));
-        }
-
-        public float length
-        {
-            get { return m_Length; }
-        }
     }
 
     public class Texture : Object
