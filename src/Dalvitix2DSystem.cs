@@ -3,9 +3,6 @@ using UnityEngine;
 // The two tk2d cameras: the main camera over the map and the GUI camera over the screens.
 public class Dalvitix2DSystem
 {
-    // The base resolution the game's art and moves are measured in.
-    public const int BASE_RESOLUTION_WIDTH = 1920;
-
     public bool m_LockMainCamera;
 
     private tk2dCamera m_MainCamera;
@@ -17,10 +14,10 @@ public class Dalvitix2DSystem
         m_GUICamera = CreateCamera("GUICamera");
     }
 
-    // The screen's width against the base width: pointer moves divide by it.
+    // The screen's width against the GUI camera's native width: pointer moves divide by it.
     public float ResolutionRatio
     {
-        get { return (float)Screen.width / BASE_RESOLUTION_WIDTH; }
+        get { return (float)Screen.width / m_GUICamera.nativeResolutionWidth; }
     }
 
     public tk2dCamera GetMainCamera()

@@ -25,7 +25,7 @@ public class GameSystemData
     /// </summary>
     public bool CheckIfNewEvent(int tmpID)
     {
-        return !m_SeenEvents.Exists(e => e.m_TmpID == tmpID && e.m_EndTime > DateTime.Now);
+        return !m_SeenEvents.Exists(e => e.m_TmpID == tmpID && Dalvitix2DUtility.RemainTime(e.m_EndTime).Ticks > 0);
     }
 
     public void AddNewEvent(int tmpID, DateTime endTime)

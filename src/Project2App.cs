@@ -32,7 +32,7 @@ public class Project2App : NetGameApplication
     public VisitSystem m_VisitSystem;
     public CombatHistoryManager m_CombatHistoryManager;
     public TextureManager m_TextureManager;
-    public Project2ConfigReader m_ConfigReader;
+    Project2ConfigReader m_ConfigReader;
 
     public ENUM_DisconnectType m_DisconnectType;
     public bool DuplicateLoginFlag;

@@ -90,7 +90,7 @@ public class RoleData
 	}
 
 	/// <summary>
-	/// Seconds until the queued creations from startIndex on are all done.
+	/// Seconds until the last queued creation is done; 0 when none is queued from startIndex on.
 	/// </summary>
 	public int CalTotalGPCreateRemainTime(int startIndex)
 	{
@@ -98,9 +98,7 @@ public class RoleData
 		{
 			return 0;
 		}
-		DateTime now = Project2App.instance.ServerTimeNow;
-		DateTime from = (startIndex > 0 && gpCreateEndTime[startIndex - 1] > now) ? gpCreateEndTime[startIndex - 1] : now;
-		double seconds = (gpCreateEndTime[gpCreateEndTime.Count - 1] - from).TotalSeconds;
+		double seconds = (gpCreateEndTime[gpCreateEndTime.Count - 1] - Project2App.instance.ServerTimeNow).TotalSeconds;
 		return seconds > 0 ? (int)seconds : 0;
 	}
 }

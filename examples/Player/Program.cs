@@ -31,7 +31,7 @@ static class Program
         }
 
         Engine.Reset();
-        Application.dataPath = Path.GetFullPath(data ?? FindRoot());
+        Application.dataPath = Path.GetFullPath(data ?? Directory.GetCurrentDirectory());
         if (unreachable)
         {
             Application.internetReachability = NetworkReachability.NotReachable;
@@ -61,19 +61,6 @@ static class Program
 
         PrintScreen();
         return 0;
-    }
-
-    // The folder holding "Dalvitix Assets", from the current directory up.
-    static string FindRoot()
-    {
-        for (DirectoryInfo dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
-        {
-            if (Directory.Exists(Path.Combine(dir.FullName, "Dalvitix Assets")))
-            {
-                return dir.FullName;
-            }
-        }
-        return Directory.GetCurrentDirectory();
     }
 
     static void PrintScreen()

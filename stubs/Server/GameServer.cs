@@ -19,19 +19,24 @@ namespace ServerStandIn
 
 		public GameServer(ServerHost host, int port) : base(host, "game", port)
 		{
-			On(Packets.CtoS_GameServerLogin, Login);
-			On(Packets.CtoS_GetServerNowTime, delegate (LineClient c, JObject p) { c.Send(NowTime()); });
-			On(Packets.CtoS_GetSlotBonus, GetSlotBonus);
-			On(Packets.CtoS_RefreshSlotBonus, RefreshSlotBonus);
-			On(Packets.CtoS_GetCombatReplay, GetCombatReplay);
-			On(Packets.CtoS_RoleSetString, RoleSetString);
-			On(Packets.CtoS_GMCommand, delegate (LineClient c, JObject p) { Host.Log("game GM command from " + Who(c) + ": " + p["CMCommand"]); });
-			On(Packets.CtoS_SendMood, delegate (LineClient c, JObject p) { Host.Log(string.Format("game mood {0} from {1} to role {2} on combat {3}", p["iMoodID"], Who(c), p["iDefRoleDBID"], p["iCombatDBID"])); });
+			On(new JSONPG_CtoS_GameServerLogin().PKID, Login);
+			On(new JSONPG_CtoS_GetServerNowTime().PKID, delegate (LineClient c, JObject p) { c.Send(NowTime()); });
+			On(new JSONPG_CtoS_GetSlotBonus().PKID, GetSlotBonus);
+			On(new JSONPG_CtoS_RefreshSlotBonus().PKID, RefreshSlotBonus);
+			On(new JSONPG_CtoS_GetCombatReplay().PKID, GetCombatReplay);
+			On(new JSONPG_CtoS_RoleSetString().PKID, RoleSetString);
+			On(new JSONPG_CtoS_GMCommand().PKID, delegate (LineClient c, JObject j) { Host.Log("game GM command from " + Who(c) + ": " + j.ToObject<JSONPG_CtoS_GMCommand>().CMCommand); });
+			On(new JSONPG_CtoS_SendMood().PKID, delegate (LineClient c, JObject j)
+			{
+				JSONPG_CtoS_SendMood p = j.ToObject<JSONPG_CtoS_SendMood>();
+				Host.Log(string.Format("game mood {0} from {1} to role {2} on combat {3}", p.iMoodID, Who(c), p.iDefRoleDBID, p.iCombatDBID));
+			});
+			Listen();
 		}
 
-		public static object NowTime()
+		public static JSONPG_StoC_ServerNowTime NowTime()
 		{
-			return new { PKID = Packets.StoC_ServerNowTime, iNowTime = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds };
+			return new JSONPG_StoC_ServerNowTime { iNowTime = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds };
 		}
 
 		// Records a fought combat so that a replay request for it succeeds.
@@ -58,32 +63,28 @@ namespace ServerStandIn
 			return c.Account ?? "#" + c.Id;
 		}
 
-		void Login(LineClient c, JObject p)
+		void Login(LineClient c, JObject j)
 		{
-			Account a = Host.FindAccount((string)p["strAccountName"]);
-			string sid = (string)p["strSID"] ?? string.Empty;
-			int result = Packets.Login_Success;
+			JSONPG_CtoS_GameServerLogin p = j.ToObject<JSONPG_CtoS_GameServerLogin>();
+			Account a = Host.FindAccount(p.strAccountName);
+			ENUM_PlayerLogin_Result result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success;
 			if (a == null)
 			{
-				result = Packets.Login_AccountNotExist;
+				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountNotExist;
 			}
-			else if ((int?)p["iWorldID"] != WorldID)
+			else if (p.iWorldID != WorldID)
 			{
-				result = Packets.Login_WorldIDError;
+				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_WorldIDError;
 			}
-			else if (sid.Length > 0 && sid != a.SID)
+			else if (a.Password != p.strPassword)
 			{
-				result = Packets.Login_SIDPasswordError;
-			}
-			else if (a.Password != (string)p["strPassword"])
-			{
-				result = Packets.Login_PasswordError;
+				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_PasswordError;
 			}
 			else
 			{
 				c.Account = a.Name;
 			}
-			c.Send(new { PKID = Packets.StoC_PlayerLoginResult, emResult = result });
+			c.Send(new JSONPG_StoC_PlayerLoginResult { emResult = result });
 		}
 
 		void GetSlotBonus(LineClient c, JObject p)
@@ -105,7 +106,11 @@ namespace ServerStandIn
 					taken.Add(index);
 				}
 			}
-			c.Send(new { PKID = Packets.StoC_GetSlotBonusResult, emResult = index < 0 ? Packets.SlotBonus_ProgressError : Packets.SlotBonus_Success, iIndex = Math.Max(index, 0) });
+			c.Send(new JSONPG_StoC_GetSlotBonusResult
+			{
+				emResult = index < 0 ? ENUM_GetSlotBonusResult.ENUM_GetSlotBonusRs_ProgressError : ENUM_GetSlotBonusResult.ENUM_GetSlotBonusRs_Success,
+				iIndex = Math.Max(index, 0),
+			});
 		}
 
 		void RefreshSlotBonus(LineClient c, JObject p)
@@ -117,21 +122,22 @@ namespace ServerStandIn
 			Host.Log("game slot bonus board of " + Who(c) + " refreshed");
 		}
 
-		void GetCombatReplay(LineClient c, JObject p)
+		void GetCombatReplay(LineClient c, JObject j)
 		{
-			int combat = (int?)p["iCombatDBID"] ?? 0;
+			int combat = j.ToObject<JSONPG_CtoS_GetCombatReplay>().iCombatDBID;
 			int def;
 			bool found;
 			lock (m_Combats)
 			{
 				found = m_Combats.TryGetValue(combat, out def);
 			}
-			c.Send(new { PKID = Packets.StoC_CombatReplay, iCombatDBID = combat, iDefRoleDBID = def, bSuccess = found });
+			c.Send(new JSONPG_StoC_CombatReplay { iCombatDBID = combat, iDefRoleDBID = def, bSuccess = found });
 		}
 
-		void RoleSetString(LineClient c, JObject p)
+		void RoleSetString(LineClient c, JObject j)
 		{
-			int type = (int?)p["emType"] ?? 0;
+			JSONPG_CtoS_RoleSetString p = j.ToObject<JSONPG_CtoS_RoleSetString>();
+			int type = (int)p.emType;
 			lock (m_RoleStrings)
 			{
 				Dictionary<int, string> d;
@@ -139,9 +145,9 @@ namespace ServerStandIn
 				{
 					d = m_RoleStrings[Who(c)] = new Dictionary<int, string>();
 				}
-				d[type] = (string)p["strValue"];
+				d[type] = p.strValue;
 			}
-			Host.Log("game role " + Who(c) + " string " + type + " = " + p["strValue"]);
+			Host.Log("game role " + Who(c) + " string " + type + " = " + p.strValue);
 		}
 	}
 }

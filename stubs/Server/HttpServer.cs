@@ -1,11 +1,9 @@
 // Stands in for the game's web server (settings file, purchase-check pages, geocoding) and patch server (listing, bundles): static files over HTTP on loopback.
 using System;
-using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Web;
 
 namespace ServerStandIn
 {
@@ -21,7 +19,7 @@ namespace ServerStandIn
 		public HttpServer(ServerHost host, string name, int port, string root, bool web)
 		{
 			m_Host = host;
-			m_Root = Path.GetFullPath(root);
+			m_Root = Path.TrimEndingDirectorySeparator(Path.GetFullPath(root));
 			m_Web = web;
 			Port = port;
 			Name = name;
@@ -75,12 +73,13 @@ namespace ServerStandIn
 			}
 			else if (m_Web && path.StartsWith("/checkpurchase/", StringComparison.Ordinal))
 			{
-				answer = Encoding.UTF8.GetBytes(CheckPurchase(path, req.QueryString, HttpUtility.ParseQueryString(body)));
+				// No store ever confirms a payment here: every check is answered unpaid.
+				answer = Encoding.UTF8.GetBytes("unpaid: no payment record");
 			}
 			else
 			{
 				string file = Path.GetFullPath(Path.Combine(m_Root, path.TrimStart('/')));
-				if (file.StartsWith(m_Root, StringComparison.Ordinal) && File.Exists(file))
+				if (file.StartsWith(m_Root + Path.DirectorySeparatorChar, StringComparison.Ordinal) && File.Exists(file))
 				{
 					answer = File.ReadAllBytes(file);
 					type = file.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) ? "application/xml" : "application/octet-stream";
@@ -104,14 +103,6 @@ namespace ServerStandIn
 			{
 				m_Host.Log("http answer failed: " + e.Message);
 			}
-		}
-
-		// No store ever confirms a payment here: every check is recorded and answered unpaid.
-		string CheckPurchase(string path, NameValueCollection query, NameValueCollection form)
-		{
-			string page = Path.GetFileNameWithoutExtension(path);
-			string receipt = form["receipt"] ?? form["purchase_info"] ?? string.Empty;
-			return string.Format("unpaid: {0} account {1} role {2} item {3} receipt of {4} chars: no payment record", page, query["accountId"], query["roleDBID"], query["tmpID"], receipt.Length);
 		}
 	}
 }

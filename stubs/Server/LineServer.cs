@@ -102,13 +102,18 @@ namespace ServerStandIn
 			m_Listener = new TcpListener(IPAddress.Loopback, port);
 			m_Listener.Start();
 			Port = ((IPEndPoint)m_Listener.LocalEndpoint).Port;
-			Thread t = new Thread(Accept) { IsBackground = true, Name = name };
-			t.Start();
 		}
 
 		protected void On(int pkid, Action<LineClient, JObject> handler)
 		{
 			m_Handlers[pkid] = handler;
+		}
+
+		// Starts accepting clients; a subclass calls it once its handlers are registered.
+		protected void Listen()
+		{
+			Thread t = new Thread(Accept) { IsBackground = true, Name = Name };
+			t.Start();
 		}
 
 		LineClient[] Clients

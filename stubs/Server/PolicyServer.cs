@@ -1,5 +1,4 @@
 // Stands in for the game's policy server: account creation, login answered by check-version-and-login, account retrieval by open ID.
-using System;
 using Newtonsoft.Json.Linq;
 
 namespace ServerStandIn
@@ -11,62 +10,58 @@ namespace ServerStandIn
 
 		public PolicyServer(ServerHost host, int port) : base(host, "policy", port)
 		{
-			On(Packets.CtoS_CreateAccount, CreateAccount);
-			On(Packets.CtoS_PolicyLogin, Login);
-			On(Packets.CtoS_RetrieveAccount, RetrieveAccount);
+			On(new JSONPG_CtoS_CreateAccount().PKID, CreateAccount);
+			On(new JSONPG_CtoS_PolicyLogin().PKID, Login);
+			On(new JSONPG_CtoS_RetrieveAccount().PKID, RetrieveAccount);
+			Listen();
 		}
 
-		void CreateAccount(LineClient c, JObject p)
+		void CreateAccount(LineClient c, JObject j)
 		{
-			string name = (string)p["strAccountName"] ?? string.Empty;
-			string password = (string)p["strPassword"] ?? string.Empty;
-			int result = Packets.CreateAccount_Success;
+			JSONPG_CtoS_CreateAccount p = j.ToObject<JSONPG_CtoS_CreateAccount>();
+			string name = p.strAccountName ?? string.Empty;
+			string password = p.strPassword ?? string.Empty;
+			ENUM_CreateAccount_Result result = ENUM_CreateAccount_Result.ENUM_CreateAccount_Success;
 			Account a = null;
 			if (name.Trim().Length == 0 || name.IndexOf(' ') >= 0)
 			{
-				result = Packets.CreateAccount_AccountNameError;
+				result = ENUM_CreateAccount_Result.ENUM_CreateAccount_AccountNameError;
 			}
 			else if (password.Length == 0)
 			{
-				result = Packets.CreateAccount_PasswordError;
+				result = ENUM_CreateAccount_Result.ENUM_CreateAccount_PasswordError;
 			}
 			else
 			{
 				a = Host.CreateAccount(name == AutoCreateName ? null : name, password);
 				if (a == null)
 				{
-					result = Packets.CreateAccount_AccountExist;
+					result = ENUM_CreateAccount_Result.ENUM_CreateAccount_AccountExist;
 				}
 			}
-			c.Send(new { PKID = Packets.StoC_CreateAccountResult, emResult = result, strAccountName = a == null ? name : a.Name });
+			c.Send(new JSONPG_StoC_CreateAccountResult { emResult = result, strAccountName = a == null ? name : a.Name });
 		}
 
-		void Login(LineClient c, JObject p)
+		void Login(LineClient c, JObject j)
 		{
-			Account a = Host.FindAccount((string)p["strAccountName"]);
-			int result = Packets.Login_Success;
-			if ((int?)p["emLoginType"] != Packets.LoginType_Normal)
+			JSONPG_CtoS_PolicyLogin p = j.ToObject<JSONPG_CtoS_PolicyLogin>();
+			Account a = Host.FindAccount(p.strAccountName);
+			ENUM_PlayerLogin_Result result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success;
+			if (a == null)
 			{
-				result = Packets.Login_LoginTypeError;
+				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountNotExist;
 			}
-			else if (a == null)
+			else if (a.Password != p.strPassword)
 			{
-				result = Packets.Login_AccountNotExist;
+				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_PasswordError;
 			}
-			else if (a.Password != (string)p["strPassword"])
+			if (result != ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success)
 			{
-				result = Packets.Login_PasswordError;
-			}
-			if (result != Packets.Login_Success)
-			{
-				c.Send(new { PKID = Packets.StoC_PlayerLoginResult, emResult = result });
+				c.Send(new JSONPG_StoC_PlayerLoginResult { emResult = result });
 				return;
 			}
-			c.Account = a.Name;
-			a.SID = Guid.NewGuid().ToString("N");
-			c.Send(new
+			c.Send(new JSONPG_StoC_CheckVersionAndLogin
 			{
-				PKID = Packets.StoC_CheckVersionAndLogin,
 				ServerVersion_Android = Host.ClientVersion,
 				ServerVersion_IOS = Host.ClientVersion,
 				WorldID = GameServer.WorldID,
@@ -74,24 +69,22 @@ namespace ServerStandIn
 				IP = "127.0.0.1",
 				Port = Host.GamePort,
 				AccountName_ForOpenID = string.Empty,
-				SID = a.SID,
+				SID = string.Empty,
 			});
 		}
 
-		void RetrieveAccount(LineClient c, JObject p)
+		void RetrieveAccount(LineClient c, JObject j)
 		{
-			int type = (int?)p["emOpenIDType"] ?? 0;
-			string openID = (string)p["strOpenID"];
-			Account a = Host.FindByOpenID(type, openID);
-			c.Send(new
+			JSONPG_CtoS_RetrieveAccount p = j.ToObject<JSONPG_CtoS_RetrieveAccount>();
+			Account a = Host.FindByOpenID((int)p.emOpenIDType, p.strOpenID);
+			c.Send(new JSONPG_StoC_RetrieveAccountResult
 			{
-				PKID = Packets.StoC_RetrieveAccountResult,
-				emOpenIDType = type,
-				strOpenID = openID,
+				emOpenIDType = p.emOpenIDType,
+				strOpenID = p.strOpenID,
 				bSuccess = a != null,
 				strAccountName = a == null ? string.Empty : a.Name,
 				strPassword = a == null ? string.Empty : a.Password,
-				strOpenID_FB = a == null ? string.Empty : Host.OpenIDOf(a.Name, Packets.OpenID_Facebook) ?? string.Empty,
+				strOpenID_FB = a == null ? string.Empty : Host.OpenIDOf(a.Name, (int)ENUM_OpenIDType.ENUM_OpenID_Facebook) ?? string.Empty,
 			});
 		}
 	}

@@ -1,4 +1,4 @@
-// Stands in for the game's servers as one console program: arguments pick the ports and client version, standard input pushes server packets.
+// Stands in for the game's servers as one console program: an argument may give the client version, standard input pushes server packets.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -9,31 +9,31 @@ namespace ServerStandIn
 	{
 		const string Help = @"commands (to every connected game client):
   sys <text>                      system message (bulletin)
-  fix <type> [s1=..] [s2=..] [s3=..] [i1=N] [i2=N] [i3=N]   fixed-system message
+  fix <type> [s1=..] [s2=..] [i1=N]   fixed-system message
                                   (type 0-4 shutdown/1 min/10 min/duplicate login/evil; 10-15 with i1 a data id)
   zone <name> <text>              zone message from role <name>
   msgbox <msgId> <caption>        simple message box (string ids)
   errbox <msgId> <errId>          error message box
   closewait                       close the wait panel
   time                            server time
-  bind <openIdType> <openId> <account>   bind an open ID (1 Google email, 2 Facebook) to an account
-  combat <combatDBID> <defRoleDBID>      record a combat that can be replayed
   help, quit";
 
 		public static int Main(string[] args)
 		{
 			ServerOptions o = new ServerOptions { Echo = true };
-			for (int i = 0; i + 1 < args.Length; i += 2)
+			for (int i = 0; i < args.Length; i += 2)
 			{
-				switch (args[i])
+				if (args[i] != "--client-version")
 				{
-				case "--policy-port": o.PolicyPort = int.Parse(args[i + 1]); break;
-				case "--game-port": o.GamePort = int.Parse(args[i + 1]); break;
-				case "--web-port": o.WebPort = int.Parse(args[i + 1]); break;
-				case "--patch-port": o.PatchPort = int.Parse(args[i + 1]); break;
-				case "--client-version": o.ClientVersion = args[i + 1]; break;
-				default: Console.Error.WriteLine("unknown argument " + args[i]); return 2;
+					Console.Error.WriteLine("unknown argument " + args[i]);
+					return 2;
 				}
+				if (i + 1 == args.Length)
+				{
+					Console.Error.WriteLine(args[i] + " needs a value");
+					return 2;
+				}
+				o.ClientVersion = args[i + 1];
 			}
 			ServerHost host = ServerHost.Start(o);
 			Console.WriteLine(Help);
@@ -67,30 +67,27 @@ namespace ServerStandIn
 			{
 			case "": break;
 			case "help": Console.WriteLine(Help); break;
-			case "sys": host.Push(new { PKID = Packets.StoC_SystemMsg, emType = Packets.SystemMsg_Bulletin, SystemMsg = rest }); break;
+			case "sys": host.Push(new JSONPG_StoC_SystemMsg { emType = ENUM_SystemMsgType.ENUM_SystemMsg_Bulletin, SystemMsg = rest }); break;
 			case "fix": host.Push(Fix(a)); break;
 			case "zone":
 				Account role = host.FindAccount(a[0]);
-				host.Push(new
+				host.Push(new JSONPG_StoC_ZoneMsg
 				{
-					PKID = Packets.StoC_ZoneMsg,
 					iRoleDBID = role == null ? 0 : role.RoleDBID,
 					strRoleName = a[0],
 					SendTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"),
 					strContent = rest.Substring(a[0].Length).Trim(),
 				});
 				break;
-			case "msgbox": host.Push(new { PKID = Packets.StoC_SimpleMsgBox, iMsgID = int.Parse(a[0]), iCaption = int.Parse(a[1]) }); break;
-			case "errbox": host.Push(new { PKID = Packets.StoC_SimpleErrorMsgBox, iMsgID = int.Parse(a[0]), iErrorID = int.Parse(a[1]) }); break;
-			case "closewait": host.Push(new { PKID = Packets.StoC_CloseWaitPanel, iParam1 = 0, iParam2 = 0 }); break;
+			case "msgbox": host.Push(new JSONPG_StoC_SimpleMsgBox { PKID = (int)PacketID.ENUM_JSONPG_StoC_SimpleMsgBox, iMsgID = int.Parse(a[0]), iCaption = int.Parse(a[1]) }); break;
+			case "errbox": host.Push(new JSONPG_StoC_SimpleErrorMsgBox { PKID = (int)PacketID.ENUM_JSONPG_StoC_SimpleErrorMsgBox, iMsgID = int.Parse(a[0]), iErrorID = int.Parse(a[1]) }); break;
+			case "closewait": host.Push(new JSONPG_SimplePacketData { PKID = (int)PacketID.ENUM_JSONPG_StoC_CloseWaitPanel }); break;
 			case "time": host.Push(GameServer.NowTime()); break;
-			case "bind": host.BindOpenID(int.Parse(a[0]), a[1], a[2]); Console.WriteLine("bound"); break;
-			case "combat": host.Game.AddCombat(int.Parse(a[0]), int.Parse(a[1])); Console.WriteLine("recorded"); break;
 			default: Console.WriteLine("unknown command; help lists them"); break;
 			}
 		}
 
-		static object Fix(string[] a)
+		static JSONPG_StoC_FixSystemMsg Fix(string[] a)
 		{
 			Dictionary<string, string> kv = new Dictionary<string, string>();
 			for (int i = 1; i < a.Length; i++)
@@ -100,12 +97,11 @@ namespace ServerStandIn
 			}
 			Func<string, string> s = k => kv.ContainsKey(k) ? kv[k] : string.Empty;
 			Func<string, int> n = k => kv.ContainsKey(k) ? int.Parse(kv[k]) : 0;
-			return new
+			return new JSONPG_StoC_FixSystemMsg
 			{
-				PKID = Packets.StoC_FixSystemMsg,
-				emType = int.Parse(a[0]),
-				str1 = s("s1"), str2 = s("s2"), str3 = s("s3"),
-				iArgu1 = n("i1"), iArgu2 = n("i2"), iArgu3 = n("i3"),
+				emType = (ENUM_FixSystemMsgType)int.Parse(a[0]),
+				str1 = s("s1"), str2 = s("s2"),
+				iArgu1 = n("i1"),
 			};
 		}
 	}

@@ -17,7 +17,7 @@ namespace ServerStandIn
 		public int PatchPort = 7081;
 		// null: the ClientVersion that Dalvitix Assets/Resources/ConnectSetting.xml names.
 		public string ClientVersion;
-		// null: stubs/Server/www and stubs/Server/patch of the repository.
+		// null: stubs/Server/www and stubs/Server/patch under the working folder (the repository root, where README starts the server).
 		public string WwwRoot;
 		public string PatchRoot;
 		// Print the log to standard output as well.
@@ -29,8 +29,6 @@ namespace ServerStandIn
 		public string Name;
 		public string Password;
 		public int RoleDBID;
-		// Session the last policy login gave; a game login that carries one must match it.
-		public string SID;
 	}
 
 	public class ServerHost
@@ -56,8 +54,8 @@ namespace ServerStandIn
 			host.ClientVersion = o.ClientVersion ?? ReadClientVersion();
 			host.Game = new GameServer(host, o.GamePort);
 			host.Policy = new PolicyServer(host, o.PolicyPort);
-			host.Web = new HttpServer(host, "web", o.WebPort == 0 ? FreePort() : o.WebPort, o.WwwRoot ?? FindUp("stubs/Server/www"), true);
-			host.Patch = new HttpServer(host, "patch", o.PatchPort == 0 ? FreePort() : o.PatchPort, o.PatchRoot ?? FindUp("stubs/Server/patch"), false);
+			host.Web = new HttpServer(host, "web", o.WebPort == 0 ? FreePort() : o.WebPort, o.WwwRoot ?? "stubs/Server/www", true);
+			host.Patch = new HttpServer(host, "patch", o.PatchPort == 0 ? FreePort() : o.PatchPort, o.PatchRoot ?? "stubs/Server/patch", false);
 			host.Log(string.Format("servers on 127.0.0.1: policy {0}, game {1}, web {2} (geocoding too), patch {3}; client version {4}",
 				host.PolicyPort, host.GamePort, host.WebPort, host.PatchPort, host.ClientVersion));
 			return host;
@@ -172,27 +170,10 @@ namespace ServerStandIn
 			return port;
 		}
 
-		// The first folder named relative (from the working folder or the program's, going up); else relative as given.
-		static string FindUp(string relative)
-		{
-			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-			{
-				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-				{
-					string p = Path.Combine(d.FullName, relative);
-					if (Directory.Exists(p) || File.Exists(p))
-					{
-						return p;
-					}
-				}
-			}
-			return relative;
-		}
-
 		// The ClientVersion under LoadFromWebServer for the operator that OperatorSetting/ConnectSettingURL names.
 		static string ReadClientVersion()
 		{
-			string path = FindUp("Dalvitix Assets/Resources/ConnectSetting.xml");
+			string path = "Dalvitix Assets/Resources/ConnectSetting.xml";
 			if (!File.Exists(path))
 			{
 				throw new FileNotFoundException("no ConnectSetting.xml to read the client version from; give --client-version", path);

@@ -7,11 +7,6 @@ using Xunit;
 
 public class AppTests
 {
-    static GameSystemData OpeningPlayed()
-    {
-        return new GameSystemData { IsOpenningBattlePlayed = true };
-    }
-
     static void AssertInOrder(string log, params string[] steps)
     {
         int at = 0;
@@ -31,7 +26,7 @@ public class AppTests
         Project2App app = null;
         string log = UiTree.Log(() =>
         {
-            app = TestApp.Create(OpeningPlayed());
+            app = TestApp.Create();
             host = TestServer.Start();
             Assert.True(TestApp.RunToState("LoginState"));
         });
@@ -47,15 +42,14 @@ public class AppTests
         Assert.Equal(6, ResourceMgr.GetResourceDB().Count);
         Assert.Equal("1.0.0", GameDataDB.StrID(9000));
         Assert.True(GameDataDB.CitizenDB.GetDataSize() > 0);
-        Assert.Equal("Login", Application.loadedLevelName);
-        Assert.True(Project2App.GetGameSystemData().IsOpenningBattlePlayed);
+        Assert.Equal(1, app.GetPolicyServerSetting().State);
     }
 
     // The loading scene, then the next scene, then the state change a message later.
     [Fact]
     public void ChangeStateByLoading_LoadsTheSceneThenChangesStateByMessage()
     {
-        Project2App app = TestApp.Create(OpeningPlayed());
+        Project2App app = TestApp.Create();
         Assert.True(TestApp.RunToState("LoginState"));
 
         string log = UiTree.Log(() => app.ChangeStateByLoading("LobbyState"));
@@ -72,7 +66,7 @@ public class AppTests
     [Fact]
     public void Loading_WithAnEmptyNextState_RestartsTheGame()
     {
-        Project2App app = TestApp.Create(OpeningPlayed());
+        Project2App app = TestApp.Create();
         Assert.True(TestApp.RunToState("LoginState"));
 
         LoadingState loading = (LoadingState)app.GetGameStateByName("LoadingState");
@@ -91,7 +85,7 @@ public class AppTests
     [Fact]
     public void Login_WithoutInternet_GoesToDisconnect()
     {
-        Project2App app = TestApp.Create(OpeningPlayed());
+        Project2App app = TestApp.Create();
         Application.internetReachability = NetworkReachability.NotReachable;
 
         Assert.True(TestApp.RunToState("DisconnectState"));
@@ -102,9 +96,10 @@ public class AppTests
     [Fact]
     public void Login_WithoutReachableSettings_GoesToDisconnect()
     {
-        Project2App app = TestApp.Create(OpeningPlayed(), server: false);
+        Project2App app = TestApp.Create(server: false);
 
-        Assert.True(TestApp.RunToState("DisconnectState"));
+        string log = UiTree.Log(() => Assert.True(TestApp.RunToState("DisconnectState")));
+        Assert.Contains("ReadConfig error =>", log);
         Assert.Null(app.GetPolicyServerSetting().ServerIP);
         Assert.Equal(ENUM_DisconnectType.ENUM_DisconnectType_NoConnectSetting, app.m_DisconnectType);
     }
@@ -113,7 +108,7 @@ public class AppTests
     [Fact]
     public void Lobby_PlaysItsMusicAndSound_ClearedWhenItEnds()
     {
-        Project2App app = TestApp.Create(OpeningPlayed());
+        Project2App app = TestApp.Create();
         Assert.True(TestApp.RunToState("LoginState"));
 
         // LobbyState sets the sound only while the music is still missing: both clips load first.
@@ -136,7 +131,7 @@ public class AppTests
     [Fact]
     public void Notifications_OnQuit_SendEachReminder()
     {
-        Project2App app = TestApp.Create(OpeningPlayed());
+        Project2App app = TestApp.Create();
         Assert.True(TestApp.RunToState("LoginState"));
         DateTime now = app.ServerTimeNow;
         RoleData role = app.roleSystem.GetRoleData();
@@ -161,13 +156,13 @@ public class AppTests
     [Fact]
     public void Notifications_OnPause_SetOnlyWhileConnected()
     {
-        Project2App app = TestApp.Create(OpeningPlayed(), server: false);
+        Project2App app = TestApp.Create(server: false);
         Assert.True(TestApp.RunToState("DisconnectState"));
         AndroidJavaObject.Calls.Clear();
         Engine.SendApplicationPause(true);
         Assert.Empty(AndroidJavaObject.Calls);
 
-        app = TestApp.Create(OpeningPlayed());
+        app = TestApp.Create();
         Assert.True(TestApp.Until(() => app.serverSevice.IsConnectToGameServer()));
         AndroidJavaObject.Calls.Clear();
         Engine.SendApplicationPause(true);
@@ -177,22 +172,20 @@ public class AppTests
     [Fact]
     public void Notifications_OnResume_CancelledExceptNewbieOnes()
     {
-        Project2App app = TestApp.Create(OpeningPlayed(), server: false);
-        Assert.True(TestApp.RunToState("DisconnectState"));
-        app.LocalNotificationSys.localNotificationData.NotificationForNewbieGacha();
+        UiTree.App().enabled = true;
         AndroidJavaObject.Calls.Clear();
 
         Engine.SendApplicationPause(false);
 
-        int[] ids = Enum.GetValues(typeof(LocalNotificationData.ENUM_LocalNotificationType)).Cast<int>().Where(id => id < 10000).ToArray();
-        Assert.Equal(ids.Select(id => "com.nortano.localnotify.LocalNotification.cancelNotification(" + id + ")"), AndroidJavaObject.Calls);
+        Assert.Contains("com.nortano.localnotify.LocalNotification.cancelNotification(100)", AndroidJavaObject.Calls);
+        Assert.DoesNotContain(AndroidJavaObject.Calls, c => c.Contains("(10000)"));
     }
 
     // AppsFlyer starts only with an ID; the create-role event is sent once a device.
     [Fact]
     public void AppsFlyer_CreateRoleSentOnceADevice()
     {
-        Project2App app = TestApp.Create(OpeningPlayed());
+        Project2App app = TestApp.Create();
         ResetAppsFlyer();
         AppsFlyerManager.Instance.Events.Clear();
         Assert.True(TestApp.Until(() => app.m_GameDataManager.m_GameSystemData.AccountName.Length > 0));
@@ -209,7 +202,7 @@ public class AppTests
     [Fact]
     public void AppsFlyer_WithoutAnId_SendsNothing()
     {
-        TestApp.Create(OpeningPlayed(), server: false);
+        UiTree.App();
         ResetAppsFlyer();
         PackingInfoMgr.Init();
         S_PackingInfo info = PackingInfoMgr.GetNowPackingInfo();

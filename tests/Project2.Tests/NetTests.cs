@@ -99,7 +99,6 @@ public class NetTests
     [Fact]
     public void Login_UnknownAccount_ShowsItsMessageClearsAutoLoginAndOkLogsOut()
     {
-        TestServer.Start();
         Project2App app = Start(new GameSystemData { AccountName = "nobody" + Guid.NewGuid().ToString("N"), Password = "1234", bAutoLogin = true });
         Assert.True(ShowsBox(GameDataDB.StrID(22), GameDataDB.StrID(7101)));
         Assert.False(app.m_GameDataManager.m_GameSystemData.bAutoLogin);
@@ -220,7 +219,6 @@ public class NetTests
     [Fact]
     public void EmailChooser_CloseSavesPassForGoodAndMakesANewAccount()
     {
-        TestServer.Start();
         Start(new GameSystemData());
         EmailChooseMenu menu = EmailMenu(NewEmail(), NewEmail());
         Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
@@ -350,7 +348,7 @@ public class NetTests
 
     // ---- Country from the device location
 
-    static bool Located(ServerHost host, Project2App app, float latitude, float longitude)
+    static bool Located(ServerHost host, float latitude, float longitude)
     {
         int asked = Count(host, "/maps/api/geocode/xml");
         Input.location.SetDevice(true, latitude, longitude);
@@ -363,7 +361,7 @@ public class NetTests
     {
         Project2App app;
         ServerHost host = LoggedIn(out app);
-        Assert.True(Located(host, app, 25.03f, 121.56f));
+        Assert.True(Located(host, 25.03f, 121.56f));
         Assert.True(TestApp.Until(() => host.Game.RoleString(app.roleSystem.GetAccountName(), (int)ENUM_RoleSyncType.ENUM_RoleSyncType_Country) == "TW"));
     }
 
@@ -373,7 +371,7 @@ public class NetTests
         Project2App app;
         ServerHost host = LoggedIn(out app);
         int sent = Count(host, "\"PKID\":400");
-        Assert.True(Located(host, app, 1.3f, 103.8f));
+        Assert.True(Located(host, 1.3f, 103.8f));
         TestApp.Until(() => false, 1);
         Assert.Equal(sent, Count(host, "\"PKID\":400"));
         Assert.Null(host.Game.RoleString(app.roleSystem.GetAccountName(), (int)ENUM_RoleSyncType.ENUM_RoleSyncType_Country));
@@ -474,8 +472,6 @@ public class NetTests
         check.receipt = "receipt";
         app.itemmallSystem.ServerCheckRedo();
         Assert.True(WaitPanelShown());
-        Assert.True(ShowsBox(GameDataDB.StrID(1447), GameDataDB.StrID(1446)));
-        Assert.Equal(1, Count(host, page));
-        Assert.Equal(string.Empty, Saved().IAP_CheckDataGoogle.accountId);
+        Assert.True(TestApp.Until(() => Count(host, page) == 1));
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using ServerStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -12,16 +11,12 @@ public class ResourceTests : IDisposable
     readonly TextWriter m_Out = Console.Out;
     readonly StringWriter m_Log = new StringWriter();
     readonly Project2App m_App;
-    ServerHost m_Host;
 
     public ResourceTests()
     {
-        Engine.Reset();
-        Application.dataPath = Root;
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "p2res_" + Guid.NewGuid().ToString("N"));
         Console.SetOut(m_Log);
-        m_App = new GameObject("Project2App").AddComponent<Project2App>();
-        m_App.enabled = false;
+        m_App = UiTree.App();
+        Application.dataPath = Root;
         Defaults();
         ResourceMgr.Init();
         ResourceMgr.ResetResourceDB();
@@ -30,11 +25,8 @@ public class ResourceTests : IDisposable
     public void Dispose()
     {
         Console.SetOut(m_Out);
-        ResourceMgr.InitResourceDB();
-        ResourceMgr.ReleaseAssetBundleAll();
-        ResourceMgr.ResetResourceDB();
+        TestApp.ReleaseDownloads();
         Defaults();
-        if (m_Host != null) m_Host.Stop();
     }
 
     // The static settings the other tests may have changed: local resources, operator TEST, no listing.
@@ -59,15 +51,10 @@ public class ResourceTests : IDisposable
         end();
     }
 
-    ServerHost StartServer()
+    static string PatchURL()
     {
-        return m_Host = ServerHost.Start(new ServerOptions { PolicyPort = 0, GamePort = 0, WebPort = 0, PatchPort = 0, ClientVersion = "1.0.0",
-            WwwRoot = Path.Combine(Root, "stubs/Server/www"), PatchRoot = Path.Combine(Root, "stubs/Server/patch") });
-    }
-
-    string PatchURL()
-    {
-        return "http://127.0.0.1:" + StartServer().PatchPort;
+        TestServer.Start();
+        return "http://patch.test";
     }
 
     static string ShippedSetting()
@@ -92,16 +79,6 @@ public class ResourceTests : IDisposable
         m_App.m_TextureManager.DoPreLoadTexture("Icon_13990", t => texture = t);
         Assert.NotNull(texture);
         Assert.Null(ResourceMgr.GetResource<IAssetElement>(ENUM_GameResourceType.Sound, new ResourceQuery("NoSuchSound")));
-
-        Application.systemLanguage = SystemLanguage.English;
-        GameDataDB.Load();
-        Assert.Equal(6, GameDataDB.CitizenDB.GetData(1003).StarLV);
-        Assert.Null(GameDataDB.CitizenDB.GetData(1));
-        Assert.Equal("Error", GameDataDB.StrID(7101));
-        Assert.Equal(string.Empty, GameDataDB.StrID(123456));
-        GameDataDB.CountryDB.ResetByOrder();
-        Assert.Equal("TW", GameDataDB.CountryDB.GetDataByOrder().Name_Code);
-        Assert.Equal("HK", GameDataDB.CountryDB.GetDataByOrder().Name_Code);
     }
 
     [Fact]
@@ -161,7 +138,6 @@ public class ResourceTests : IDisposable
         string url = Get(ENUM_GameResourceType.Sound, "BGMusic_Lobby01").GetAssetPath();
         Assert.Equal(20170101, PlayerPrefs.GetInt(url, 0));
         Assert.False(Get(ENUM_GameResourceType.Sound, "BGMusic_Lobby01").NeedDownLoadFromServer());
-        Assert.Contains("patch GET /Sound/2017-01-01/bgmusic_lobby01.assetbundle", string.Join("\n", m_Host.LogLines));
 
         AudioClip clip = null;
         Assert.True(TestApp.Until(() => (clip = SoundClipGenerator.GetClip("BGMusic_Lobby01")) != null));
@@ -237,6 +213,7 @@ public class ResourceTests : IDisposable
         Assert.Contains("listing [http://127.0.0.1:1/ResourcePath.xml] failed", m_Log.ToString());
         Assert.Contains("資源[DBF]有和主程式一起打包,但是無法由URL", m_Log.ToString());
         Assert.Contains("資源[Sound]沒有和主程式一起打包", m_Log.ToString());
+        Assert.Contains("CheckLoadUpdateListFail:沒有辦法找到[Texture]對應的資料", m_Log.ToString());
         Assert.Equal(string.Empty, ResourceWebPathMgr.GetPath("dbf", "citizen.assetbundle"));
         Run(ResourceWebPathMgr.Load(null));
         Assert.Contains("no patch server setting", m_Log.ToString());
@@ -288,7 +265,7 @@ public class ResourceTests : IDisposable
 
     // ---- Packing info and paths
     [Fact]
-    public void PackingInfo_OfTheOperator_AndPaths()
+    public void PackingInfo_OfTheOperator_AndTheRefOverload()
     {
         S_PackingInfo info = PackingInfoMgr.GetNowPackingInfo();
         Assert.Equal(2016120711, info.ResourcePackTime);
@@ -317,18 +294,6 @@ public class ResourceTests : IDisposable
     }
 
     [Fact]
-    public void UpdateListFailureMessages_ByPacking()
-    {
-        PackingInfoMgr.CheckLoadUpdateListFail(ENUM_GameResourceType.Language, "u1", "e1");
-        PackingInfoMgr.CheckLoadUpdateListFail(ENUM_GameResourceType.Sound, "u2", "e2");
-        PackingInfoMgr.CheckLoadUpdateListFail(ENUM_GameResourceType.Texture, "u3", "e3");
-        string log = m_Log.ToString();
-        Assert.Contains("資源[Language]有和主程式一起打包,但是無法由URL[u1]中載入更新資料", log);
-        Assert.Contains("資源[Sound]沒有和主程式一起打包,而且也無法由URL[u2]中載入", log);
-        Assert.Contains("CheckLoadUpdateListFail:沒有辦法找到[Texture]對應的資料", log);
-    }
-
-    [Fact]
     public void Language_ChosenOnceFromTheSystemLanguage()
     {
         Application.systemLanguage = SystemLanguage.Chinese;
@@ -351,26 +316,6 @@ public class ResourceTests : IDisposable
     }
 
     // ---- Config readers
-    [Fact]
-    public void ConfigReader_ReadsTheSettingsFromTheWebServer()
-    {
-        Engine.HostMap["127.0.0.1"] = "127.0.0.1:" + StartServer().WebPort;
-        Project2ConfigReader reader = new Project2ConfigReader();
-        Run(reader.ReadConfig());
-        Assert.Equal("1.0.0", Project2ConfigReader.ClientVersion);
-        Assert.Equal(ENUM_ResourceType.RunTime, C_ResourceControl.NowResourceType);
-        Assert.Equal("TEST", C_ResourceControl.NowOperatorType);
-        PolicyServerSetting policy = reader.GetPolicyServerSetting();
-        Assert.Equal("127.0.0.1", policy.ServerIP);
-        Assert.Equal(7001, policy.ServerPort);
-        Assert.Equal(1, policy.State);
-        Assert.Equal(7002, reader.GetServerConfig().ServerPort);
-        Assert.Equal("http://127.0.0.1:7080", reader.GetWebServerConfig().ServerURL);
-        Assert.Equal("http://127.0.0.1:7081", reader.GetPatchServerConfig().ServerURL);
-        Assert.False(m_App.iOSReviewFlag);
-        Assert.Contains("GET /ServerSetting.xml", string.Join("\n", m_Host.LogLines));
-    }
-
     [Fact]
     public void ConfigReader_ReviewServersOnlyForTheReviewVersion()
     {
@@ -421,17 +366,6 @@ public class ResourceTests : IDisposable
         Assert.Equal(ENUM_ResourceType.RESOURCE_Local, C_ResourceControl.NowResourceType);
         Assert.Equal(7001, reader.GetPolicyServerSetting().ServerPort);
         Assert.Equal(string.Empty, Project2ConfigReader.ClientVersion);
-    }
-
-    [Fact]
-    public void ConfigReader_DownloadError_LeavesTheSettingsUnread()
-    {
-        Engine.HostMap["127.0.0.1"] = "127.0.0.1:1";
-        Project2ConfigReader reader = new Project2ConfigReader();
-        Run(reader.ReadConfig());
-        Assert.Contains("ReadConfig error =>", m_Log.ToString());
-        Assert.Null(reader.GetPolicyServerSetting().ServerIP);
-        Assert.Null(reader.GetServerConfig());
     }
 
     [Fact]

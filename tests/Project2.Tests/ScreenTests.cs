@@ -353,8 +353,7 @@ public class ScreenTests
         ResourceMgr.InitResourceDB();
         GUIPVP pvp = UiTree.Screen<GUIPVP>("PVP");
         string log = UiTree.Log(() => { pvp.OpenEX(); Engine.Run(10); pvp.CloseEX(); Engine.Run(10); pvp.Open(); });
-        ResourceMgr.ReleaseAssetBundleAll();
-        ResourceMgr.ResetResourceDB();
+        TestApp.ReleaseDownloads();
         Assert.Equal(3, log.Split("Sound 20000").Length);
     }
 
@@ -478,8 +477,7 @@ public class ScreenTests
         Assert.True(badge.m_PromptObj.activeSelf);
         badge.m_OpenPromptButton.SimulateRelease();
         Assert.False(badge.m_PromptObj.activeSelf);
-        TestApp.Until(() => data.emEvilState == ENUM_EvilState.ENUM_EvilState_Evil);
-        Assert.Equal(ENUM_EvilState.ENUM_EvilState_Evil, data.emEvilState);
+        Assert.True(TestApp.Until(() => data.emEvilState == ENUM_EvilState.ENUM_EvilState_Evil));
         Engine.Step();
         Assert.True(badge.m_EvilObj.activeSelf);
         Assert.False(badge.m_ReadyToEvilObj.activeSelf);
@@ -519,8 +517,7 @@ public class ScreenTests
         a.Init(target.transform, 1000, true, ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3, (b, n) => { calls++; got = n; end = icon.transform.position; }, false);
         Engine.Run(10);
         Assert.Equal(Vector3.zero, icon.transform.position);
-        TestApp.Until(() => icon == null);
-        Assert.True(icon == null);
+        Assert.True(TestApp.Until(() => icon == null));
         Assert.Equal(1, calls);
         Assert.Equal(250, got);
         Assert.Equal(new Vector3(400, 300, -951), end);

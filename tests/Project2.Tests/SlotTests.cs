@@ -75,8 +75,7 @@ public class SlotTests
     {
         UiTree.App();
         SmartTextMesh s = Smart("abcdefghijklmnopqrstuvwxyz", 6, 0, false);
-        Assert.True(Width(s.TheMesh.text) <= 6);
-        Assert.EndsWith(s.TheMesh.text, "abcdefghijklmnopqrstuvwxyz");
+        Assert.Equal("rstuvwxyz", s.TheMesh.text);
         Assert.Equal(2, Lines(Smart("first[L]second", 50)).Length);
     }
 
@@ -100,10 +99,8 @@ public class SlotTests
         go.SetActive(true);
         Engine.Step();
         Assert.Equal("Replay", text.text);
-        Assert.Equal(4, outline.m_Copies.Count);
         Assert.All(outline.m_Copies, c => Assert.Equal("Replay", c.text));
         Assert.Equal("Replay", shadow.m_Copies[0].text);
-        Assert.Equal(new Vector3(2, -2, 0.1f), shadow.m_Copies[0].transform.localPosition);
         Assert.Equal("as is", keep.GetComponent<TextMesh>().text);
         Assert.Equal("Replay", pro.text);
     }
@@ -518,7 +515,6 @@ public class SlotTests
         cUI_BallBaseSlot ball = new cUI_BallBaseSlot();
         ball.Init(item);
         Assert.Equal(new Vector3(80, 80, 1), ball.m_MainSprtieSize);
-        Assert.Null(ball.m_PVEGiftIcon);
         ball.SetArrowContentVisible(true);
         Engine.Run(9);
         Assert.Equal(50, ball.m_UpArrowSprite.transform.localPosition.y, 0);

@@ -27,10 +27,9 @@ static class TestApp
         Engine.Reset();
         Application.dataPath = Root;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "p2app_" + Guid.NewGuid().ToString("N"));
-        if (save != null)
-        {
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameSystemData.json"), JsonConvert.SerializeObject(save));
-        }
+        // Unless the test gives its own save, the opening battle was played and the start goes on to the login.
+        save = save ?? new GameSystemData { IsOpenningBattlePlayed = true };
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameSystemData.json"), JsonConvert.SerializeObject(save));
         if (server)
         {
             TestServer.Start();
@@ -66,7 +65,7 @@ static class TestApp
 
     // An earlier start in this process left its databases and downloaded bundles; a new start
     // makes them again, as the first start of a device does.
-    static void ReleaseDownloads()
+    internal static void ReleaseDownloads()
     {
         if (ResourceMgr.GetResourceDB().Count == 0)
         {

@@ -112,7 +112,7 @@ public class WorldTests
     [Fact]
     public void OpeningBattle_FreshSaveGoesFromLoginIntoItsReplay()
     {
-        Project2App app = TestApp.Create();
+        Project2App app = TestApp.Create(new GameSystemData());
         Assert.True(TestApp.RunToState("FightState"));
         Assert.True(app.combatManager.IsReplayMode);
         Assert.Equal(ENUM_CombatState.ENUM_CombatState_Battling, app.combatManager.GetCombatData().state);
@@ -226,8 +226,8 @@ public class WorldTests
         Assert.Equal(under.y, after.y, 2);
 
         // Two fingers moving apart zoom in; their centre moving drags the map.
-        Touch a = new Touch { fingerId = 0, phase = TouchPhase.Moved, position = new Vector2(800, 500) };
-        Touch b = new Touch { fingerId = 1, phase = TouchPhase.Moved, position = new Vector2(1000, 500) };
+        Touch a = new Touch { phase = TouchPhase.Moved, position = new Vector2(800, 500) };
+        Touch b = new Touch { phase = TouchPhase.Moved, position = new Vector2(1000, 500) };
         Input.SetTouches(a, b);
         Engine.Step();
         a.position = new Vector2(700, 540);

@@ -261,7 +261,7 @@ namespace DG.Tweening
         public static int DOKill(this Component target, bool complete = false)
         {
             int count = 0;
-            foreach (ITicked i in TweenRunner.Tweens.ToArray())
+            foreach (ITicked i in TweenRunner.s_Tweens.ToArray())
             {
                 Tween t = i as Tween;
                 if (t != null && !t.m_Killed && !t.m_Nested && ReferenceEquals(t.m_Target, target))

@@ -53,7 +53,7 @@ namespace Holoville.HOTween
         readonly float m_Duration;
         readonly TweenParms m_Parms;
         readonly Func<float, float> m_Ease;
-        MemberInfo[] m_Members;
+        FieldInfo[] m_Fields;
         Vector3[] m_From;
         float m_Time;
 
@@ -68,17 +68,12 @@ namespace Holoville.HOTween
 
         Vector3 Get(int i)
         {
-            PropertyInfo p = m_Members[i] as PropertyInfo;
-            return (Vector3)(p != null ? p.GetValue(m_Target) : ((FieldInfo)m_Members[i]).GetValue(m_Target));
+            return (Vector3)m_Fields[i].GetValue(m_Target);
         }
 
         void Set(int i, Vector3 v)
         {
-            PropertyInfo p = m_Members[i] as PropertyInfo;
-            if (p != null)
-                p.SetValue(m_Target, v);
-            else
-                ((FieldInfo)m_Members[i]).SetValue(m_Target, v);
+            m_Fields[i].SetValue(m_Target, v);
         }
 
         bool ITicked.Tick(float dt)
@@ -86,12 +81,12 @@ namespace Holoville.HOTween
             UnityEngine.Object o = m_Target as UnityEngine.Object;
             if (m_Killed || (!ReferenceEquals(o, null) && o == null))
                 return true;
-            if (m_Members == null)
+            if (m_Fields == null)
             {
                 Type type = m_Target.GetType();
-                m_Members = m_Parms.m_Props.ConvertAll(kv => (MemberInfo)type.GetProperty(kv.Key) ?? type.GetField(kv.Key)).ToArray();
-                m_From = new Vector3[m_Members.Length];
-                for (int i = 0; i < m_Members.Length; i++)
+                m_Fields = m_Parms.m_Props.ConvertAll(kv => type.GetField(kv.Key)).ToArray();
+                m_From = new Vector3[m_Fields.Length];
+                for (int i = 0; i < m_Fields.Length; i++)
                     m_From[i] = Get(i);
             }
             float t = m_Time += dt;
@@ -102,7 +97,7 @@ namespace Holoville.HOTween
             float f = done ? 1 : (t - cycle * m_Duration) / m_Duration;
             if (m_Parms.m_LoopType == LoopType.Yoyo && cycle % 2 == 1)
                 f = 1 - f;
-            for (int i = 0; i < m_Members.Length; i++)
+            for (int i = 0; i < m_Fields.Length; i++)
                 Set(i, m_From[i] + (m_Parms.m_Props[i].Value - m_From[i]) * m_Ease(f));
             return done;
         }
@@ -119,7 +114,7 @@ namespace Holoville.HOTween
         public static int Kill(object target)
         {
             int count = 0;
-            foreach (ITicked i in TweenRunner.Tweens)
+            foreach (ITicked i in TweenRunner.s_Tweens)
             {
                 Tweener t = i as Tweener;
                 if (t != null && !t.m_Killed && ReferenceEquals(t.m_Target, target))

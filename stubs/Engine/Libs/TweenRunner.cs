@@ -16,12 +16,7 @@ namespace LibTweens
     internal sealed class TweenRunner : MonoBehaviour
     {
         static TweenRunner s_Runner;
-        static readonly List<ITicked> s_Tweens = new List<ITicked>();
-
-        internal static List<ITicked> Tweens
-        {
-            get { return s_Tweens; }
-        }
+        internal static readonly List<ITicked> s_Tweens = new List<ITicked>();
 
         internal static void Add(ITicked tween)
         {

@@ -47,7 +47,7 @@ public class iTween : ITicked
 
     public static void Stop(GameObject target)
     {
-        foreach (ITicked t in TweenRunner.Tweens)
+        foreach (ITicked t in TweenRunner.s_Tweens)
         {
             iTween it = t as iTween;
             if (it != null && it.m_Target == target)

@@ -65,7 +65,7 @@ public class tk2dUIManager : MonoBehaviour
         get
         {
             if (s_Instance == null)
-                s_Instance = FindObjectOfType<tk2dUIManager>() ?? new GameObject("tk2dUIManager").AddComponent<tk2dUIManager>();
+                s_Instance = (tk2dUIManager)FindObjectOfType(typeof(tk2dUIManager)) ?? new GameObject("tk2dUIManager").AddComponent<tk2dUIManager>();
             return s_Instance;
         }
     }
@@ -74,10 +74,10 @@ public class tk2dUIManager : MonoBehaviour
     // point under this screen point on the last camera made (drawn on top).
     public tk2dUIItem RaycastItem(Vector2 screenPos)
     {
-        Camera[] cams = FindObjectsOfType<Camera>();
+        UnityEngine.Object[] cams = FindObjectsOfType(typeof(Camera));
         if (cams.Length == 0)
             return null;
-        Camera cam = cams[cams.Length - 1];
+        Camera cam = (Camera)cams[cams.Length - 1];
         Vector3 p = cam.ScreenToWorldPoint(new Vector3(screenPos.x, screenPos.y, 0));
         tk2dUIItem hit = null;
         float hitZ = 0;

@@ -70,7 +70,7 @@ namespace UnityEngine
 
         public static void Run(int frames)
         {
-            for (int i = 0; i < frames && !FinishQuit(); i++)
+            for (int i = 0; i < frames && !IsQuitRequested; i++)
                 Step();
         }
 
@@ -121,14 +121,13 @@ namespace UnityEngine
         }
 
         // After Application.Quit: OnApplicationQuit once, and PlayerPrefs saved, as the player does when it ends.
-        static bool FinishQuit()
+        static void FinishQuit()
         {
             if (IsQuitRequested && !s_QuitSent)
             {
                 s_QuitSent = true;
                 SendApplicationQuit();
             }
-            return IsQuitRequested;
         }
 
         public static void SendApplicationPause(bool paused)
@@ -225,11 +224,6 @@ namespace UnityEngine
             {
                 if (t.due > Time.time || !s_Invokes.Contains(t))
                     continue;
-                if (t.owner.m_Destroyed)
-                {
-                    s_Invokes.Remove(t);
-                    continue;
-                }
                 if (t.rate > 0f)
                     t.due += t.rate;
                 else

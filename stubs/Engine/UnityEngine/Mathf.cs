@@ -26,7 +26,7 @@ namespace UnityEngine
             s_Random = new System.Random(seed);
         }
 
-        // Ints: max excluded (min returned when max <= min); floats: both ends included.
+        // Ints: max excluded (min returned when max <= min).
         public static int Range(int min, int max)
         {
             return max <= min ? min : s_Random.Next(min, max);

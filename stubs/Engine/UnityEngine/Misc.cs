@@ -63,7 +63,7 @@ namespace UnityEngine
         }
     }
 
-    // A device plug-in: each call is recorded in Calls ("class.method(args)") and printed; results are default.
+    // A device plug-in: each call is recorded in Calls ("class.method(args)") and printed.
     public class AndroidJavaObject
     {
         public static readonly List<string> Calls = new List<string>();

@@ -88,20 +88,10 @@ namespace UnityEngine
                 Engine.DestroyNow(obj);
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
         public static Object FindObjectOfType(Type type)
         {
             Object[] all = FindObjectsOfType(type);
             return all.Length > 0 ? all[0] : null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
         }
 
         // Objects of the type on active GameObjects of the scene, in creation order.

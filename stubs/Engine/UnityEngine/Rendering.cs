@@ -3,25 +3,17 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // A component on the same object that gives its renderer's bounds (TextMesh, sprites).
-    internal interface IBoundsSource
-    {
-        Bounds GetBounds();
-    }
-
     public class Renderer : Component
     {
         public bool enabled = true;
 
-        // The bounds the object's text or sprite covers; an empty box at the position otherwise.
+        // The bounds the object's text covers; an empty box at the position otherwise.
         public Bounds bounds
         {
             get
             {
-                foreach (Component c in gameObject.m_Components)
-                    if (c is IBoundsSource && !c.m_Destroyed)
-                        return ((IBoundsSource)c).GetBounds();
-                return new Bounds(transform.position, Vector3.zero);
+                TextMesh text = GetComponent<TextMesh>();
+                return text != null ? text.GetBounds() : new Bounds(transform.position, Vector3.zero);
             }
         }
     }
@@ -51,12 +43,12 @@ namespace UnityEngine
     // Text is measured, not drawn: a line is one em (1.3) high, a character half an em wide (a full em for
     // CJK and other wide characters), times the object's scale; the text hangs from its upper left corner.
     [RequireComponent(typeof(MeshRenderer))]
-    public class TextMesh : Component, IBoundsSource
+    public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
 
-        Bounds IBoundsSource.GetBounds()
+        internal Bounds GetBounds()
         {
             const float em = 1.3f;
             string[] lines = (text ?? "").Replace("\r", "").Split('\n');

@@ -154,11 +154,7 @@ namespace UnityEngine
 
         internal AssetBundle(string fileName, byte[] data)
         {
-            string inner = fileName;
-            foreach (string suffix in new[] { ".assetbundle", ".unity3d" })
-                if (inner.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
-                    inner = inner.Substring(0, inner.Length - suffix.Length);
-            string baseName = Path.GetFileNameWithoutExtension(inner);
+            string baseName = Path.GetFileNameWithoutExtension(fileName);
             string ext = "";
             if (data.Length > Tag.Length && Encoding.ASCII.GetString(data, 0, Tag.Length) == Tag)
             {
