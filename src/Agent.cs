@@ -332,6 +332,13 @@ public abstract class Agent : MonoBehaviour {
         // Get the first path node
         m_PathNodeIndex = 0;
 
+        // A path of one tile: the agent is already there.
+        if (m_PathNodes.Count == 1)
+        {
+            Step();
+            return;
+        }
+
         // Play walking animation
         PlayAnimation("nWalk", m_PathNodes[m_PathNodeIndex].dir);
 

@@ -109,7 +109,8 @@ public class BroadcastMessage : Singleton<BroadcastMessage>
         }
         if(data == null)
         {
-            now = DateTime.UtcNow;
+            // Held-back messages are created in the future, so the earliest of all is taken.
+            now = DateTime.MaxValue;
             for (int iNo = 0; iNo < m_MsgDataList.Count; iNo++)
             {
                 if (m_MsgDataList[iNo].createTime < now)

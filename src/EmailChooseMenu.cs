@@ -84,6 +84,7 @@ public class EmailChooseMenu : Singleton<EmailChooseMenu>
 		base.Open() ;
 		Dalvitix2DUtility.ChangeLayersRecursively( transform , "GUI" ) ;
 		
+		m_PlayerEmailListController.m_ScrollableArea.OnScroll -= m_PlayerEmailListController.OnScroll ;
 		m_PlayerEmailListController.m_ScrollableArea.OnScroll += m_PlayerEmailListController.OnScroll ;
 		
 		// The menu and the dropdown stay hidden until every answer has arrived and InitEmailData

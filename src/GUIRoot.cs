@@ -11,7 +11,7 @@ public class GUIRoot : Singleton<GUIRoot> {
     }
 
     private tk2dUIItem m_KeyDownUIItem;
-    private Dictionary<GameObject, UICloseData> m_UIOpenDic = new Dictionary<GameObject, UICloseData>();
+    private OrderedDictionary<GameObject, UICloseData> m_UIOpenDic = new OrderedDictionary<GameObject, UICloseData>();
 
     protected virtual void Awake()
     {
@@ -124,7 +124,7 @@ public class GUIRoot : Singleton<GUIRoot> {
 
         int index = 0;
         GameObject removeObj = null;
-        // Takes the last key in enumeration order; with count 3, index reaches 3 on the third key.
+        // Takes the last key, the panel opened last; with count 3, index reaches 3 on the third key.
         foreach (GameObject uiObj in m_UIOpenDic.Keys)
         {
             ++index;

@@ -41,8 +41,7 @@ public class LocalNotificationData
 
 	private void NotificationForBuildingComplete()
 	{
-		// buildingIndex is never incremented, so every building uses ID 100 and only the last one
-		// scheduled is kept.
+		// Each building gets its own ID from 100 on, so every reminder is kept.
 		int buildingIndex = 0;
 		foreach (KeyValuePair<int, S_BuildingData> keyValuePair in Project2App.instance.roleSystem.GetRoleData().buildingData)
 		{
@@ -58,7 +57,7 @@ public class LocalNotificationData
 					string text = string.Format(GameDataDB.StrID(500), data.Level, data.Name_CH);
 					// One second is added so the reminder fires after the timer has finished, not
 					// just before.
-					Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), 100 + buildingIndex);
+					Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), 100 + buildingIndex++);
 					Debug.Log("設定本地推播, 在" + (int)(timeSpan.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 				}
 			}

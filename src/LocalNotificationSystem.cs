@@ -68,7 +68,8 @@ public class LocalNotificationSystem
 	{
 		// Today's local date at the given hour and minute, keeping the current second, then
 		// converted to UTC ticks.
-		DateTime localTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hour, minute, DateTime.Now.Second);
+		DateTime now = DateTime.Now;
+		DateTime localTime = new DateTime(now.Year, now.Month, now.Day, hour, minute, now.Second);
 		long ticks = localTime.ToUniversalTime().Ticks;
 		this.SetNotification(title, title, message, ticks, isRepeatDay, unique_id);
 	}
@@ -125,9 +126,10 @@ public class LocalNotificationSystem
 
 	public static void NotificationMessage(string title, string message, int hour, int Minute, bool isRepeatDay)
 	{
-		int year = DateTime.Now.Year;
-		int month = DateTime.Now.Month;
-		int day = DateTime.Now.Day;
+		DateTime now = DateTime.Now;
+		int year = now.Year;
+		int month = now.Month;
+		int day = now.Day;
 		DateTime newDate = new DateTime(year, month, day, hour, Minute, 0);
 		LocalNotificationSystem.NotificationMessage(title, message, newDate, isRepeatDay);
 	}

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Security.Cryptography;
 using GameFramework;
 
 
@@ -16,6 +17,8 @@ public class LoginState : SceneState
     private static ENUM_LoginType m_LoginType;
     private static string m_Name;
     private static string m_Password;
+    // The password of the account being created automatically, made anew for each account.
+    private static string m_AutoCreatePassword;
 
     public bool m_IsLoginSucess = false;
 
@@ -208,21 +211,22 @@ public class LoginState : SceneState
             Debug.LogWarning("無法取得PolicyServer的連線設定, 無法連線PolicyServer建立帳號.");
             return;
         }
+        m_AutoCreatePassword = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
 
         //如果現在Client有連線政策機就需要先進行斷線再重新連線, 而不直接先跳網路錯誤視窗
         //避免因為斷線令封包出錯
         if (Project2App.instance.serverSevice.IsConnectToPolicyServer() == true)
         {
             DalvitixDebug.Log(MsgLv.ENUM_AreaSys, "---------自動創建新帳號修正: 若已經連結Policy先進行斷線再連線 !");
-            Project2App.instance.serverSevice.SetPolicyServerAutoCreateAccount();
+            Project2App.instance.serverSevice.SetPolicyServerAutoCreateAccount(m_AutoCreatePassword);
 
-            JsonSlot_ClientLogin.CreateAccount("AUTO_CREATE", "1234");
+            JsonSlot_ClientLogin.CreateAccount("AUTO_CREATE", m_AutoCreatePassword);
         }
         else
         {
             DalvitixDebug.Log(MsgLv.ENUM_AreaSys, "向Policy Server請求自動創建新帳號.");
             Project2App.instance.serverSevice.SetPolicyServerConnectServerInfo(theSetting.ServerIP, theSetting.ServerPort);
-            Project2App.instance.serverSevice.SetPolicyServerAutoCreateAccount();
+            Project2App.instance.serverSevice.SetPolicyServerAutoCreateAccount(m_AutoCreatePassword);
             Project2App.instance.serverSevice.ConnectToPolicyServer();
         }
     }
@@ -235,7 +239,7 @@ public class LoginState : SceneState
         {
             //儲存帳號密碼，進入登入帳號的流程
             Project2App.GetGameSystemData().AccountName = accountName;
-            Project2App.GetGameSystemData().Password = "1234";
+            Project2App.GetGameSystemData().Password = m_AutoCreatePassword;
             Project2App.instance.m_GameDataManager.SaveData();
 
             //創建帳號成功事件Record(排除Develop固定配置)

@@ -37,14 +37,21 @@ using UnityEngine;
                 return;
             }
 
+            // A scene already loading also reports to this request's callback, once.
+            OnLoadingSceneData pending;
+            if (m_OnLoadingScene.TryGetValue(SceneName, out pending))
+            {
+                pending.pCallBack -= callback;
+                pending.pCallBack += callback;
+                return;
+            }
+
 			DalvitixDebug.Log(MsgLv.ENUM_LoadTime,"加入一筆OnLoading資料:" + SceneName);
             // 加到載入中的list
             OnLoadingSceneData OnLoadingAsset = new OnLoadingSceneData();
             OnLoadingAsset.SceneData = sceneData;
             OnLoadingAsset.pCallBack = callback;
             OnLoadingAsset.IsDown = false;
-            // Dictionary.Add throws if the same scene is requested again while its load is still
-            // pending.
             m_OnLoadingScene.Add(SceneName, OnLoadingAsset);
         }
 

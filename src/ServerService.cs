@@ -58,9 +58,9 @@ public class ServerService
 		m_OnPolicyConnected = LoginToPolicyServer;
 	}
 
-	public void SetPolicyServerAutoCreateAccount()
+	public void SetPolicyServerAutoCreateAccount( string password )
 	{
-		m_OnPolicyConnected = () => JsonSlot_ClientLogin.CreateAccount("AUTO_CREATE", "1234");
+		m_OnPolicyConnected = () => JsonSlot_ClientLogin.CreateAccount("AUTO_CREATE", password);
 	}
 
 	public void ConnectToPolicyServer()

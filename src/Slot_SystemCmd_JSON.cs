@@ -132,6 +132,7 @@ public class JsonSlot_SystemCmd: BaseHandler
 		{
 			// 提示伺服器即將在XX秒後關閉，請勿進入遊戲
 			string message = string.Format(GameDataDB.StrID(182), packetData.iArgu1);
+			Project2App.instance.m_BroadcastMessage.AddMessage( message, packetData.emType );
 		}break;
 		
 		case ENUM_FixSystemMsgType.ENUM_FixSysMsg_ServerShutdown1:

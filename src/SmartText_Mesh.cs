@@ -383,6 +383,9 @@ public class SmartTextMesh : MonoBehaviour
         List<int> removeLinePos = new List<int>();
         //i為了這個threadhold要顯示的斷行數量
         int nowLinePos = -1;
+        // A tag whose text the height limit cut off goes at the end of the text, before the tags
+        // after it that went there first, so tags stay paired.
+        int textLength = inputString.Replace(Environment.NewLine, string.Empty).Length;
 
         //應該要使用反向方式檢查
         while (HTMLPos.Count > 0)
@@ -396,14 +399,14 @@ public class SmartTextMesh : MonoBehaviour
             do
             {
                 nowLinePos = resultStr.IndexOf(Environment.NewLine);
-                if (nowLinePos > 0 && nowLinePos < pdata.m_Pos)
+                if (nowLinePos >= 0 && nowLinePos < pdata.m_Pos)
                 {
                     removeLinePos.Add(nowLinePos);
                     resultStr = resultStr.Remove(nowLinePos, Environment.NewLine.Length);
                 }
             } while (nowLinePos != -1 && nowLinePos < pdata.m_Pos);  
 
-            resultStr = resultStr.Insert(pdata.m_Pos, pdata.m_Data);
+            resultStr = resultStr.Insert(Math.Min(pdata.m_Pos, textLength), pdata.m_Data);
 
 
             //將移除的斷行插回去
@@ -443,7 +446,7 @@ public class SmartTextMesh : MonoBehaviour
         if (ConvertNewLines)
         {
             //可以指定換行符號
-            UnwrappedText = UnwrappedText.Replace("\n", Environment.NewLine);
+            UnwrappedText = UnwrappedText.Replace(Environment.NewLine, "\n").Replace("\n", Environment.NewLine);
             UnwrappedText = UnwrappedText.Replace("[L]", Environment.NewLine);
         }
 

@@ -23,7 +23,6 @@ public class cUI_BarrackMercenarySlot : cUI_CitizenSlot
     public void SetData(S_MercenaryIn mercenaryData,bool isMyOwnBarrack)
     {
         m_MyOwnBarrack = isMyOwnBarrack;
-        m_MercenaryData = mercenaryData;
 
         string resName = null;
 
@@ -34,6 +33,7 @@ public class cUI_BarrackMercenarySlot : cUI_CitizenSlot
             return;
         }
 
+        m_MercenaryData = mercenaryData;
         m_RoleDBID = mercenaryData.fromRoleDBID;
 
         //設定市民市民ICON
@@ -52,6 +52,7 @@ public class cUI_BarrackMercenarySlot : cUI_CitizenSlot
         m_Frame.SetSprite(resName);
 
         //偵測市民是否被點選
+        m_ItemButton.OnClickUIItem -= OnVisitShowMercenaryData;
         m_ItemButton.OnClickUIItem += OnVisitShowMercenaryData;
 
         if (transform.Find("CitizenSimpleMsg") != null)  //如果是招募部隊，那就沒市每平常情報

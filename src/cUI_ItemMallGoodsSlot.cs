@@ -188,6 +188,7 @@ public class cUI_ItemMallGoodsSlot : cUI_ItemMallBaseSlot
 			}
 			else
 			{
+				m_LimitBuyCount.gameObject.SetActive(false);
 				LimitBuyTextPos.y = 0;
 			}
 

@@ -30,6 +30,7 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
         m_LimitTimeContent = GameObjectParent.transform.Find("ButtonGraphic/LimitContent/LimitTimeContent").gameObject;
         m_LimitTimeText = m_LimitTimeContent.transform.Find("LimitTimeText").GetComponent<TextMesh>();
         m_RemainTimeText = m_LimitTimeContent.transform.Find("RemainTimeText").GetComponent<TextMesh>();
+        m_RemainTimePos = m_RemainTimeText.transform.localPosition;
         m_LimitBuyText = m_LimitContent.transform.Find("LimitBuyText").GetComponent<TextMesh>();
         m_LimitBuyCount = m_LimitContent.transform.Find("LimitBuyCount").GetComponent<TextMesh>();
         PriceTextMesh = GameObjectParent.transform.Find("ButtonGraphic/MoneyBGSprite/MoneyIcon/PriceTextMesh")
@@ -49,6 +50,9 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
         // 檢查限定時間
         m_LimitTimeContent.SetActive(false);
         m_RemainTimeText.gameObject.SetActive(false);
+        // A starter pack hides the date text and moves the countdown onto it; both are put back.
+        m_LimitTimeText.gameObject.SetActive(true);
+        m_RemainTimeText.transform.localPosition = m_RemainTimePos;
         // Cleared on every refresh so a reused slot does not keep counting down an old end time.
         m_DoUpdate = false;
         if (sData.BeginTime != "-1" && sData.EndTime != "-1")
@@ -170,11 +174,12 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
 
         //判斷是不是整數，是的話就不需要小數點
         var findOutZero = nowCurrencyType.Split('.');
-        // A price with only zeros after the point loses ".00", e.g. "$5.00" becomes "$5". The
-        // int.Parse call throws if the part after the point is not purely digits.
+        // A price with only zeros after the point loses ".00", e.g. "$5.00" becomes "$5". A price
+        // with more than digits after the point, e.g. "5.00 €" or "1.234,56 €", stays as it is.
+        int decimals;
         if (findOutZero.Length >= 2)
         {
-            if (int.Parse(findOutZero[1]) == 0)
+            if (int.TryParse(findOutZero[1], out decimals) && decimals == 0)
             {
                 nowCurrencyType = nowCurrencyType.Replace(".00", string.Empty);
             }
@@ -210,7 +215,7 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
             string justForDisCut = null;
             if (findOutZero.Length >= 2)
             {
-                if (int.Parse(findOutZero[1]) == 0)
+                if (int.TryParse(findOutZero[1], out decimals) && decimals == 0)
                 {
                     justForDisCut = string.Format("{0:N0}", donotUse);
                 }
@@ -270,6 +275,7 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
     #region 內部變數
 
     private DateTime m_EndTime = new DateTime();
+    private Vector3 m_RemainTimePos;
 
     #endregion
 

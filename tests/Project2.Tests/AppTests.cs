@@ -136,6 +136,7 @@ public class AppTests
         DateTime now = app.ServerTimeNow;
         RoleData role = app.roleSystem.GetRoleData();
         role.buildingData[1] = new S_BuildingData { tmpID = 103, state = ENUM_BuildingState.ENUM_BuildingState_Upgrade, createTime = now.AddSeconds(-99.5) };
+        role.buildingData[2] = new S_BuildingData { tmpID = 103, state = ENUM_BuildingState.ENUM_BuildingState_Upgrade, createTime = now.AddSeconds(-1099.5) };
         role.godPower[0] = new S_GodPower { lv = 1, upgradeTime = now.AddSeconds(-99.5) };
         role.gpCreateEndTime.Add(now.AddSeconds(300.5));
         role.baseRoleData.refreshRivalListCount = 1;
@@ -146,6 +147,7 @@ public class AppTests
         Engine.SendApplicationQuit();
 
         AssertSent("Castle Lv3 is built.", 3501, 100);
+        AssertSent("Castle Lv3 is built.", 2501, 101);
         AssertSent("Lightning has been upgraded.", 501, 200);
         AssertSent("The god power prayer is done.", 301, 300);
         Assert.Single(AndroidJavaObject.Calls, c => c.Contains("The event Gold rush has begun!") && c.EndsWith(", 400)"));

@@ -65,17 +65,23 @@ public class NetTests
     {
         Project2App app;
         ServerHost host = LoggedIn(out app);
-        string account = Saved().AccountName;
+        string account = Saved().AccountName, password = Saved().Password;
         Assert.StartsWith("guest", account);
-        Assert.Equal("1234", host.FindAccount(account).Password);
+        Assert.Equal(password, host.FindAccount(account).Password);
         Assert.True(app.serverSevice.IsConnectToGameServer());
         Assert.False(app.serverSevice.IsConnectToPolicyServer());
 
         int created = Count(host, "\"PKID\":101");
-        Start(new GameSystemData { AccountName = account, Password = "1234" });
+        Start(new GameSystemData { AccountName = account, Password = password });
         Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
         Assert.Equal(created, Count(host, "\"PKID\":101"));
         Assert.Equal(account, Project2App.instance.roleSystem.GetAccountName());
+
+        // Another new account gets a password of its own.
+        Start(new GameSystemData());
+        Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
+        Assert.NotEqual(account, Saved().AccountName);
+        Assert.NotEqual(password, Saved().Password);
     }
 
     [Fact]

@@ -66,12 +66,17 @@ public class ScreenTests
         Project2App app = UiTree.App();
         BroadcastMessage b = UiTree.Ticker(app);
         b.m_DelayTime = 1;
+        b.m_MaxMessage = 2;
+        b.AddMessage("first gacha", ENUM_FixSystemMsgType.ENUM_FixSysMsg_Gacha);
         b.AddMessage("gacha", ENUM_FixSystemMsgType.ENUM_FixSysMsg_Gacha);
         Assert.False(b.gameObject.activeSelf);
+        // The pool is full of held-back messages: the oldest gives way.
         b.AddMessage("A", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
         Assert.Equal(new[] { "A", "A" }, Turns(b, 2));
         System.Threading.Thread.Sleep(1100);
-        Assert.Contains("gacha", Turns(b, 3));
+        List<string> later = Turns(b, 3);
+        Assert.Contains("gacha", later);
+        Assert.DoesNotContain("first gacha", later);
     }
 
     [Fact]
@@ -255,6 +260,16 @@ public class ScreenTests
         Assert.True(below.gameObject.activeSelf);
         EmptyClick();
         Assert.False(below.gameObject.activeSelf);
+
+        // Three panels, the middle one closed, a fourth opened: the fourth is the top.
+        List<string> closed = new List<string>();
+        GameObject[] panels = { new GameObject("A"), new GameObject("B"), new GameObject("C"), new GameObject("D") };
+        foreach (GameObject panel in panels.Take(3))
+            root.AddOpenUI(panel, () => closed.Add(panel.name), UICloseCondition.Both);
+        root.RemoveOpenUI(panels[1]);
+        root.AddOpenUI(panels[3], () => closed.Add("D"), UICloseCondition.Both);
+        EmptyClick();
+        Assert.Equal(new[] { "D" }, closed);
     }
 
     [Fact]

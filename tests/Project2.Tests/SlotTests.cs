@@ -58,6 +58,12 @@ public class SlotTests
         Assert.Contains("</color>", s.TheMesh.text);
         Assert.Equal(text.Replace(" ", ""), string.Concat(lines).Replace(" ", ""));
         Assert.False(s.NeedsLayout);
+
+        // A text that begins with a line break (run aside, so a hang fails the test).
+        s = Smart(string.Empty, 50);
+        s.UnwrappedText = "\n<b>bold</b> text";
+        Assert.True(System.Threading.Tasks.Task.Run(() => s.TestShowResult()).Wait(5000), "layout never ends");
+        Assert.Equal("<b>\nbold</b> text", s.TheMesh.text);
     }
 
     [Fact]
@@ -68,6 +74,11 @@ public class SlotTests
         Assert.Equal(2, Lines(s).Count(l => l.Trim().Length > 0));
         Assert.StartsWith("one", s.TheMesh.text);
         Assert.DoesNotContain("twelve", s.TheMesh.text);
+
+        // Tags in the dropped text close at the end of what is kept.
+        s = Smart("one two three four five six seven eight nine ten eleven <b>twelve</b>", 6, 2.7f);
+        Assert.StartsWith("one", s.TheMesh.text);
+        Assert.EndsWith("<b></b>", s.TheMesh.text);
     }
 
     [Fact]
@@ -202,6 +213,12 @@ public class SlotTests
         Assert.Equal(25, slot.m_LimitBuyText.transform.localPosition.y);
         Assert.True(slot.m_MaxContent.gameObject.activeSelf);
         Assert.Equal(GameDataDB.StrID(1423) + "5", slot.m_HaveCountText.text);
+
+        // The slot reused for an item bought once at most: no counter.
+        item.MaxBuyCount = 1;
+        slot.SetData(item, 0);
+        Assert.False(slot.m_LimitBuyCount.gameObject.activeSelf);
+        Assert.Equal(0, slot.m_LimitBuyText.transform.localPosition.y);
     }
 
     [Fact]
@@ -254,6 +271,12 @@ public class SlotTests
         Assert.Equal("20%", slot.m_PercentText.text);
         Assert.Equal("$ 5", slot.PrediscountedPriceTextMesh.text);
         Assert.False(slot.m_TimeLimitedContent.activeSelf);
+
+        // A store price with more than digits after the point shows as the store gives it.
+        Store(new Unibill.PurchasableItem("gems_100", "gems_100", 4.00m, "EUR") { localizedPriceString = "4.00 €" });
+        item.Discount = 100;
+        slot.SetData(item, 0);
+        Assert.Equal("4.00 €", slot.PriceTextMesh.text);
     }
 
     [Fact]
@@ -264,6 +287,7 @@ public class SlotTests
         Strings((1406, "Ends in {0}"));
         app.roleSystem.GetRoleData().baseRoleData.createTime = app.ServerTimeNow.AddHours(-1);
         cUI_ItemMallIAPSlot slot = IAPSlot();
+        slot.m_LimitTimeText.transform.localPosition = new Vector3(0, 20, 0);
         S_ItemMall_Tmp item = Mall(Dalvitix2DUtility.NewbiePackGUID);
         item.MaxBuyCount = 1;
         slot.SetData(item, 0);
@@ -275,6 +299,13 @@ public class SlotTests
         app.roleSystem.GetRoleData().baseRoleData.createTime = app.ServerTimeNow.AddDays(-2);
         slot.SetData(item, 0);
         Assert.False(slot.m_TimeLimitedContent.activeSelf);
+
+        // Reused for an item with a date window: the dates show, the countdown back in its place.
+        item.BeginTime = "2030-01-05 00:00:00";
+        item.EndTime = "2030-02-05 00:00:00";
+        slot.SetData(item, 0);
+        Assert.True(slot.m_LimitTimeText.gameObject.activeInHierarchy);
+        Assert.Equal(0, slot.m_RemainTimeText.transform.localPosition.y);
     }
 
     [Fact]

@@ -143,16 +143,19 @@ public class WorldTests
         AssertWalk(walker.steps, start, end, 10);
         AssertNear(end.transform.position + new Vector3(0, -31f, walker.transform.position.z), walker.transform.position);
         Assert.StartsWith("nWalk-", animator.CurrentClip.name);
+        // From a tile to itself: reached at once.
+        walker.Walk(end, end);
+        Assert.True(TestApp.Until(() => walker.reached == 2));
 
         // Building to tile, then building to building: out of the home's door, into the shop's.
         walker.steps.Clear();
         walker.Leave(home, start);
-        Assert.True(TestApp.Until(() => walker.reached == 2));
+        Assert.True(TestApp.Until(() => walker.reached == 3));
         Assert.Equal(home.GetEntryTile(), walker.steps[0]);
         AssertWalk(walker.steps.GetRange(1, walker.steps.Count - 1), home.GetEntryTile(), start, 2);
         walker.steps.Clear();
         walker.Visit(home, shop);
-        Assert.True(TestApp.Until(() => walker.reached == 3));
+        Assert.True(TestApp.Until(() => walker.reached == 4));
         Assert.Equal(home.GetEntryTile(), walker.steps[0]);
         Assert.Equal(shop.GetDoorTile(), walker.steps[walker.steps.Count - 1]);
         AssertWalk(walker.steps.GetRange(1, walker.steps.Count - 2), home.GetEntryTile(), shop.GetEntryTile(), 16);
