@@ -12,7 +12,7 @@ public class GUIGuildChannel : Singleton<GUIGuildChannel>
     public GameObject m_ZoneChannel;
     public TextMesh m_ZoneMessageText;
     public GameObject m_ZoneTagNewIcon;
-    public bool[] m_CreatedSlot = new bool[2];
+    public bool[] m_CreatedSlot = new bool[1];
     public float m_OutPosX = -600;
     public int m_MaxZoneLines = 8;
 

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The battle HUD. The camera takes no drag while the pointer is over one of its items.
 /// </summary>

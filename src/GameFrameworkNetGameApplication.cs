@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace GameFramework
@@ -27,15 +27,17 @@ namespace GameFramework
             m_ServerListeners[(int)id] = listener;
         }
 
-        public void DispatchPacket(int pkid, string json)
+        public void DispatchPacket(string json)
         {
+            JObject packet = JObject.Parse(json);
+            int pkid = packet.Value<int>("PKID");
             ServerListener listener;
             if (!m_ServerListeners.TryGetValue(pkid, out listener))
             {
                 Debug.LogWarning("No listener for packet " + pkid + ": " + json);
                 return;
             }
-            listener.m_Handler(JsonConvert.DeserializeObject(json, listener.m_Type));
+            listener.m_Handler(packet.ToObject(listener.m_Type));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The policy-server and game-server connections. Received packets wait in one queue until
@@ -40,7 +39,7 @@ public class ServerService
 		string line;
 		for (int count = m_Received.Count; count > 0 && m_Received.TryDequeue(out line); count--)
 		{
-			Project2App.instance.DispatchPacket(JObject.Parse(line).Value<int>("PKID"), line);
+			Project2App.instance.DispatchPacket(line);
 		}
 	}
 

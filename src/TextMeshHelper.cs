@@ -12,7 +12,7 @@ public static class TextMeshHelper
     public static string WarpWord(string text, int lineLength)
     {
         StringBuilder result = new StringBuilder();
-        string[] paragraphs = text.Split(new[] { "[L]" }, System.StringSplitOptions.None);
+        string[] paragraphs = Dalvitix2DUtility.ReplaceSpecialWord(text).Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.None);
         for (int p = 0; p < paragraphs.Length; p++)
         {
             if (p > 0)

@@ -9,7 +9,8 @@ public class TextureManager
 {
 	/// <summary>
 	/// Calls back with the texture when it is loaded: at once for a local one, after the download for
-	/// a bundle. An unknown name or a local file that is missing never calls back.
+	/// a bundle. An unknown name, a local file that is missing or a download that fails never calls
+	/// back.
 	/// </summary>
 	public void DoPreLoadTexture(string Name, Action<Texture> callback)
 	{

@@ -31,7 +31,10 @@ static class Program
         }
 
         Engine.Reset();
-        Application.dataPath = Path.GetFullPath(data ?? Directory.GetCurrentDirectory());
+        if (data != null)
+        {
+            Application.dataPath = Path.GetFullPath(data);
+        }
         if (unreachable)
         {
             Application.internetReachability = NetworkReachability.NotReachable;

@@ -66,21 +66,14 @@ namespace ServerStandIn
 		void Login(LineClient c, JObject j)
 		{
 			JSONPG_CtoS_GameServerLogin p = j.ToObject<JSONPG_CtoS_GameServerLogin>();
-			Account a = Host.FindAccount(p.strAccountName);
-			ENUM_PlayerLogin_Result result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success;
-			if (a == null)
-			{
-				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountNotExist;
-			}
-			else if (p.iWorldID != WorldID)
+			Account a;
+			ENUM_PlayerLogin_Result result = Host.CheckLogin(p.strAccountName, p.strPassword, out a);
+			// A known account on another world is answered the world error before its password is checked.
+			if (a != null && p.iWorldID != WorldID)
 			{
 				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_WorldIDError;
 			}
-			else if (a.Password != p.strPassword)
-			{
-				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_PasswordError;
-			}
-			else
+			else if (result == ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success)
 			{
 				c.Account = a.Name;
 			}

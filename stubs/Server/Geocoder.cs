@@ -7,23 +7,23 @@ namespace ServerStandIn
 	public static class Geocoder
 	{
 		// Code, south, north, west, east: the countries of the client's country table, and Singapore outside it.
-		static readonly object[][] s_Boxes =
+		static readonly (string Code, double South, double North, double West, double East)[] s_Boxes =
 		{
-			new object[] { "HK", 22.15, 22.57, 113.83, 114.44 },
-			new object[] { "TW", 21.8, 25.4, 119.9, 122.1 },
-			new object[] { "SG", 1.16, 1.48, 103.6, 104.1 },
-			new object[] { "JP", 24.0, 45.6, 122.9, 146.0 },
-			new object[] { "AU", -43.7, -10.6, 113.0, 153.7 },
-			new object[] { "US", 24.5, 49.4, -124.8, -66.9 },
+			("HK", 22.15, 22.57, 113.83, 114.44),
+			("TW", 21.8, 25.4, 119.9, 122.1),
+			("SG", 1.16, 1.48, 103.6, 104.1),
+			("JP", 24.0, 45.6, 122.9, 146.0),
+			("AU", -43.7, -10.6, 113.0, 153.7),
+			("US", 24.5, 49.4, -124.8, -66.9),
 		};
 
 		static string Find(double lat, double lng)
 		{
-			foreach (object[] b in s_Boxes)
+			foreach ((string Code, double South, double North, double West, double East) b in s_Boxes)
 			{
-				if (lat >= (double)b[1] && lat <= (double)b[2] && lng >= (double)b[3] && lng <= (double)b[4])
+				if (lat >= b.South && lat <= b.North && lng >= b.West && lng <= b.East)
 				{
-					return (string)b[0];
+					return b.Code;
 				}
 			}
 			return null;

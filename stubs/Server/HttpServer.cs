@@ -55,14 +55,6 @@ namespace ServerStandIn
 		{
 			HttpListenerRequest req = ctx.Request;
 			string path = Uri.UnescapeDataString(req.Url.AbsolutePath);
-			string body = string.Empty;
-			if (req.HasEntityBody)
-			{
-				using (StreamReader r = new StreamReader(req.InputStream, Encoding.UTF8))
-				{
-					body = r.ReadToEnd();
-				}
-			}
 			int status = 200;
 			byte[] answer;
 			string type = "text/plain; charset=utf-8";
@@ -90,7 +82,7 @@ namespace ServerStandIn
 					answer = Encoding.UTF8.GetBytes("not found: " + path);
 				}
 			}
-			m_Host.Log(Name + " " + req.HttpMethod + " " + req.Url.PathAndQuery + (body.Length > 0 ? " body " + body.Length + " bytes" : string.Empty) + " -> " + status);
+			m_Host.Log(Name + " " + req.HttpMethod + " " + req.Url.PathAndQuery + (req.ContentLength64 > 0 ? " body " + req.ContentLength64 + " bytes" : string.Empty) + " -> " + status);
 			try
 			{
 				ctx.Response.StatusCode = status;

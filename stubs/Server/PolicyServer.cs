@@ -45,16 +45,8 @@ namespace ServerStandIn
 		void Login(LineClient c, JObject j)
 		{
 			JSONPG_CtoS_PolicyLogin p = j.ToObject<JSONPG_CtoS_PolicyLogin>();
-			Account a = Host.FindAccount(p.strAccountName);
-			ENUM_PlayerLogin_Result result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success;
-			if (a == null)
-			{
-				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountNotExist;
-			}
-			else if (a.Password != p.strPassword)
-			{
-				result = ENUM_PlayerLogin_Result.ENUM_PlayerLogin_PasswordError;
-			}
+			Account a;
+			ENUM_PlayerLogin_Result result = Host.CheckLogin(p.strAccountName, p.strPassword, out a);
 			if (result != ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success)
 			{
 				c.Send(new JSONPG_StoC_PlayerLoginResult { emResult = result });

@@ -15,7 +15,6 @@ namespace ServerStandIn
   msgbox <msgId> <caption>        simple message box (string ids)
   errbox <msgId> <errId>          error message box
   closewait                       close the wait panel
-  time                            server time
   help, quit";
 
 		public static int Main(string[] args)
@@ -82,7 +81,6 @@ namespace ServerStandIn
 			case "msgbox": host.Push(new JSONPG_StoC_SimpleMsgBox { PKID = (int)PacketID.ENUM_JSONPG_StoC_SimpleMsgBox, iMsgID = int.Parse(a[0]), iCaption = int.Parse(a[1]) }); break;
 			case "errbox": host.Push(new JSONPG_StoC_SimpleErrorMsgBox { PKID = (int)PacketID.ENUM_JSONPG_StoC_SimpleErrorMsgBox, iMsgID = int.Parse(a[0]), iErrorID = int.Parse(a[1]) }); break;
 			case "closewait": host.Push(new JSONPG_SimplePacketData { PKID = (int)PacketID.ENUM_JSONPG_StoC_CloseWaitPanel }); break;
-			case "time": host.Push(GameServer.NowTime()); break;
 			default: Console.WriteLine("unknown command; help lists them"); break;
 			}
 		}

@@ -124,6 +124,21 @@ namespace ServerStandIn
 			}
 		}
 
+		// The login rule both the policy and the game server apply: the account must exist and the password match.
+		public ENUM_PlayerLogin_Result CheckLogin(string name, string password, out Account account)
+		{
+			account = FindAccount(name);
+			if (account == null)
+			{
+				return ENUM_PlayerLogin_Result.ENUM_PlayerLogin_AccountNotExist;
+			}
+			if (account.Password != password)
+			{
+				return ENUM_PlayerLogin_Result.ENUM_PlayerLogin_PasswordError;
+			}
+			return ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success;
+		}
+
 		// Binds an open ID (type as ENUM_OpenIDType's number, e.g. 1 Google with the account's email) to an account.
 		public void BindOpenID(int type, string openID, string account)
 		{

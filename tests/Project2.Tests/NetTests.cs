@@ -33,17 +33,11 @@ public class NetTests
         return Singleton<GUIWaitServerResponse>.instance.gameObject.activeSelf;
     }
 
-    static Project2App Start(GameSystemData save)
-    {
-        save.IsOpenningBattlePlayed = true;
-        return TestApp.Create(save);
-    }
-
     // A fresh client that made its account and logged in to the game server.
     static ServerHost LoggedIn(out Project2App app)
     {
         ServerHost host = TestServer.Start();
-        app = Start(new GameSystemData());
+        app = TestApp.Create();
         Assert.True(TestApp.Until(() => Login().m_IsLoginSucess && IAPSystem.IsInitSuccess()));
         return host;
     }
@@ -72,13 +66,13 @@ public class NetTests
         Assert.False(app.serverSevice.IsConnectToPolicyServer());
 
         int created = Count(host, "\"PKID\":101");
-        Start(new GameSystemData { AccountName = account, Password = password });
+        TestApp.Create(new GameSystemData { AccountName = account, Password = password, IsOpenningBattlePlayed = true });
         Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
         Assert.Equal(created, Count(host, "\"PKID\":101"));
         Assert.Equal(account, Project2App.instance.roleSystem.GetAccountName());
 
         // Another new account gets a password of its own.
-        Start(new GameSystemData());
+        TestApp.Create();
         Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
         Assert.NotEqual(account, Saved().AccountName);
         Assert.NotEqual(password, Saved().Password);
@@ -105,7 +99,7 @@ public class NetTests
     [Fact]
     public void Login_UnknownAccount_ShowsItsMessageClearsAutoLoginAndOkLogsOut()
     {
-        Project2App app = Start(new GameSystemData { AccountName = "nobody" + Guid.NewGuid().ToString("N"), Password = "1234", bAutoLogin = true });
+        Project2App app = TestApp.Create(new GameSystemData { AccountName = "nobody" + Guid.NewGuid().ToString("N"), Password = "1234", bAutoLogin = true, IsOpenningBattlePlayed = true });
         Assert.True(ShowsBox(GameDataDB.StrID(22), GameDataDB.StrID(7101)));
         Assert.False(app.m_GameDataManager.m_GameSystemData.bAutoLogin);
         Assert.False(Login().m_IsLoginSucess);
@@ -128,7 +122,7 @@ public class NetTests
     [Fact]
     public void Login_VersionMismatch_OkOpensTheStoreAndAsksAgainOrQuits()
     {
-        Project2App app = Start(new GameSystemData());
+        Project2App app = TestApp.Create();
         ServerHost host = TestServer.Start("9.9.9");
         Assert.True(TestApp.Until(() => Box().gameObject.activeSelf && Box().m_Message == string.Format(GameDataDB.StrID(1), "1.0.0", "9.9.9")));
         Assert.False(app.serverSevice.IsConnectToGameServer());
@@ -186,15 +180,14 @@ public class NetTests
         string account = host.CreateAccount(null, "pw1").Name;
         host.BindOpenID(1, first, account);
         host.BindOpenID(1, second, host.CreateAccount(null, "pw2").Name);
-        Start(new GameSystemData());
+        TestApp.Create();
         EmailChooseMenu menu = EmailMenu(first, second);
         Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
         Assert.Equal(first, menu.m_CurrentEmailText.text);
         Assert.Equal(GameDataDB.StrID(92), menu.m_TitleText.UnwrappedText);
 
         menu.m_OpenEmailListButton.SimulateClick();
-        EmailInfoSlot[] rows = menu.m_PlayerEmailListController.m_ScrollableArea.contentContainer.transform.Cast<Transform>()
-            .Where(t => t.gameObject.activeSelf).OrderByDescending(t => t.localPosition.y).Select(t => t.GetComponent<EmailInfoSlot>()).ToArray();
+        List<EmailInfoSlot> rows = UiTree.Rows<EmailInfoSlot>(menu.m_PlayerEmailListController.m_ScrollableArea);
         Assert.Equal(new[] { true, false }, rows.Select(r => r.m_Light.activeSelf));
         Assert.Equal(new[] { first, second }, rows.Select(r => r.m_EmailText.text));
 
@@ -214,7 +207,7 @@ public class NetTests
         string unbound = NewEmail(), bound = NewEmail();
         string account = host.CreateAccount(null, "pw").Name;
         host.BindOpenID(1, bound, account);
-        Start(new GameSystemData());
+        TestApp.Create();
         EmailChooseMenu menu = EmailMenu(unbound, bound);
         Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
         Assert.False(menu.m_MenuObj.activeSelf);
@@ -225,7 +218,7 @@ public class NetTests
     [Fact]
     public void EmailChooser_CloseSavesPassForGoodAndMakesANewAccount()
     {
-        Start(new GameSystemData());
+        TestApp.Create();
         EmailChooseMenu menu = EmailMenu(NewEmail(), NewEmail());
         Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
         Assert.Equal(GameDataDB.StrID(91), menu.m_TitleText.UnwrappedText);

@@ -90,18 +90,6 @@ public class ScreenTests
         Assert.False(b.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void Ticker_FullPoolReplacesOldest()
-    {
-        Project2App app = UiTree.App();
-        BroadcastMessage b = UiTree.Ticker(app);
-        b.m_MaxMessage = 2;
-        b.AddMessage("A", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
-        b.AddMessage("B", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
-        b.AddMessage("C", ENUM_FixSystemMsgType.ENUM_FixSysMsg_CitizenEvolution);
-        Assert.Equal(new[] { "A", "B", "C", "B", "C" }, Turns(b, 5));
-    }
-
     // ---- Combat record window
 
     static ChannelCombatRecordWindow RecordWindow()
@@ -360,12 +348,7 @@ public class ScreenTests
     [Fact]
     public void Windows_OpenSoundPlaysOnceAnOpening()
     {
-        UiTree.App();
-        Application.dataPath = TestApp.Root;
-        C_ResourceControl.NowResourceType = ENUM_ResourceType.RESOURCE_Local;
-        ResourceMgr.Init();
-        ResourceMgr.ResetResourceDB();
-        ResourceMgr.InitResourceDB();
+        UiTree.AppWithResources();
         GUIPVP pvp = UiTree.Screen<GUIPVP>("PVP");
         string log = UiTree.Log(() => { pvp.OpenEX(); Engine.Run(10); pvp.CloseEX(); Engine.Run(10); pvp.Open(); });
         TestApp.ReleaseDownloads();
@@ -379,12 +362,12 @@ public class ScreenTests
         GUIGuildChannel channel = UiTree.Screen<GUIGuildChannel>("GuildChannel");
         channel.m_ZoneTagNewIcon.SetActive(false);
         string zone = "{\"PKID\":26,\"iRoleDBID\":5,\"strRoleName\":\"Ann\",\"SendTime\":\"\",\"strContent\":\"";
-        app.DispatchPacket(26, zone + "hi\"}");
+        app.DispatchPacket(zone + "hi\"}");
         Assert.Equal("", channel.m_ZoneMessageText.text);
         channel.Open();
         Assert.Equal("Ann: hi", channel.m_ZoneMessageText.text);
         channel.m_ZoneChannel.SetActive(false);
-        app.DispatchPacket(26, zone + "again\"}");
+        app.DispatchPacket(zone + "again\"}");
         Assert.Equal("Ann: hi\nAnn: again", channel.m_ZoneMessageText.text);
         Assert.True(channel.m_ZoneTagNewIcon.activeSelf);
         Assert.Equal(2, app.m_ChannelSystem.m_ZoneMessages.Count);

@@ -62,7 +62,9 @@ public class SlotTests
         // A text that begins with a line break (run aside, so a hang fails the test).
         s = Smart(string.Empty, 50);
         s.UnwrappedText = "\n<b>bold</b> text";
-        Assert.True(System.Threading.Tasks.Task.Run(() => s.TestShowResult()).Wait(5000), "layout never ends");
+        System.Threading.Thread layout = new System.Threading.Thread(s.TestShowResult) { IsBackground = true };
+        layout.Start();
+        Assert.True(layout.Join(5000), "layout never ends");
         Assert.Equal("<b>\nbold</b> text", s.TheMesh.text);
     }
 
@@ -365,13 +367,6 @@ public class SlotTests
         return list;
     }
 
-    // The slots of the rows shown, in list order (right along x, down along y).
-    static List<T> Rows<T>(tk2dUIScrollableArea area) where T : Component
-    {
-        return area.contentContainer.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
-            .OrderBy(t => t.localPosition.x - t.localPosition.y).Select(t => t.GetComponent<T>()).ToList();
-    }
-
     [Fact]
     public void ItemMall_SpecialListSelectionSurvivesScroll()
     {
@@ -379,7 +374,7 @@ public class SlotTests
         SpecialItemDynamicListController list = SpecialList(app);
         Assert.Equal(6, list.GetDisplayDataCount());
         Assert.Equal(600, list.m_ScrollableArea.ContentLength);
-        var rows = Rows<cUI_ItemMallSpecialItemSlot>(list.m_ScrollableArea);
+        var rows = UiTree.Rows<cUI_ItemMallSpecialItemSlot>(list.m_ScrollableArea);
         Assert.Equal(4, rows.Count);
         Assert.Equal("Blue point", rows[1].m_NameText.text);
         Assert.Equal("2", rows[2].m_CitizenchipChangeAmountText.text);
@@ -390,12 +385,12 @@ public class SlotTests
         Assert.True(rows[1].m_SelectContent.activeSelf);
         list.m_ScrollableArea.Value = 1;
         list.UpdateListGraphics();
-        rows = Rows<cUI_ItemMallSpecialItemSlot>(list.m_ScrollableArea);
+        rows = UiTree.Rows<cUI_ItemMallSpecialItemSlot>(list.m_ScrollableArea);
         Assert.All(rows, r => Assert.False(r.m_SelectContent.activeSelf));
         Assert.Equal("Chip3", rows.Last().m_NameText.text);
         Assert.False(list.m_Arrow_R.gameObject.activeSelf);
         list.m_ScrollableArea.Value = 0;
-        cUI_ItemMallSpecialItemSlot again = Rows<cUI_ItemMallSpecialItemSlot>(list.m_ScrollableArea)[1];
+        cUI_ItemMallSpecialItemSlot again = UiTree.Rows<cUI_ItemMallSpecialItemSlot>(list.m_ScrollableArea)[1];
         Assert.Equal(13991, again.m_GUID);
         Assert.True(again.m_SelectContent.activeSelf);
         Assert.Equal(0, list.GetCitizenChipChangeCount());
@@ -436,7 +431,7 @@ public class SlotTests
     {
         Project2App app = UiTree.App();
         EventDynamicListController list = EventList(out List<int> clicks);
-        var rows = Rows<cUI_EventListSlot>(list.m_ScrollableArea);
+        var rows = UiTree.Rows<cUI_EventListSlot>(list.m_ScrollableArea);
         Assert.Equal(new[] { "Event0", "Event1", "Event2", "Event3" }, rows.Select(r => r.m_NameText.text));
         Assert.True(rows[0].m_SelectContent.activeSelf && rows[0].m_NewIcon.activeSelf);
         rows[1].m_ItemButton.SimulateClick();
@@ -464,7 +459,7 @@ public class SlotTests
         list.UpdateListGraphics();
         Assert.True(list.m_ArrowTop.gameObject.activeSelf);
         Assert.False(list.m_ArrowBottom.gameObject.activeSelf);
-        cUI_EventListSlot last = Rows<cUI_EventListSlot>(list.m_ScrollableArea).Last();
+        cUI_EventListSlot last = UiTree.Rows<cUI_EventListSlot>(list.m_ScrollableArea).Last();
         Assert.Equal("Event4", last.m_NameText.text);
         Assert.Equal(-400, last.transform.localPosition.y);
         last.m_ItemButton.SimulateClick();

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -14,6 +16,26 @@ static class UiTree
         Project2App app = new GameObject("Project2App").AddComponent<Project2App>();
         app.enabled = false;
         return app;
+    }
+
+    // The app with its local resource databases, as its start sequence leaves them.
+    public static Project2App AppWithResources()
+    {
+        Project2App app = App();
+        Application.dataPath = TestApp.Root;
+        C_ResourceControl.NowOperatorType = "TEST";
+        C_ResourceControl.NowResourceType = ENUM_ResourceType.RESOURCE_Local;
+        ResourceMgr.Init();
+        ResourceMgr.ResetResourceDB();
+        ResourceMgr.InitResourceDB();
+        return app;
+    }
+
+    // The slots of the rows shown, in list order (right along x, down along y).
+    public static List<T> Rows<T>(tk2dUIScrollableArea area) where T : Component
+    {
+        return area.contentContainer.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf)
+            .OrderBy(t => t.localPosition.x - t.localPosition.y).Select(t => t.GetComponent<T>()).ToList();
     }
 
     // The ticker as its prefab holds it, with outlined lines, made the app's ticker.

@@ -73,13 +73,7 @@ public class WorldTests
     // The app with its resource databases, as its start sequence leaves it.
     static Project2App StartApp()
     {
-        Project2App app = UiTree.App();
-        Application.dataPath = TestApp.Root;
-        C_ResourceControl.NowOperatorType = "TEST";
-        C_ResourceControl.NowResourceType = ENUM_ResourceType.RESOURCE_Local;
-        ResourceMgr.Init();
-        ResourceMgr.ResetResourceDB();
-        ResourceMgr.InitResourceDB();
+        Project2App app = UiTree.AppWithResources();
         new GameObject("Driver").AddComponent<AppDriver>();
         return app;
     }

@@ -17,7 +17,6 @@ namespace DG.Tweening
     {
         internal object m_Target;
         internal bool m_Killed;
-        internal bool m_Nested;
         internal TweenCallback m_OnComplete;
         internal TweenCallback m_OnKill;
 
@@ -26,7 +25,7 @@ namespace DG.Tweening
 
         bool ITicked.Tick(float dt)
         {
-            if (m_Killed || m_Nested)
+            if (m_Killed)
                 return true;
             UnityEngine.Object o = m_Target as UnityEngine.Object;
             if (!ReferenceEquals(o, null) && o == null)
@@ -139,7 +138,7 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t)
         {
-            t.m_Nested = true;
+            TweenRunner.s_Tweens.Remove(t);
             m_Items.Enqueue(t);
             return this;
         }
@@ -260,17 +259,7 @@ namespace DG.Tweening
         // Kills the running tweens (not those inside sequences) whose target is this component, without completing them.
         public static int DOKill(this Component target, bool complete = false)
         {
-            int count = 0;
-            foreach (ITicked i in TweenRunner.s_Tweens.ToArray())
-            {
-                Tween t = i as Tween;
-                if (t != null && !t.m_Killed && !t.m_Nested && ReferenceEquals(t.m_Target, target))
-                {
-                    t.Kill(complete);
-                    count++;
-                }
-            }
-            return count;
+            return TweenRunner.Kill<Tween>(t => !t.m_Killed && ReferenceEquals(t.m_Target, target), t => t.Kill(complete));
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for HOTween (Holoville.HOTween): Vector3 property tweens with loops, ticked by the hidden tween runner.
+// Stand-in for HOTween (Holoville.HOTween): Vector3 field tweens with loops, ticked by the hidden tween runner.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -24,7 +24,7 @@ namespace Holoville.HOTween
         internal int m_Loops = 1;
         internal LoopType m_LoopType = LoopType.Restart;
 
-        // A Vector3 property or field of the target, tweened to endValue.
+        // A Vector3 field of the target, tweened to endValue.
         public TweenParms Prop(string propName, Vector3 endValue)
         {
             m_Props.Add(new KeyValuePair<string, Vector3>(propName, endValue));
@@ -113,17 +113,7 @@ namespace Holoville.HOTween
         // Stops the tweens of this target where they are; returns how many there were.
         public static int Kill(object target)
         {
-            int count = 0;
-            foreach (ITicked i in TweenRunner.s_Tweens)
-            {
-                Tweener t = i as Tweener;
-                if (t != null && !t.m_Killed && ReferenceEquals(t.m_Target, target))
-                {
-                    t.m_Killed = true;
-                    count++;
-                }
-            }
-            return count;
+            return TweenRunner.Kill<Tweener>(t => !t.m_Killed && ReferenceEquals(t.m_Target, target), t => t.m_Killed = true);
         }
     }
 }

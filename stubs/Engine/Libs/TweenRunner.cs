@@ -34,6 +34,22 @@ namespace LibTweens
             Add(new Deferred { m_Action = action });
         }
 
+        // Kills (by the given action) the live tweens of type T that match; returns how many.
+        internal static int Kill<T>(Func<T, bool> match, Action<T> kill) where T : class
+        {
+            int count = 0;
+            foreach (ITicked i in s_Tweens.ToArray())
+            {
+                T t = i as T;
+                if (t != null && match(t))
+                {
+                    kill(t);
+                    count++;
+                }
+            }
+            return count;
+        }
+
         sealed class Deferred : ITicked
         {
             internal Action m_Action;

@@ -47,12 +47,7 @@ public class iTween : ITicked
 
     public static void Stop(GameObject target)
     {
-        foreach (ITicked t in TweenRunner.s_Tweens)
-        {
-            iTween it = t as iTween;
-            if (it != null && it.m_Target == target)
-                it.m_Killed = true;
-        }
+        TweenRunner.Kill<iTween>(it => it.m_Target == target, it => it.m_Killed = true);
     }
 
     float Arg(string key, float def)

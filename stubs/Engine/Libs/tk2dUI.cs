@@ -15,7 +15,7 @@ public class tk2dUIItem : MonoBehaviour
     void OnEnable()
     {
         s_Live.Add(this);
-        tk2dUIManager manager = tk2dUIManager.Instance;
+        _ = tk2dUIManager.Instance; // makes the manager on first use
     }
 
     void OnDisable()

@@ -207,7 +207,7 @@ namespace UnityEngine
                 Debug.LogWarning("Input script: no active object " + path);
                 return;
             }
-            if (!SendMessage(go, "SimulateClick", null))
+            if (!SendMessage(go, "SimulateClick"))
                 Debug.LogWarning("Input script: nothing to click on " + path);
         }
 
@@ -228,7 +228,7 @@ namespace UnityEngine
                     t.due += t.rate;
                 else
                     s_Invokes.Remove(t);
-                CallByName(t.owner, t.method, null);
+                CallByName(t.owner, t.method);
             }
         }
 
@@ -394,16 +394,16 @@ namespace UnityEngine
                 mb.StartCoroutine(routine);
         }
 
-        static object CallByName(MonoBehaviour mb, string name, object arg)
+        static void CallByName(MonoBehaviour mb, string name)
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
             if (m != null)
-                return Invoke(mb, m, arg);
-            Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist.");
-            return null;
+                Invoke(mb, m, null);
+            else
+                Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist.");
         }
 
-        internal static bool SendMessage(GameObject go, string name, object arg)
+        internal static bool SendMessage(GameObject go, string name)
         {
             bool found = false;
             foreach (Component c in go.m_Components.ToArray())
@@ -413,7 +413,7 @@ namespace UnityEngine
                 if (m != null)
                 {
                     found = true;
-                    Invoke(mb, m, arg);
+                    Invoke(mb, m, null);
                 }
             }
             return found;

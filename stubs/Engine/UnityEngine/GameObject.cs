@@ -121,7 +121,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            if (!Engine.SendMessage(this, methodName, null))
+            if (!Engine.SendMessage(this, methodName))
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 

@@ -29,11 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public override string ToString()
-        {
-            return (m_Name ?? "") + " (" + GetType().Name + ")";
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o.m_Destroyed;
@@ -78,14 +73,10 @@ namespace UnityEngine
             Engine.s_PendingDestroy.Add(obj);
         }
 
-        // A loaded prefab is destroyed only when allowDestroyingAssets is set.
+        // Destroys at once, a loaded asset too.
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
-            GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
-            if (!allowDestroyingAssets && !ReferenceEquals(go, null) && go.m_IsAsset)
-                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
-            else
-                Engine.DestroyNow(obj);
+            Engine.DestroyNow(obj);
         }
 
         public static Object FindObjectOfType(Type type)

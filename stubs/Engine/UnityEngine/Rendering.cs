@@ -73,7 +73,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, int> s_Layers = new Dictionary<string, int>
         {
-            { "Default", 0 }, { "GUI", 8 },
+            { "GUI", 8 },
         };
 
         public static int NameToLayer(string layerName)

@@ -19,8 +19,6 @@ namespace UnityEngine
                 if (s_Folders == null)
                 {
                     List<string> found = new List<string>();
-                    if (Path.GetFileName(Application.dataPath.TrimEnd('/', '\\')) == "Resources")
-                        found.Add(Application.dataPath);
                     if (Directory.Exists(Application.dataPath))
                         found.AddRange(Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories));
                     found.Sort(StringComparer.Ordinal);
@@ -117,12 +115,13 @@ namespace UnityEngine
 
         public string text
         {
-            get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); }
+            get { return Decode(m_Bytes); }
         }
 
-        public override string ToString()
+        // UTF-8 text without a leading byte order mark.
+        internal static string Decode(byte[] bytes)
         {
-            return text;
+            return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF');
         }
     }
 

@@ -103,8 +103,7 @@ namespace UnityEngine
 
         static string Hash(string s)
         {
-            using (SHA256 sha = SHA256.Create())
-                return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(s)), 0, 16).Replace("-", "");
+            return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(s)), 0, 16);
         }
 
         public string url
@@ -140,7 +139,7 @@ namespace UnityEngine
 
         public string text
         {
-            get { return new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'); }
+            get { return TextAsset.Decode(bytes); }
         }
 
         public AssetBundle assetBundle
