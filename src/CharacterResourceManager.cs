@@ -42,6 +42,7 @@ public class CharacterResourceManager : MonoBehaviour
         if (!string.IsNullOrEmpty(getServerAsset.error))
         {
                 DalvitixDebug.Log(MsgLv.ENUM_DBF, getServerAsset.error);
+                getServerAsset.Dispose();
                 yield break;
         }
         #endregion

@@ -211,10 +211,10 @@ public class AssetBundleLoader
 			LoadData.theAssetBundle.Unload(false);
 			// The bundle is unloaded with false, so objects already created from it are kept; the
 			// entry is then removed so the next request downloads again.
-			Resources.UnloadAsset(LoadData.theAssetBundle);
 			LoadData.theAssetBundle = null;
 		}
 
+		LoadData.www.Dispose();
         m_DownLoads.Remove(Name);
 	}
 

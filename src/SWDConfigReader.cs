@@ -43,6 +43,7 @@ public class SWDConfigReader
 		m_ServerSetting = GetServerSetting( settringTextAsset.text );
 		m_DataSetting = GetDataSetting( settringTextAsset.text );
 		m_UserSetting = GetUserSetting( settringTextAsset.text );
+		m_TemplateSettings = covertTemplateSetting( settringTextAsset.text );
 	}
 
 	public void ReadConfig_FromFile()
@@ -57,6 +58,7 @@ public class SWDConfigReader
 		m_ServerSetting = GetServerSetting( text );
 		m_DataSetting = GetDataSetting( text );
 		m_UserSetting = GetUserSetting( text );
+		m_TemplateSettings = covertTemplateSetting( text );
 
 	}
 

@@ -385,6 +385,12 @@ public class ResourceTests : IDisposable
         reader.ReadConfig_FromResource();
         Assert.Contains("無法載入設定檔", m_Log.ToString());
         Assert.Null(reader.GetServerConfig());
+
+        Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));
+        File.WriteAllText(Path.Combine(Application.dataPath, "Resources/Setting.txt"), File.ReadAllText(Path.Combine(Root, "Resources/Setting.txt"))
+            .Replace("</Setting>", "<template><name>Unit</name><path>Templates/Unit</path></template></Setting>"));
+        reader.ReadConfig_FromFile();
+        Assert.Equal("Templates/Unit", reader.GetTemplateSettings()["Unit"].path);
     }
 
     // ---- Small holders
