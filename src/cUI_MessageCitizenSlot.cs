@@ -23,10 +23,8 @@ public class cUI_MessageCitizenSlot
 
     public void SetData(S_Citizen_Tmp citizen)
     {
-        m_IconSprite.SetSprite(citizen.ResID);
+        SpriteHelper.SetGiftIconSprite(m_IconSprite, m_StarIcon, ENUM_GiftType.ENUM_GiftType_Citizen, 0, citizen.GUID);
         m_IconSprite.gameObject.SetActive(true);
-        m_StarIcon.SetSprite("Icon_Star" + citizen.StarLV);
-        m_StarIcon.gameObject.SetActive(true);
     }
 
     /// <summary>

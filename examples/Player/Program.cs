@@ -30,7 +30,6 @@ static class Program
             }
         }
 
-        Engine.Reset();
         if (data != null)
         {
             Application.dataPath = Path.GetFullPath(data);

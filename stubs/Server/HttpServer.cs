@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -21,9 +22,9 @@ namespace ServerStandIn
 			m_Host = host;
 			m_Root = Path.TrimEndingDirectorySeparator(Path.GetFullPath(root));
 			m_Web = web;
-			Port = port;
+			Port = port == 0 ? FreePort() : port;
 			Name = name;
-			m_Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			m_Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
 			m_Listener.Start();
 			Thread t = new Thread(Loop) { IsBackground = true, Name = name };
 			t.Start();
@@ -32,6 +33,15 @@ namespace ServerStandIn
 		public void Stop()
 		{
 			m_Listener.Close();
+		}
+
+		static int FreePort()
+		{
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
 		}
 
 		void Loop()

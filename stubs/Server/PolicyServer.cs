@@ -68,7 +68,7 @@ namespace ServerStandIn
 		void RetrieveAccount(LineClient c, JObject j)
 		{
 			JSONPG_CtoS_RetrieveAccount p = j.ToObject<JSONPG_CtoS_RetrieveAccount>();
-			Account a = Host.FindByOpenID((int)p.emOpenIDType, p.strOpenID);
+			Account a = Host.FindByOpenID(p.emOpenIDType, p.strOpenID);
 			c.Send(new JSONPG_StoC_RetrieveAccountResult
 			{
 				emOpenIDType = p.emOpenIDType,
@@ -76,7 +76,7 @@ namespace ServerStandIn
 				bSuccess = a != null,
 				strAccountName = a == null ? string.Empty : a.Name,
 				strPassword = a == null ? string.Empty : a.Password,
-				strOpenID_FB = a == null ? string.Empty : Host.OpenIDOf(a.Name, (int)ENUM_OpenIDType.ENUM_OpenID_Facebook) ?? string.Empty,
+				strOpenID_FB = string.Empty,
 			});
 		}
 	}

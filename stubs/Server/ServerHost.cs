@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Xml;
 
 namespace ServerStandIn
@@ -54,8 +52,8 @@ namespace ServerStandIn
 			host.ClientVersion = o.ClientVersion ?? ReadClientVersion();
 			host.Game = new GameServer(host, o.GamePort);
 			host.Policy = new PolicyServer(host, o.PolicyPort);
-			host.Web = new HttpServer(host, "web", o.WebPort == 0 ? FreePort() : o.WebPort, o.WwwRoot ?? "stubs/Server/www", true);
-			host.Patch = new HttpServer(host, "patch", o.PatchPort == 0 ? FreePort() : o.PatchPort, o.PatchRoot ?? "stubs/Server/patch", false);
+			host.Web = new HttpServer(host, "web", o.WebPort, o.WwwRoot ?? "stubs/Server/www", true);
+			host.Patch = new HttpServer(host, "patch", o.PatchPort, o.PatchRoot ?? "stubs/Server/patch", false);
 			host.Log(string.Format("servers on 127.0.0.1: policy {0}, game {1}, web {2} (geocoding too), patch {3}; client version {4}",
 				host.PolicyPort, host.GamePort, host.WebPort, host.PatchPort, host.ClientVersion));
 			return host;
@@ -139,8 +137,8 @@ namespace ServerStandIn
 			return ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success;
 		}
 
-		// Binds an open ID (type as ENUM_OpenIDType's number, e.g. 1 Google with the account's email) to an account.
-		public void BindOpenID(int type, string openID, string account)
+		// Binds an open ID (e.g. Google with the account's email) to an account.
+		public void BindOpenID(ENUM_OpenIDType type, string openID, string account)
 		{
 			lock (m_OpenIDs)
 			{
@@ -148,7 +146,7 @@ namespace ServerStandIn
 			}
 		}
 
-		public Account FindByOpenID(int type, string openID)
+		public Account FindByOpenID(ENUM_OpenIDType type, string openID)
 		{
 			string name;
 			lock (m_OpenIDs)
@@ -159,30 +157,6 @@ namespace ServerStandIn
 				}
 			}
 			return FindAccount(name);
-		}
-
-		public string OpenIDOf(string account, int type)
-		{
-			lock (m_OpenIDs)
-			{
-				foreach (KeyValuePair<string, string> kv in m_OpenIDs)
-				{
-					if (kv.Value == account && kv.Key.StartsWith(type + ":", StringComparison.Ordinal))
-					{
-						return kv.Key.Substring(kv.Key.IndexOf(':') + 1);
-					}
-				}
-			}
-			return null;
-		}
-
-		public static int FreePort()
-		{
-			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-			l.Start();
-			int port = ((IPEndPoint)l.LocalEndpoint).Port;
-			l.Stop();
-			return port;
 		}
 
 		// The ClientVersion under LoadFromWebServer for the operator that OperatorSetting/ConnectSettingURL names.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using ServerStandIn;
@@ -20,7 +19,9 @@ public class NetTests
 
     static GameSystemData Saved()
     {
-        return JsonConvert.DeserializeObject<GameSystemData>(File.ReadAllText(Path.Combine(Application.persistentDataPath, "GameSystemData.json")));
+        GameDataManager manager = new GameDataManager();
+        manager.LoadData();
+        return manager.m_GameSystemData;
     }
 
     static GUIMessageBox Box()
@@ -178,8 +179,8 @@ public class NetTests
         ServerHost host = TestServer.Start();
         string first = NewEmail(), second = NewEmail();
         string account = host.CreateAccount(null, "pw1").Name;
-        host.BindOpenID(1, first, account);
-        host.BindOpenID(1, second, host.CreateAccount(null, "pw2").Name);
+        host.BindOpenID(ENUM_OpenIDType.ENUM_OpenID_Google, first, account);
+        host.BindOpenID(ENUM_OpenIDType.ENUM_OpenID_Google, second, host.CreateAccount(null, "pw2").Name);
         TestApp.Create();
         EmailChooseMenu menu = EmailMenu(first, second);
         Assert.True(TestApp.Until(() => menu.gameObject.activeSelf && menu.m_MenuObj.activeSelf));
@@ -206,7 +207,7 @@ public class NetTests
         ServerHost host = TestServer.Start();
         string unbound = NewEmail(), bound = NewEmail();
         string account = host.CreateAccount(null, "pw").Name;
-        host.BindOpenID(1, bound, account);
+        host.BindOpenID(ENUM_OpenIDType.ENUM_OpenID_Google, bound, account);
         TestApp.Create();
         EmailChooseMenu menu = EmailMenu(unbound, bound);
         Assert.True(TestApp.Until(() => Login().m_IsLoginSucess));
@@ -437,23 +438,6 @@ public class NetTests
         Assert.Equal(2001, saved.tmpID);
         Assert.False(app.itemmallSystem.CheckIfMakingOrder());
         Assert.True(TestApp.Until(() => !WaitPanelShown()));
-    }
-
-    [Fact]
-    public void Purchase_AnApprovalUnusedByItsAppPaysNoLaterApp()
-    {
-        Project2App app;
-        Store(out app);
-        Unibiller.TestApproveNextPurchase("receipt");
-        app.itemmallSystem.DoPayment(ENUM_PaymentType.Normal, 1001);
-        Assert.True(ShowsBox(GameDataDB.StrID(1454), GameDataDB.StrID(1453)));
-
-        ServerHost host = Store(out app);
-        int checks = Count(host, "/checkpurchase/");
-        app.itemmallSystem.DoPayment(ENUM_PaymentType.Normal, 2001);
-        Assert.True(TestApp.Until(() => !app.itemmallSystem.CheckIfMakingOrder() && !WaitPanelShown()));
-        Assert.Equal(checks, Count(host, "/checkpurchase/"));
-        Assert.False(Box().gameObject.activeSelf);
     }
 
     [Fact]

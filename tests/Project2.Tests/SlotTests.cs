@@ -2,20 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Labels, slots and lists built as the trees their prefabs would hold.
 public class SlotTests
 {
-    static void Strings(params (int id, string text)[] rows)
-    {
-        var strings = (Dictionary<int, string>)typeof(GameDataDB).GetField("m_Strings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        foreach (var r in rows)
-            strings[r.id] = r.text;
-    }
-
     // ---- Smart text
 
     static SmartTextMesh Smart(string text, float maxWidth, float maxHeight = 0, bool wrap = true)
@@ -97,8 +89,8 @@ public class SlotTests
     [Fact]
     public void TextDBStr_FillsTextAndRefreshesOutlineAndShadow()
     {
-        UiTree.App();
-        Strings((2104, "Replay"));
+        UiTree.AppWithResources();
+        GameDataDB.Load();
         GameObject go = UiTree.Root("Label");
         TextMesh text = go.AddComponent<TextMesh>();
         DalvitixOutlineText outline = go.AddComponent<DalvitixOutlineText>();
@@ -284,9 +276,9 @@ public class SlotTests
     [Fact]
     public void ItemMall_IAPSlotStarterPackCountsDownAndUnknownPriceHides()
     {
-        Project2App app = UiTree.App();
+        Project2App app = UiTree.AppWithResources();
+        GameDataDB.Load();
         Store();
-        Strings((1406, "Ends in {0}"));
         app.roleSystem.GetRoleData().baseRoleData.createTime = app.ServerTimeNow.AddHours(-1);
         cUI_ItemMallIAPSlot slot = IAPSlot();
         slot.m_LimitTimeText.transform.localPosition = new Vector3(0, 20, 0);
@@ -294,7 +286,7 @@ public class SlotTests
         item.MaxBuyCount = 1;
         slot.SetData(item, 0);
         Assert.True(slot.m_TimeLimitedContent.activeSelf && slot.m_LimitBuyCount.gameObject.activeSelf);
-        Assert.StartsWith("Ends in 22:59:", slot.m_RemainTimeText.text);
+        Assert.StartsWith(string.Format(GameDataDB.StrID(1406), "22:59:"), slot.m_RemainTimeText.text);
         Assert.True(slot.m_DoUpdate);
         Assert.False(slot.UpdateRemainTime());
         Assert.False(slot.PriceTextMesh.gameObject.activeSelf);

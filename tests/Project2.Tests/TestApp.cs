@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Newtonsoft.Json;
 using UnityEngine;
 
 // Starts the game as the player does: a fresh engine and save, the data of the repository, the
@@ -29,7 +28,7 @@ static class TestApp
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "p2app_" + Guid.NewGuid().ToString("N"));
         // Unless the test gives its own save, the opening battle was played and the start goes on to the login.
         save = save ?? new GameSystemData { IsOpenningBattlePlayed = true };
-        File.WriteAllText(Path.Combine(Application.persistentDataPath, "GameSystemData.json"), JsonConvert.SerializeObject(save));
+        new GameDataManager { m_GameSystemData = save }.SaveData();
         if (server)
         {
             TestServer.Start();

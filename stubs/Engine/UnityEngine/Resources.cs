@@ -95,16 +95,6 @@ namespace UnityEngine
             asset.name = name;
             return asset;
         }
-
-        // As in Unity, only individual assets unload here: objects, components and bundles are refused.
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            if (assetToUnload is GameObject || assetToUnload is Component || assetToUnload is AssetBundle)
-                throw new ArgumentException("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
-            foreach (KeyValuePair<string, Object> p in new List<KeyValuePair<string, Object>>(s_Loaded))
-                if (ReferenceEquals(p.Value, assetToUnload))
-                    s_Loaded.Remove(p.Key);
-        }
     }
 
     public class TextAsset : Object
