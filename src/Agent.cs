@@ -79,7 +79,7 @@ public abstract class Agent : MonoBehaviour {
 
     public virtual void Init( int guid ) {
         
-        // Random.Range with ints excludes the upper bound, so the walk speed is 35 to 39. Each
+        // Random.Range with ints excludes the upper bound, so the walk speed is 35 to 44. Each
         // agent keeps its own pace.
         WALK_SPEED = 40 + UnityEngine.Random.Range(-5, 5);
 

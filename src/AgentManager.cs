@@ -1,4 +1,4 @@
-// The map's owner of its walking agents; the agents keep a reference to it.
+// The map's agent manager; each agent keeps a reference to it (MapManager.AgentManager).
 public class AgentManager
 {
 }

@@ -17,8 +17,8 @@ public class EvilState : MonoBehaviour
     private float m_TurnToEvilEndTime;
 
     /// <summary>
-    /// Handlers are hooked once here and never unhooked, so the prompt stays open only while the
-    /// button is held down.
+    /// Handlers are hooked once here and never unhooked. The prompt shows while the button is held
+    /// down and closes on release.
     /// </summary>
     void Awake()
     {

@@ -290,8 +290,8 @@ public class FightState : SceneState
                 // 滑鼠左鍵按下
                 if (Input.GetKey(KeyCode.Mouse0))
                 {
-                    // Drag updates are throttled to one every 0.05 s after the last hold time;
-                    // only mouseHoldX/Y are refreshed here, not lastMouseHoldTime.
+                    // Dragging starts 0.05 s after the press (lastMouseHoldTime); only mouseHoldX/Y
+                    // are refreshed here, not lastMouseHoldTime, so it then runs every frame.
                     if (Time.time - lastMouseHoldTime > 0.05f)
                     {
                         // If a pinch was in progress, the origin is reset to the current pointer

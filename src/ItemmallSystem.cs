@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Drives one store purchase at a time: the item's template ID is recorded just before
-/// IAPSystem.DoPurchase, the platform store callbacks clear it, and the server check result
-/// clears it again.
+/// IAPSystem.DoPurchase; the failed and cancelled store callbacks clear it, and after a success
+/// the server check result clears it.
 /// </summary>
 public class ItemmallSystem
 {

@@ -186,8 +186,8 @@ public class Project2ConfigReader
 		// Only the AndroidReview node is read, even though the method name says iOS.
 		ReadiOSRevewServerInfo( text , "AndroidReview" , ref m_AndroidReviewVersion );
 
-		// The review servers replace the main servers only when the downloaded ClientVersion
-		// equals the review node's Version.
+		// The review servers replace the main servers only when ClientVersion, read from the
+		// bundled ConnectSetting, equals the review node's Version.
 		CheckReviewVersion( ClientVersion , m_AndroidReviewVersion );
 	}
 

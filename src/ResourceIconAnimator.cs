@@ -72,7 +72,7 @@ public class ResourceIconAnimator : MonoBehaviour
         {
             case ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1:
             default:
-                // Pops up and sideways before the flight: x within -50..49, y 40..99 above the
+                // Pops up and sideways before the flight: x within -50..49, y 40..79 above the
                 // start.
                 tempVec3 = new Vector3(transform.position.x + UnityEngine.Random.Range(-50, 50), transform.position.y + UnityEngine.Random.Range(-20, 20) + 60, transform.position.z);
                 break;

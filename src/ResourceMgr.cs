@@ -585,8 +585,8 @@ public static class ResourceMgr
     {
         int segment = Mathf.CeilToInt(m_NewElements.Count / 10.0f);
 
-        // Slice 9, the last one, indices [9*segment, 10*segment); with ceil rounding it never
-        // reaches past Count.
+        // Slice 9, the last one, indices [9*segment, 10*segment); with ceil rounding 10*segment is
+        // at least Count, so every element falls in one of the ten slices.
         for (int i = (9 * segment); i < ((9 + 1) * segment); i++)
         {
             if (m_NewElements.Count > i)

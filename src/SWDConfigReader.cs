@@ -33,7 +33,7 @@ public class SWDConfigReader
 	public void ReadConfig_FromResource()
 	{
 		TextAsset settringTextAsset = (TextAsset)Resources.Load( "Setting" , typeof( TextAsset ) );
-		// A missing or empty Setting asset leaves all three settings unset.
+		// A missing or empty Setting asset leaves the settings as they were.
 		if ( settringTextAsset == null || settringTextAsset.text.Length == 0 )
 		{
 			Debug.LogError( "無法載入設定檔 : /Resource/Setting.txt" );

@@ -545,7 +545,7 @@ public class SmartTextMesh : MonoBehaviour
                 // Without wrapping, characters are removed from the front until the rendered width
                 // fits MaxWidth, so the end of the text stays visible.
                 chars = UnwrappedText.ToCharArray();
-                List<char> aNewChars = new List<char>();//each entry is a length of string which will fit on one line
+                List<char> aNewChars = new List<char>();
 
                 for (int c = 1; c < chars.Length; c++)
                 {

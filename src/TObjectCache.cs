@@ -116,8 +116,8 @@ public class TObjectCache<T> where T : UnityEngine.Object
 		NewObj.transform.localPosition += oldPos;
 		
 		m_Count ++ ;
-		// Example: the third object added to cache "Hero" holding three entries is named
-		// "Hero[3,3]". m_Count keeps growing, but the dictionary size does not.
+		// Example: after three GameObjects are cached in "Hero", the root is named "Hero[3,3]": the
+		// first number counts the GameObjects parented here, the second every cached entry.
 		m_RootObj.gameObject.name = string.Format("{0}[{1},{2}]", m_Name, m_Count, m_GameObjectCache.Count);
 	}
 }

@@ -230,7 +230,7 @@ public class NetTests
         Assert.False(menu.CheckNeedShowMenu());
     }
 
-    // ---- Server messages, pushed from the server's console
+    // ---- Server messages, pushed to the client as the server's console pushes them
 
     static bool Shows(BroadcastMessage ticker, string text)
     {

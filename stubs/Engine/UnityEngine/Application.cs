@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application (paths, device settings, level loading, Quit) and its enums.
+// Stand-in for Unity's Application (paths, device settings, level loading, Quit) and its enums, Time, Screen and Debug.
 using System.IO;
 
 namespace UnityEngine
