@@ -176,11 +176,11 @@ public class FightState : SceneState
                                 int deltaX = (int)(lastTouchCenter.x - pos.x);
                                 int deltaY = (int)(lastTouchCenter.y - pos.y);
 
-                                deltaX = (int)((float)deltaX * ZoomFactorSet);
-                                deltaY = (int)((float)deltaY * ZoomFactorSet);
+                                deltaX = (int)(deltaX * ZoomFactorSet);
+                                deltaY = (int)(deltaY * ZoomFactorSet);
 
-                                deltaX = (int)((float)deltaX * ResolutionRatioSet);
-                                deltaY = (int)((float)deltaY * ResolutionRatioSet);
+                                deltaX = (int)(deltaX * ResolutionRatioSet);
+                                deltaY = (int)(deltaY * ResolutionRatioSet);
 
                                 float cameraPosCorrFactor = Dalvitix2DUtility.GetCameraPosCorrFactor(Project2App.instance.dalvitix2DSystem.GetMainCamera().ZoomFactor);
 

@@ -133,14 +133,11 @@ public abstract class TResourceDB< T> : IResourceDB where T : IAssetElement
 			Debug.LogWarning("GetNeedReDownLoadAsset:資源的DB沒有被初始過");
 			return ;
 		}
-		IAssetElement pAssetElement;
-		// The cast on Values always succeeds because m_DB is a Dictionary<string, T>.
-		foreach (var item in from tItem in m_DB.Values as Dictionary<string, T>.ValueCollection
+		foreach (var item in from tItem in m_DB.Values
 							 where tItem.NeedDownLoadFromServer() == true
 							 select tItem)
 		{
-			pAssetElement = item as IAssetElement;
-			pList.Add(pAssetElement);
+			pList.Add(item);
 		}
 	}
 	/// <summary>
@@ -149,13 +146,11 @@ public abstract class TResourceDB< T> : IResourceDB where T : IAssetElement
 	/// </summary>
 	override public void GetPreLoadAsset(List<IAssetElement> pList)
 	{
-		IAssetElement pAssetElement;
-		foreach (var item in from tItem in m_DB.Values as Dictionary<string, T>.ValueCollection
+		foreach (var item in from tItem in m_DB.Values
 							 where tItem.GetAssetLocation() == ENUM_AssetLocation.AssetBundle
 							 select tItem)
 		{
-			pAssetElement = item as IAssetElement;
-			pList.Add(pAssetElement);
+			pList.Add(item);
 		}
 	}
 
@@ -165,7 +160,7 @@ public abstract class TResourceDB< T> : IResourceDB where T : IAssetElement
 	override public int GetPreLoadAssetSize()
 	{
 		int iSize = 0;
-		foreach (var item in from item in m_DB.Values as Dictionary<string, T>.ValueCollection
+		foreach (var item in from item in m_DB.Values
 							 where item.GetAssetLocation() == ENUM_AssetLocation.AssetBundle
 							 select item)
 		{

@@ -143,12 +143,7 @@ public class ItemmallSystem
 			string message = string.Format("------------- 購買商品成功 : ID = {0} , 價錢 = {1} ", ID, (double)purchasableItemById.priceInLocalCurrency);
 			UnityEngine.Debug.Log(message);
 		}
-		UnityEngine.Debug.LogWarning(string.Concat(new string[]
-		{
-			"Server驗証加值ID[",
-			ID,
-			"]"
-		}));
+		UnityEngine.Debug.LogWarning("Server驗証加值ID[" + ID + "]");
 		BillingPlatform billingPlatform = IAPSystem.GetBillingPlatform();
 		// Only Google Play and the App Store have a server check. Any other platform only logs a
 		// warning, so the wait screen stays open and m_TmpID stays set.

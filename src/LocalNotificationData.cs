@@ -174,15 +174,11 @@ public class LocalNotificationData
 							{
 								dayOffset += 7;
 							}
-							DateTime dateTime = serverTimeNow.AddDays((double)dayOffset);
+							DateTime dateTime = serverTimeNow.AddDays(dayOffset);
 							// The start time is rebuilt at the exact hour, with minutes and
 							// seconds set to zero.
 							dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, data.BeginHour, 0, 0);
-							DalvitixDebug.Log(string.Concat(new object[]
-							{
-								dateTime,
-								data.Name_CH
-							}), new object[0]);
+							DalvitixDebug.Log(dateTime + data.Name_CH);
 							TimeSpan timeSpan = dateTime.Subtract(serverTimeNow);
 							if (timeSpan.TotalSeconds > 0.0 && timeSpan < nearestTime)
 							{
@@ -198,7 +194,7 @@ public class LocalNotificationData
 				string text = string.Format(GameDataDB.StrID(501), nearestEvent.Name_CH);
 				// Sent 60 s after the event begins.
 				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(nearestTime.TotalSeconds + 60.0), 400);
-				DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(nearestTime.TotalSeconds + 60.0) + "秒後, 顯示: " + text, new object[0]);
+				DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(nearestTime.TotalSeconds + 60.0) + "秒後, 顯示: " + text);
 			}
 		}
 	}
@@ -278,13 +274,9 @@ public class LocalNotificationData
 							{
 								dayOffset += 7;
 							}
-							DateTime dateTime = serverTimeNow.AddDays((double)dayOffset);
+							DateTime dateTime = serverTimeNow.AddDays(dayOffset);
 							dateTime = new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, endHour, 0, 0);
-							DalvitixDebug.Log(MsgLv.ENUM_Notifi, string.Concat(new object[]
-							{
-								dateTime,
-								data.Name_CH
-							}), new object[0]);
+							DalvitixDebug.Log(MsgLv.ENUM_Notifi, dateTime + data.Name_CH);
 							TimeSpan timeSpan = dateTime.Subtract(serverTimeNow);
 							if (timeSpan.TotalSeconds > 0.0 && timeSpan < nearestTime)
 							{
@@ -301,7 +293,7 @@ public class LocalNotificationData
 			{
 				string text = string.Format(GameDataDB.StrID(502), nearestEvent.Name_CH);
 				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(nearestTime.TotalSeconds - 3660.0), 401);
-				DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(nearestTime.TotalSeconds - 3660.0) + "秒後, 顯示: " + text, new object[0]);
+				DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(nearestTime.TotalSeconds - 3660.0) + "秒後, 顯示: " + text);
 			}
 		}
 	}
@@ -316,7 +308,7 @@ public class LocalNotificationData
 			TimeSpan waitTime = new TimeSpan(0, 0, (remainCount - 1) * Project2App.instance.roleSystem.GetRoleData().GetPvpRivalListCD_ByCastleLv() + (int)Singleton<GUIPVP>.instance.GetFreeRefreshRemainTime().TotalSeconds);
 			string text = GameDataDB.StrID(505);
 			Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(waitTime.TotalSeconds + 1.0), 500);
-			DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(waitTime.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+			DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(waitTime.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		}
 	}
 
@@ -336,19 +328,19 @@ public class LocalNotificationData
 		TimeSpan notifyTime7 = notifyTime6 + new TimeSpan(24, 0, 0);
 		string text = GameDataDB.StrID(507);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime1.TotalSeconds + 1.0), 10000);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime1.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime1.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime2.TotalSeconds + 1.0), 10001);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime2.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime2.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime3.TotalSeconds + 1.0), 10002);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime3.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime3.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime4.TotalSeconds + 1.0), 10003);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime4.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime4.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime5.TotalSeconds + 1.0), 10004);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime5.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime5.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime6.TotalSeconds + 1.0), 10005);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime6.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime6.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime7.TotalSeconds + 1.0), 10006);
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime7.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime7.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 	}
 
 	public void CancelNewbieGachaNotification(int gachaID)
@@ -367,7 +359,7 @@ public class LocalNotificationData
 			TimeSpan waitTime = new TimeSpan(0, 0, (remainCount - 1) * 18000 + (int)Singleton<GUISlotReward>.instance.GetSlotAvailableTime().TotalSeconds);
 			string text = GameDataDB.StrID(508);
 			Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(waitTime.TotalSeconds + 1.0), 700);
-			DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(waitTime.TotalSeconds + 1.0) + "秒後, 顯示: " + text, new object[0]);
+			DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(waitTime.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		}
 	}
 

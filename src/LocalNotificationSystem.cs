@@ -23,8 +23,8 @@ public class LocalNotificationSystem
 		{
 			if (this.m_plugin == null)
 			{
-				this.m_plugin = new AndroidJavaObject("com.nortano.localnotify.LocalNotification", new object[0]);
-				this.m_plugin.CallStatic("Init", new object[0]);
+				this.m_plugin = new AndroidJavaObject("com.nortano.localnotify.LocalNotification");
+				this.m_plugin.CallStatic("Init");
 			}
 			return this.m_plugin;
 		}
@@ -102,7 +102,7 @@ public class LocalNotificationSystem
 	private void SetNotificationForAllNeed()
 	{
 		this.localNotificationData.SetNotificationForAllNeed();
-		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "Call SetNotificationForAllNeed Scuess!!", new object[0]);
+		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "Call SetNotificationForAllNeed Scuess!!");
 	}
 
 	public void CancelNotification(int unique_id)
@@ -121,7 +121,7 @@ public class LocalNotificationSystem
 	private void CleanNotification()
 	{
 		this.CancelAllNotification();
-		DalvitixDebug.Log("Call CleanNotification Scuess!!", new object[0]);
+		DalvitixDebug.Log("Call CleanNotification Scuess!!");
 	}
 
 	public static void NotificationMessage(string title, string message, int hour, int Minute, bool isRepeatDay)

@@ -7,6 +7,6 @@ public static class PluginSystem
 {
     public static void OpenGooglePlay(string url)
     {
-        new AndroidJavaObject("com.dalvitix.plugin.PluginSystem", new object[0]).CallStatic("OpenGooglePlay", new object[] { url });
+        new AndroidJavaObject("com.dalvitix.plugin.PluginSystem").CallStatic("OpenGooglePlay", url);
     }
 }

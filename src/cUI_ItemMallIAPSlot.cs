@@ -133,10 +133,10 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
         }
 
         // 首冲优惠（新手礼包）
-        m_TimeLimitedContent.gameObject.SetActive(false);
+        m_TimeLimitedContent.SetActive(false);
         if (NewbieOnSale)
         {
-            m_TimeLimitedContent.gameObject.SetActive(true);
+            m_TimeLimitedContent.SetActive(true);
             m_TimeLimitedText.text = string.Format(GameDataDB.StrID(1456));
 
             // The starter-pack offer ends one day after the role was created, and that end time
