@@ -19,8 +19,7 @@ public class DalvitixTextDBStr : MonoBehaviour
             return;
         }
 
-		string serverText = GameDataDB.StrID(DBStrID);
-		SetText(serverText);
+		SetText(GameDataDB.StrID(DBStrID));
     }
 
     private void SetText(string textContent)

@@ -167,8 +167,7 @@ public class AssetBundleLoader
         }
 
         // Returns null when the bundle is not ready or its main asset is not of type T.
-        object obj = bundle.mainAsset;
-        if (obj is T)
+        if (bundle.mainAsset is T)
         {
             return bundle.mainAsset as T;
         }

@@ -249,9 +249,7 @@ public class EmailChooseMenu : Singleton<EmailChooseMenu>
 	{
 		List<string> l_EmailList = new List<string>() ;
 		
-		List<Account> l_AndroidAccount = new List<Account>() ;
-		
-		l_AndroidAccount = AndroidAccountReader.getAccountEmails() ;
+		List<Account> l_AndroidAccount = AndroidAccountReader.getAccountEmails() ;
 		
 		for( int i = 0 ;i < l_AndroidAccount.Count ;i ++ )
 		{

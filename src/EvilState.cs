@@ -52,10 +52,9 @@ public class EvilState : MonoBehaviour
         EvilStateData data = Project2App.instance.roleSystem.GetRoleData().evilStateData;
 
 
-        float tempTime = Time.realtimeSinceStartup;
         // The end time is compared against realtimeSinceStartup, so the countdown ignores
         // timeScale and a negative span means the deadline has passed.
-        float timeSpan = data.fTurnToEvilEndTime - tempTime;
+        float timeSpan = data.fTurnToEvilEndTime - Time.realtimeSinceStartup;
 
 
 

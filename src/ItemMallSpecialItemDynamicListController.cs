@@ -110,15 +110,12 @@ public class SpecialItemDynamicListController : DynamicListController
 	{
 		base.CreateListGraphics();
 
-		int slotIndex = 0;
 		foreach(Transform contentRoot in m_UnusedContentItems)
 		{
 			cUI_ItemMallSpecialItemSlot script = contentRoot.GetComponent<cUI_ItemMallSpecialItemSlot>();
 
 			script.m_ItemButton.OnClickUIItem += OnSlotButtonClick;
 			m_SlotList.Add(script);
-
-			++slotIndex;
         }
     }
 

@@ -127,10 +127,7 @@ public class LocalNotificationSystem
 	public static void NotificationMessage(string title, string message, int hour, int Minute, bool isRepeatDay)
 	{
 		DateTime now = DateTime.Now;
-		int year = now.Year;
-		int month = now.Month;
-		int day = now.Day;
-		DateTime newDate = new DateTime(year, month, day, hour, Minute, 0);
+		DateTime newDate = new DateTime(now.Year, now.Month, now.Day, hour, Minute, 0);
 		LocalNotificationSystem.NotificationMessage(title, message, newDate, isRepeatDay);
 	}
 

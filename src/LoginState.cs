@@ -355,10 +355,8 @@ public class LoginState : SceneState
         //<--其實登入步驟在處理登入前已經斷線
         Project2App.instance.serverSevice.DisconnectPolicyServer();
 
-        string sVer = string.Empty;
-        sVer = ServerVersion_Android;
             //如果版本檢查失敗就不能登入遊戲
-            if (CheckVersion(sVer) == false)
+            if (CheckVersion(ServerVersion_Android) == false)
             {
                 return;
             }

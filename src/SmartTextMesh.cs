@@ -72,8 +72,7 @@ public class SmartTextMesh : MonoBehaviour
         }
         catch (ArgumentException e)
         {
-            string msg = string.Format("{0}", e.Message);
-            Debug.LogError(msg);
+            Debug.LogError(e.Message);
         }
 
         if (TheMesh.renderer.bounds.size.x > MaxWidth)
@@ -123,9 +122,8 @@ public class SmartTextMesh : MonoBehaviour
         // TheMesh.text is the line in progress on entry. It may already hold output from earlier
         // calls, so new words are appended to that line rather than starting a fresh one.
         string originalText = TheMesh.text;
-        string remainder = inputString;
         //allow input string with special return characters to get parsed correctly:
-        string[] parts = remainder.Split(' ');
+        string[] parts = inputString.Split(' ');
         
         string addText;
         string testString = TheMesh.text;
@@ -349,8 +347,7 @@ public class SmartTextMesh : MonoBehaviour
             //5.把換行符號拿掉
             string cutNewString = originalString.Remove(i, Environment.NewLine.Length);//去除斷行字元
 
-            int pos = i;
-            breakLinePos.Add(pos);
+            breakLinePos.Add(i);
 
             resultString = RemoveHTMLCode(HTMLPos, breakLinePos, cutNewString, i);
         }
@@ -475,7 +472,6 @@ public class SmartTextMesh : MonoBehaviour
 
 
         //end html***************************
-        string[] parts = tmp.Split(' ');
         char[] chars = tmp.ToCharArray();
         TheMesh.text = string.Empty;
         string splitString = string.Empty;

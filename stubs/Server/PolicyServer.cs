@@ -45,8 +45,7 @@ namespace ServerStandIn
 		void Login(LineClient c, JObject j)
 		{
 			JSONPG_CtoS_PolicyLogin p = j.ToObject<JSONPG_CtoS_PolicyLogin>();
-			Account a;
-			ENUM_PlayerLogin_Result result = Host.CheckLogin(p.strAccountName, p.strPassword, out a);
+			ENUM_PlayerLogin_Result result = Host.CheckLogin(p.strAccountName, p.strPassword, out _);
 			if (result != ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success)
 			{
 				c.Send(new JSONPG_StoC_PlayerLoginResult { emResult = result });

@@ -55,8 +55,7 @@ namespace UnityEngine
                 {
                     if (Path.GetFileNameWithoutExtension(f) != file)
                         continue;
-                    string filePath = f;
-                    asset = FromFile(file, Path.GetExtension(f), () => File.ReadAllBytes(filePath));
+                    asset = FromFile(file, Path.GetExtension(f), () => File.ReadAllBytes(f));
                     if (asset != null && type.IsInstanceOfType(asset))
                     {
                         s_Loaded[key] = asset;
