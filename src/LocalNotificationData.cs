@@ -32,7 +32,7 @@ public class LocalNotificationData
 		{
 			// IDs of 10000 and up, the newbie gacha reminders, are left alone so they last across
 			// pause and resume. MAX is also skipped.
-			if ((int)obj < 10000)
+			if ((int)obj < (int)ENUM_LocalNotificationType.NewbieGacha1)
 			{
 				Project2App.instance.LocalNotificationSys.CancelNotification((int)obj);
 			}
@@ -57,7 +57,7 @@ public class LocalNotificationData
 					string text = string.Format(GameDataDB.StrID(500), data.Level, data.Name_CH);
 					// One second is added so the reminder fires after the timer has finished, not
 					// just before.
-					Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), 100 + buildingIndex++);
+					Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.BuildingBuildAndUpgrade1 + buildingIndex++);
 					Debug.Log("設定本地推播, 在" + (int)(timeSpan.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 				}
 			}
@@ -80,7 +80,7 @@ public class LocalNotificationData
 				if (timeSpan.TotalSeconds > 0.0)
 				{
 					string text = string.Format(GameDataDB.StrID(503), data.Name_CH);
-					Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), 200);
+					Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.GodPowerUpgrade);
 					Debug.Log("設定本地推播, 在" + (int)(timeSpan.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 					// Only the first god power found still upgrading is scheduled, since all of
 					// them share ID 200.
@@ -98,7 +98,7 @@ public class LocalNotificationData
 			if (timeSpan.TotalSeconds > 0.0)
 			{
 				string text = GameDataDB.StrID(504);
-				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), 300);
+				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(timeSpan.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.GodPowerPray);
 				Debug.Log("設定本地推播, 在" + (int)(timeSpan.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 			}
 		}
@@ -193,7 +193,7 @@ public class LocalNotificationData
 			{
 				string text = string.Format(GameDataDB.StrID(501), nearestEvent.Name_CH);
 				// Sent 60 s after the event begins.
-				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(nearestTime.TotalSeconds + 60.0), 400);
+				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(nearestTime.TotalSeconds + 60.0), (int)ENUM_LocalNotificationType.EventBegin);
 				DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(nearestTime.TotalSeconds + 60.0) + "秒後, 顯示: " + text);
 			}
 		}
@@ -292,7 +292,7 @@ public class LocalNotificationData
 			if (nearestEvent != null && nearestTime.TotalSeconds - 3660.0 > 0.0)
 			{
 				string text = string.Format(GameDataDB.StrID(502), nearestEvent.Name_CH);
-				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(nearestTime.TotalSeconds - 3660.0), 401);
+				Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(nearestTime.TotalSeconds - 3660.0), (int)ENUM_LocalNotificationType.EventEnd);
 				DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(nearestTime.TotalSeconds - 3660.0) + "秒後, 顯示: " + text);
 			}
 		}
@@ -307,7 +307,7 @@ public class LocalNotificationData
 		{
 			TimeSpan waitTime = new TimeSpan(0, 0, (remainCount - 1) * Project2App.instance.roleSystem.GetRoleData().GetPvpRivalListCD_ByCastleLv() + (int)Singleton<GUIPVP>.instance.GetFreeRefreshRemainTime().TotalSeconds);
 			string text = GameDataDB.StrID(505);
-			Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(waitTime.TotalSeconds + 1.0), 500);
+			Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(waitTime.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.PVPList);
 			DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(waitTime.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		}
 	}
@@ -327,26 +327,26 @@ public class LocalNotificationData
 		TimeSpan notifyTime6 = notifyTime5 + new TimeSpan(24, 0, 0);
 		TimeSpan notifyTime7 = notifyTime6 + new TimeSpan(24, 0, 0);
 		string text = GameDataDB.StrID(507);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime1.TotalSeconds + 1.0), 10000);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime1.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha1);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime1.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime2.TotalSeconds + 1.0), 10001);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime2.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha2);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime2.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime3.TotalSeconds + 1.0), 10002);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime3.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha3);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime3.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime4.TotalSeconds + 1.0), 10003);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime4.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha4);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime4.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime5.TotalSeconds + 1.0), 10004);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime5.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha5);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime5.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime6.TotalSeconds + 1.0), 10005);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime6.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha6);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime6.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
-		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime7.TotalSeconds + 1.0), 10006);
+		Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(notifyTime7.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.NewbieGacha7);
 		DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(notifyTime7.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 	}
 
 	public void CancelNewbieGachaNotification(int gachaID)
 	{
 		// Gacha IDs start at 220, so gacha 220 maps to ID 10000 and gacha 226 to 10006.
-		int unique_id = 10000 + gachaID - 220;
+		int unique_id = (int)ENUM_LocalNotificationType.NewbieGacha1 + gachaID - 220;
 		Project2App.instance.LocalNotificationSys.CancelNotification(unique_id);
 	}
 
@@ -358,7 +358,7 @@ public class LocalNotificationData
 		{
 			TimeSpan waitTime = new TimeSpan(0, 0, (remainCount - 1) * 18000 + (int)Singleton<GUISlotReward>.instance.GetSlotAvailableTime().TotalSeconds);
 			string text = GameDataDB.StrID(508);
-			Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(waitTime.TotalSeconds + 1.0), 700);
+			Project2App.instance.LocalNotificationSys.AddNotification(GameDataDB.StrID(0), text, (int)(waitTime.TotalSeconds + 1.0), (int)ENUM_LocalNotificationType.SlotBonusAvailable);
 			DalvitixDebug.Log(MsgLv.ENUM_Notifi, "設定本地推播, 在" + (int)(waitTime.TotalSeconds + 1.0) + "秒後, 顯示: " + text);
 		}
 	}
