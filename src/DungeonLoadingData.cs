@@ -22,7 +22,7 @@ public class LoadingRequest
     {
         this.progress = progress;
     }
-    public void SetDown(bool value)
+    public void SetDone(bool value)
     {
         bFinish = value;
     }
@@ -54,9 +54,9 @@ public class DungeonLoadingData
     public bool IsLoadingFinish()
     {
         // An empty scene set counts as finished.
-        foreach (LoadingRequest var in scenes.Values)
+        foreach (LoadingRequest request in scenes.Values)
         {
-            if (!var.Isfinish())
+            if (!request.Isfinish())
             {
                 return false;
             }
@@ -81,7 +81,7 @@ public class DungeonLoadingData
     {
         if (scenes.ContainsKey(loadingName))
         {
-            scenes[loadingName].SetDown(true);
+            scenes[loadingName].SetDone(true);
         }
     }
 

@@ -254,12 +254,12 @@ public class EmailChooseMenu : Singleton<EmailChooseMenu>
 		for( int i = 0 ;i < l_AndroidAccount.Count ;i ++ )
 		{
 			string accountEmail = l_AndroidAccount[ i ].getEmail() ;
-			string accountLister = l_AndroidAccount[ i ].getType() ;
+			string accountType = l_AndroidAccount[ i ].getType() ;
 			
 			Debug.Log( "---------- Email:" + accountEmail ) ;
-			Debug.Log( "---------- Type:" + accountLister ) ;
+			Debug.Log( "---------- Type:" + accountType ) ;
 			
-			if( accountLister == "com.google" )
+			if( accountType == "com.google" )
 			{
 				l_EmailList.Add( accountEmail ) ;
 			}
@@ -546,9 +546,9 @@ public class EmailInfoSlot : MonoBehaviour
 
 	private string m_Email ;
 	
-	public void SetEmailData( List<string> m_DisplayData , int itemId )
+	public void SetEmailData( List<string> displayData , int itemId )
 	{
-		string l_Email = m_DisplayData[ itemId ] ;
+		string l_Email = displayData[ itemId ] ;
 		
 		m_Email = l_Email ;
 		

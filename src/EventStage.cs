@@ -78,9 +78,9 @@ public class EventDynamicListController : DynamicListController
 		base.CreateListGraphics();
 		// The click handler is attached once per pooled item here. CustomizeListObject reuses
 		// items without subscribing again.
-		foreach(var tmpLastItem in m_UnusedContentItems)
+		foreach(var item in m_UnusedContentItems)
 		{
-			var l_Slot = tmpLastItem.GetComponent < cUI_EventListSlot >();
+			var l_Slot = item.GetComponent < cUI_EventListSlot >();
 			l_Slot.m_ItemButton.OnClickUIItem += OnSlotButtonClick;
 		}
 	}
@@ -140,8 +140,8 @@ public class EventDynamicListController : DynamicListController
 		// Every cached slot is unselected first, so only the callback's target stays marked.
 		foreach(var slot in m_CachedContentItems)
 		{
-			var m_BtScr = slot.GetComponent<cUI_EventListSlot>();
-			m_BtScr.SetSelected(false);
+			var eventSlot = slot.GetComponent<cUI_EventListSlot>();
+			eventSlot.SetSelected(false);
 		}
 		foreach(var slot in m_CachedContentItems)
 		{
@@ -172,10 +172,10 @@ public class EventDynamicListController : DynamicListController
 	public void CheckIfShowNew(tk2dUIScrollableArea scrollableArea)
 	{
 		var l_Bound = scrollableArea.gameObject.GetComponent<BoxCollider>().bounds;
-		int tmpLastItem = 0;
+		int slotIndex = 0;
 		foreach(var slot in m_CachedContentItems)
 		{
-			var data = m_DataToShow[tmpLastItem + m_FirstCachedItem];
+			var data = m_DataToShow[slotIndex + m_FirstCachedItem];
 			if(Project2App.instance.m_GameDataManager.m_GameSystemData.CheckIfNewEvent(data.m_TmpID) == true)
 			{
 				var tmpTransform = slot.FindChild("Background").transform;
@@ -188,7 +188,7 @@ public class EventDynamicListController : DynamicListController
 					Project2App.instance.m_GameDataManager.SaveData();
 				}
 			}
-			tmpLastItem += 1;
+			slotIndex += 1;
 		}
 	}
 

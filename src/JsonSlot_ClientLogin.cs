@@ -124,8 +124,8 @@ public class JsonSlot_ClientLogin : BaseHandler
 
 	private void _JSONPG_StoC_CheckVersionAndLogin(object data)
 	{
-		JSONPG_StoC_CheckVersionAndLogin p = data as JSONPG_StoC_CheckVersionAndLogin;
-		LoginState.OnJson_CheckVersionAndLogin(p.ServerVersion_Android, p.ServerVersion_IOS, p.WorldID, p.ServerName, p.IP, p.Port, p.AccountName_ForOpenID, p.SID);
+		JSONPG_StoC_CheckVersionAndLogin packetData = data as JSONPG_StoC_CheckVersionAndLogin;
+		LoginState.OnJson_CheckVersionAndLogin(packetData.ServerVersion_Android, packetData.ServerVersion_IOS, packetData.WorldID, packetData.ServerName, packetData.IP, packetData.Port, packetData.AccountName_ForOpenID, packetData.SID);
 	}
 
 	// While the email chooser is open it gathers the answers; otherwise a found account logs in

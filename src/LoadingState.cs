@@ -76,9 +76,9 @@ public class LoadingState : SceneState
         }
 
         // 確認讀取到哪了
-        foreach (LoadingRequest var in m_CurrentLoadingData.scenes.Values)
+        foreach (LoadingRequest request in m_CurrentLoadingData.scenes.Values)
         {
-            if (var.Isfinish())
+            if (request.Isfinish())
             {
                 continue;
             }
@@ -127,9 +127,9 @@ public class LoadingState : SceneState
 	//=============
 	private void StartDownload_NextScene()
 	{
-        foreach (LoadingRequest var in m_CurrentLoadingData.scenes.Values)
+        foreach (LoadingRequest request in m_CurrentLoadingData.scenes.Values)
         {
-            SceneDataGenerator.DownLoadScene(var.loadingName, CB_UpdateDownload_NextScene_Progress);
+            SceneDataGenerator.DownLoadScene(request.loadingName, CB_UpdateDownload_NextScene_Progress);
         }
 	}
 	//=============	
@@ -144,14 +144,14 @@ public class LoadingState : SceneState
         ///開始載入副本
         if (m_CurrentLoadingData.scenes.Count > 1)
         {
-            foreach (string var in m_CurrentLoadingData.scenes.Keys)
+            foreach (string sceneName in m_CurrentLoadingData.scenes.Keys)
             {
-                if (m_NextSceneName == var)
+                if (m_NextSceneName == sceneName)
                 {
                     continue;
                 }
-                Debug.Log("要載入的副本場景:" + var);
-                Application.LoadLevelAdditive(var);
+                Debug.Log("要載入的副本場景:" + sceneName);
+                Application.LoadLevelAdditive(sceneName);
                 break;
             }
         }

@@ -10,7 +10,7 @@ public class LobbyState : SceneState
     /// Set only after the lobby music clip is found, so the lookup repeats each frame until that
     /// clip is available.
     /// </summary>
-    bool m_BGMousePlay = false;
+    bool m_BGMusicPlay = false;
     
     public LobbyState(string name, string sceneName, GameApplication gameApplication)
         : base(name, sceneName, gameApplication)
@@ -49,13 +49,13 @@ public class LobbyState : SceneState
         base.update();
         gameApplication.roleSystem.Update();
 
-        if (!m_BGMousePlay)
+        if (!m_BGMusicPlay)
         {
             // The clip may not exist yet; the check retries on later updates.
             AudioClip clip = SoundClipGenerator.GetClip("BGMusic_Lobby01");
             if (clip)
             {
-                m_BGMousePlay = true;
+                m_BGMusicPlay = true;
                 Project2App.instance.SetBGMusic(clip, 30f);
             }
 
@@ -81,7 +81,7 @@ public class LobbyState : SceneState
         // playback again.
         Project2App.instance.SetBGMusic(null, 0f);
         Project2App.instance.SetBGSound(null);
-        m_BGMousePlay = false;
+        m_BGMusicPlay = false;
         base.end();
     }
 

@@ -478,11 +478,11 @@ public class LoginState : SceneState
         //检查是不是安卓
         RuntimePlatform runtimePlatform = Application.platform;
 
-        string Message = string.Format("--------------- nowAreaVerson = {0} , OldAreaVerson = {1} , nowGooglePlayURL = {2} ",
+        string message = string.Format("--------------- nowAreaVerson = {0} , OldAreaVerson = {1} , nowGooglePlayURL = {2} ",
                                         nowAreaVerson,
                                         apkConfig.GetOwnAreaVerson(),
                                         nowGooglePlayURL);
-        DalvitixDebug.Log(MsgLv.ENUM_AreaSys, Message);
+        DalvitixDebug.Log(MsgLv.ENUM_AreaSys, message);
 
         if (runtimePlatform == RuntimePlatform.Android && nowAreaVerson != apkConfig.GetOwnAreaVerson())
         {

@@ -18,7 +18,7 @@ public class Project2ConfigReader
 	private ServerInfo m_MainServerInfo = new ServerInfo();
 	private ServerSetting m_ServerSetting;
 	private ServerInfo m_iOSReviewServerInfo;
-	private ServerInfo m_AndroidReviewVersion;
+	private ServerInfo m_AndroidReviewServerInfo;
 
 	public PolicyServerSetting GetPolicyServerSetting()
 	{
@@ -183,12 +183,11 @@ public class Project2ConfigReader
 
 		ReadServerInfo( text , m_MainServerInfo );
 
-		// Only the AndroidReview node is read, even though the method name says iOS.
-		ReadiOSRevewServerInfo( text , "AndroidReview" , ref m_AndroidReviewVersion );
+		ReadReviewServerInfo( text , "AndroidReview" , ref m_AndroidReviewServerInfo );
 
 		// The review servers replace the main servers only when ClientVersion, read from the
 		// bundled ConnectSetting, equals the review node's Version.
-		CheckReviewVersion( ClientVersion , m_AndroidReviewVersion );
+		CheckReviewVersion( ClientVersion , m_AndroidReviewServerInfo );
 	}
 
 	private void ReadServerInfo( string text , ServerInfo pMainServerInfo )
@@ -202,7 +201,7 @@ public class Project2ConfigReader
 	/// <summary>
 	/// pServerInfo stays null when the node is absent, and CheckReviewVersion then does nothing.
 	/// </summary>
-	private void ReadiOSRevewServerInfo( string text , string NodeName , ref ServerInfo pServerInfo )
+	private void ReadReviewServerInfo( string text , string NodeName , ref ServerInfo pServerInfo )
 	{
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;

@@ -67,29 +67,29 @@ public class ResourceIconAnimator : MonoBehaviour
 		
 		m_GameMode = Project2App.instance.mapManager.GameMode;
 
-        Vector3 tempVec3;
+        Vector3 popOutPos;
         switch(m_AnimateType)
         {
             case ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_1:
             default:
                 // Pops up and sideways before the flight: x within -50..49, y 40..79 above the
                 // start.
-                tempVec3 = new Vector3(transform.position.x + UnityEngine.Random.Range(-50, 50), transform.position.y + UnityEngine.Random.Range(-20, 20) + 60, transform.position.z);
+                popOutPos = new Vector3(transform.position.x + UnityEngine.Random.Range(-50, 50), transform.position.y + UnityEngine.Random.Range(-20, 20) + 60, transform.position.z);
                 break;
             case ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_2:
-                tempVec3 = new Vector3(transform.position.x + UnityEngine.Random.Range(-100, 100), transform.position.y + UnityEngine.Random.Range(-100, 100), transform.position.z);
+                popOutPos = new Vector3(transform.position.x + UnityEngine.Random.Range(-100, 100), transform.position.y + UnityEngine.Random.Range(-100, 100), transform.position.z);
                 break;
             case ENUM_ResourceIconAnimateType.ENUM_ResourceIconAnimateType_3:
                 // No pop-out; the first tween holds position for m_Step1Duration before the flight
                 // starts.
-                tempVec3 = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                popOutPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
                 break;
         }
 		
 		
         // Step2 runs only after the pop-out finishes, so the flight starts from the popped
         // position.
-        transform.DOMove(tempVec3, m_Step1Duration, true).SetEase(Ease.OutCubic).OnComplete(Step2);
+        transform.DOMove(popOutPos, m_Step1Duration, true).SetEase(Ease.OutCubic).OnComplete(Step2);
     }
 
     private void Step2()

@@ -5,7 +5,7 @@ using UnityEngine;
     {
         public ISceneData SceneData;
         public SceneDataLoadCallback pCallBack;
-        public bool IsDown;
+        public bool IsDone;
     }
 
     public static class SceneDataGenerator
@@ -51,7 +51,7 @@ using UnityEngine;
             OnLoadingSceneData OnLoadingAsset = new OnLoadingSceneData();
             OnLoadingAsset.SceneData = sceneData;
             OnLoadingAsset.pCallBack = callback;
-            OnLoadingAsset.IsDown = false;
+            OnLoadingAsset.IsDone = false;
             m_OnLoadingScene.Add(SceneName, OnLoadingAsset);
         }
 
@@ -66,7 +66,7 @@ using UnityEngine;
                 OnLoadingSceneData asset = loadingScene.Value;
                 // Entries completed in this pass are removed at the end of the same update, so
                 // this branch handles only leftover entries.
-                if (asset.IsDown)
+                if (asset.IsDone)
                 {
                     m_CanRemoveScene.Add(loadingScene.Key);
                     continue;
@@ -75,7 +75,7 @@ using UnityEngine;
                 if (asset.SceneData.IsLoaded())
                 {
                     Debug.Log( "Update:下載Scene[" + asset.SceneData.GetName() + "]完成" ) ;
-                    asset.IsDown = true;
+                    asset.IsDone = true;
                     asset.pCallBack(asset.SceneData.GetName(), true, 1.0f,null);
                     m_CanRemoveScene.Add(loadingScene.Key);
                 }

@@ -8,14 +8,14 @@ using UnityEngine;
 public class Singleton<T> : cSingleton where T : cSingleton
 {
     static T m_Instance;
-    static T m_Awake;
+    static T m_AwokenInstance;
 
     /// <summary>
     /// True once the screen has woken (its object has been active), until it is destroyed.
     /// </summary>
     public static bool m_IsAwake
     {
-        get { return m_Awake != null; }
+        get { return m_AwokenInstance != null; }
     }
 
     public static T instance
@@ -60,7 +60,7 @@ public class Singleton<T> : cSingleton where T : cSingleton
     protected virtual void OnEnable()
     {
         m_Instance = this as T;
-        m_Awake = m_Instance;
+        m_AwokenInstance = m_Instance;
         SetUIName(typeof(T).Name);
     }
 

@@ -81,13 +81,13 @@ public class JsonSlot_SystemCmd: BaseHandler
 	{
 		JSONPG_StoC_ServerNowTime packetData = data as JSONPG_StoC_ServerNowTime;
 		// iNowTime is seconds since 1970-01-01; e.g. 86400 gives 1970-01-02 00:00.
-		System.DateTime plus       = new System.DateTime(1970, 1, 1) + new System.TimeSpan(0, 0, packetData.iNowTime);
+		System.DateTime serverTime = new System.DateTime(1970, 1, 1) + new System.TimeSpan(0, 0, packetData.iNowTime);
 		System.DateTime nowTime    = System.DateTime.UtcNow;
 		// Round-trip time for this request, measured against the stored request moment.
 		System.TimeSpan span       = nowTime - Project2App.instance.RequestNowTime;
 		// Correction = server time − request time − round trip. Example: request at 10:00:00,
 		// reply at 10:00:02 (span 2 s), server says 10:00:30, giving 30 − 2 = 28 s.
-		System.TimeSpan NewCorrectionTime = plus - Project2App.instance.RequestNowTime - span;
+		System.TimeSpan NewCorrectionTime = serverTime - Project2App.instance.RequestNowTime - span;
 	 
 		Project2App.instance.CorrectionTime = NewCorrectionTime;
 		

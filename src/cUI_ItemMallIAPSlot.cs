@@ -158,22 +158,22 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
 
         //獲取Google官方貨幣名稱
         m_LocalID = sData.GooglePlayID;
-        var nowCurrencyType = string.Empty;
-        float donotUse = 0;
+        var priceText = string.Empty;
+        float localPrice = 0;
         // If no store item matches, the price string stays empty, the price is hidden and the
         // numeric price stays 0.
         foreach (var tmpPurchasableItem in Singleton<GUIItemMall>.instance.m_IAP_Items)
         {
             if (tmpPurchasableItem.LocalId == sData.GooglePlayID)
             {
-                nowCurrencyType = tmpPurchasableItem.localizedPriceString;
-                donotUse = (float) tmpPurchasableItem.priceInLocalCurrency;
+                priceText = tmpPurchasableItem.localizedPriceString;
+                localPrice = (float) tmpPurchasableItem.priceInLocalCurrency;
                 break;
             }
         }
 
         //判斷是不是整數，是的話就不需要小數點
-        var findOutZero = nowCurrencyType.Split('.');
+        var findOutZero = priceText.Split('.');
         // A price with only zeros after the point loses ".00", e.g. "$5.00" becomes "$5". A price
         // with more than digits after the point, e.g. "5.00 €" or "1.234,56 €", stays as it is.
         int decimals;
@@ -181,14 +181,14 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
         {
             if (int.TryParse(findOutZero[1], out decimals) && decimals == 0)
             {
-                nowCurrencyType = nowCurrencyType.Replace(".00", string.Empty);
+                priceText = priceText.Replace(".00", string.Empty);
             }
         }
 
         m_NormalMoneyText.gameObject.SetActive(false);
-        if (!string.IsNullOrEmpty(nowCurrencyType))
+        if (!string.IsNullOrEmpty(priceText))
         {
-            PriceTextMesh.text = nowCurrencyType;
+            PriceTextMesh.text = priceText;
             PriceTextMesh.gameObject.SetActive(true);
             PriceTextMesh.GetComponent<DalvitixOutlineText>().UpdateFont();
         }
@@ -211,36 +211,36 @@ public class cUI_ItemMallIAPSlot : cUI_ItemMallBaseSlot
             PrediscountedPriceTextMesh.gameObject.SetActive(true);
 
             // Example: a price of 4.00 at Discount 80 gives 5.00. A Discount of 0 divides by zero.
-            var destPriceFloat = donotUse/(sData.Discount/100.0f);
-            string justForDisCut = null;
+            var destPriceFloat = localPrice/(sData.Discount/100.0f);
+            string priceNumberText = null;
             if (findOutZero.Length >= 2)
             {
                 if (int.TryParse(findOutZero[1], out decimals) && decimals == 0)
                 {
-                    justForDisCut = string.Format("{0:N0}", donotUse);
+                    priceNumberText = string.Format("{0:N0}", localPrice);
                 }
                 else
                 {
-                    justForDisCut = string.Format("{0:N2}", donotUse);
+                    priceNumberText = string.Format("{0:N2}", localPrice);
                 }
             }
 
             // The numeric part is removed from the price string to keep only the currency symbol,
             // which is then put in front of the original price. If the formatted number does not
             // match the store text exactly, nothing is removed.
-            string handleString = string.IsNullOrEmpty(justForDisCut)
-                ? nowCurrencyType
-                : nowCurrencyType.Replace(justForDisCut, string.Empty);
-            if (nowCurrencyType.Split('.').Length >= 2)
+            string currencyPart = string.IsNullOrEmpty(priceNumberText)
+                ? priceText
+                : priceText.Replace(priceNumberText, string.Empty);
+            if (priceText.Split('.').Length >= 2)
             {
-                PrediscountedPriceTextMesh.text = string.Format("{0}{1:N}", handleString, destPriceFloat);
+                PrediscountedPriceTextMesh.text = string.Format("{0}{1:N}", currencyPart, destPriceFloat);
             }
             else
             {
-                PrediscountedPriceTextMesh.text = string.Format("{0}{1:N0}", handleString, destPriceFloat);
+                PrediscountedPriceTextMesh.text = string.Format("{0}{1:N0}", currencyPart, destPriceFloat);
             }
 
-            PriceTextMesh.text = string.Format("{0:N0}", nowCurrencyType);
+            PriceTextMesh.text = string.Format("{0:N0}", priceText);
             PriceTextMesh.GetComponent<DalvitixOutlineText>().UpdateFont();
             PrediscountedPriceTextMesh.GetComponent<DalvitixOutlineText>().UpdateFont();
         }

@@ -60,7 +60,7 @@ namespace ServerStandIn
 
 		static string Who(LineClient c)
 		{
-			return c.Account ?? "#" + c.Id;
+			return c.AccountName ?? "#" + c.Id;
 		}
 
 		void Login(LineClient c, JObject j)
@@ -75,7 +75,7 @@ namespace ServerStandIn
 			}
 			else if (result == ENUM_PlayerLogin_Result.ENUM_PlayerLogin_Success)
 			{
-				c.Account = a.Name;
+				c.AccountName = a.Name;
 			}
 			c.Send(new JSONPG_StoC_PlayerLoginResult { emResult = result });
 		}

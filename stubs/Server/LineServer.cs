@@ -17,7 +17,7 @@ namespace ServerStandIn
 		readonly StreamWriter m_Writer;
 		readonly LineServer m_Server;
 		public readonly int Id;
-		public string Account;
+		public string AccountName;
 
 		public LineClient(LineServer server, TcpClient tcp, int id)
 		{
