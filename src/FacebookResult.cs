@@ -21,3 +21,19 @@ public class FB_AppRequest
 
 	public string[] to;
 }
+
+public class FB_friends_data
+{
+}
+
+public class FB_friends_paging
+{
+}
+
+public class FB_app_installed_data
+{
+}
+
+public class FB_app_installed_paging
+{
+}

@@ -79,19 +79,3 @@ public static class FB
         }
     }
 }
-
-public class FB_friends_data
-{
-}
-
-public class FB_friends_paging
-{
-}
-
-public class FB_app_installed_data
-{
-}
-
-public class FB_app_installed_paging
-{
-}
