@@ -325,7 +325,7 @@ public class SmartTextMesh : MonoBehaviour
                 string cutNewString = originalString.Remove(i, index - i + 1);
                 string cutData = originalString.Substring(i, index - i + 1);
 
-                PosData posData = new PosData(); ;
+                PosData posData = new PosData();
                 posData.m_Pos = i;
                 posData.m_Data = cutData;
                 HTMLPos.Add(posData);
